@@ -1,0 +1,13 @@
+namespace meldenex.data
+{
+    /// <summary>
+    /// The kinds of goal a map task can set.
+    /// </summary>
+    public enum MapTaskType
+    {
+        MetropolisQuest,
+        PassengerTransfer,
+        AreaUnlock,
+        TechUnlock
+    }
+}

@@ -1,0 +1,10 @@
+namespace meldenex.data
+{
+    /// <summary>
+    /// Android is the only platform listed.
+    /// </summary>
+    public enum PlatformType
+    {
+        Android,
+    }
+}
