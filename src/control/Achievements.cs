@@ -1,7 +1,6 @@
 using meldenex.data;
 using GameSparks.Api.Requests;
 using UnityEngine;
-using meldenex.network;
 
 namespace meldenex.control
 {

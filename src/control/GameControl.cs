@@ -9,7 +9,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.assets;
-using meldenex.assets.views;
 using meldenex.industry;
 using meldenex.industry.buildings;
 using meldenex.map;
@@ -19,7 +18,6 @@ using meldenex.industry.transport;
 using meldenex.serialize;
 using meldenex.ui;
 using meldenex.utils;
-using meldenex.data.location.id;
 using meldenex.tasks;
 
 namespace meldenex.control {

@@ -11,7 +11,6 @@ using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
 
-using meldenex.dto;
 using meldenex.data;
 using meldenex.control.platforms;
 

@@ -7,6 +7,11 @@ namespace meldenex.data
     {
         None = 0,
         Earth,
-        Mars
+        Mars,
+        Moon,
+        Space,
+        Jupiter,
+        Alien,
+        Dimension
     }
 }

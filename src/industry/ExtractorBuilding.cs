@@ -59,7 +59,7 @@ namespace meldenex.industry {
 
         #region GENERAL METHODS
         public virtual void Produce() {
-            if (depleted || mode == BuildingMode.Idle) {
+            if (depleted || mode == BuildingMode.Off) {
                 return;
             }
             // Deposits fall by the raw amount, but output is scaled by the card boost, the global
@@ -129,11 +129,7 @@ namespace meldenex.industry {
                     case BuildingMode.Sell:
                         this.management.SellProduct(this.produced);
                         break;
-                    case BuildingMode.Built:
-                        break;
-                    case BuildingMode.Overloaded:
-                        break;
-                    case BuildingMode.Idle:
+                    case BuildingMode.Off:
                         break;
                 }
 
@@ -168,7 +164,7 @@ namespace meldenex.industry {
         }
 
         private void SendDirectTransfer(Building target) {
-            if(target.mode == BuildingMode.Idle) {
+            if(target.mode == BuildingMode.Off) {
                 return;
             }
             long transferAmount = 0L;

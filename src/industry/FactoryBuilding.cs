@@ -57,7 +57,7 @@ namespace meldenex.industry
         /// </summary>
         public override void Produce()
         {
-            if (depleted || mode == WorkMode.STOPPED)
+            if (depleted || mode == BuildingMode.Off)
             {
                 return;
             }

@@ -196,7 +196,7 @@ namespace meldenex.industry {
 
 		private void SendDirectTransfer (Building target)
 		{
-			if(target.mode == Mode.Disabled)
+			if(target.mode == BuildingMode.Off)
 			{
 				return;
 			}

@@ -1,11 +1,9 @@
-using com.galrorel.threeslots.ui;
 using UnityEngine;
 using UnityEngine.UI;
 using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.ui;
-using meldenex.util;
 
 namespace meldenex.resources
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using meldenex.control;
-using meldenex.control.auto;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.industry;

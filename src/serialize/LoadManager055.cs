@@ -1,4 +1,3 @@
-using com.galrorel.threeslots.ui.styles;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,10 +7,8 @@ using meldenex.data;
 using meldenex.data.location;
 using meldenex.industry;
 using meldenex.industry.transport;
-using meldenex.models;
 using meldenex.resources;
 using meldenex.ui;
-using meldenex.ui.popover;
 
 
 namespace meldenex.serialize

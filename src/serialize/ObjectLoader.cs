@@ -1,5 +1,4 @@
 using FullSerializer;
-using SickDev.CrossPlatformSDK.Examples;
 using System;
 using System.Collections.Generic;
 

@@ -7,10 +7,7 @@ using meldenex.data;
 using meldenex.tasks;
 using meldenex.control;
 using meldenex.data.location;
-using meldenex.data.buildings;
 using System.Collections.Generic;
-using meldenex.sync;
-using meldenex.data.resource;
 using meldenex.utils;
 
 namespace meldenex.serialize

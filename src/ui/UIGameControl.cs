@@ -6,13 +6,11 @@ using meldenex.data;
 using meldenex.utils;
 using DG.Tweening;
 using meldenex.data.location;
-using meldenex.control.data;
 using meldenex.industry;
 using meldenex.industry.transport;
 using meldenex.ui.components;
 using meldenex.ui.panels;
 using meldenex.ui.overlays;
-using meldenex.ui.data;
 
 namespace meldenex.ui
 {

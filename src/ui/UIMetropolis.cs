@@ -173,7 +173,7 @@ namespace meldenex.ui
 
                 // The key reward marker shows only when the next level is 10 or 25.
                 keyReward.SetActive(metropolis.level + 1 == 10 || metropolis.level + 1 == 25);
-                if (metropolis.task.resourceType != data.ResourceType.None)
+                if (metropolis.task.resourceType != data.ResourceType.NULL)
                 {
                     icon1.gameObject.SetActive(true);
                     icon1.sprite = GameControl.game.values.resourceIcons.ResolveType(metropolis.factoryResource.ingredient1.type);

@@ -84,7 +84,7 @@ namespace meldenex.assets.values
         public ResourceType GetRandomTypeBasedOnTechLevel(MapValues mapValues, int level, MetropolisQuestsType questsType, ResourceType previousTaskType = ResourceType.NULL)
         {
             // Industrial quests take the fixed starting list while the level is still inside it.
-            if(questsType == MetropolisQuestsType.Industrial && mapValues.startingQuests.Count > level)
+            if(questsType == MetropolisQuestsType.Starting && mapValues.startingQuests.Count > level)
                 return mapValues.startingQuests[level];
 
             List<int> availablelevelsForMetropolis = mapValues.questsLevels[questsType];

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using meldenex.ui.pages;
 
 namespace meldenex.assets.values
 {

@@ -4,7 +4,6 @@ using meldenex.control;
 using meldenex.serialize;
 using meldenex.industry;
 using meldenex.resources;
-using meldenex.localization;
 using System;
 
 namespace meldenex.data.location

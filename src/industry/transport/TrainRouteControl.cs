@@ -273,7 +273,7 @@ namespace meldenex.industry.transport
                     }
 
                 case BuildingType.Factory:
-                    if(stop.target.mode == ModeType.Off)
+                    if(stop.target.mode == BuildingMode.Off)
                     {
                         return 0;
                     }

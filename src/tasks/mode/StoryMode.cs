@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using solleVex.Analytics;
 using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;

@@ -1,5 +1,4 @@
 using TMPro;
-using solleVex.Analytics;
 using UnityEngine;
 using meldenex.control;
 using meldenex.data;

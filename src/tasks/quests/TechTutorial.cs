@@ -3,7 +3,6 @@ using UnityEngine;
 using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
-using meldenex.data.regions;
 using meldenex.tasks.task;
 using meldenex.ui.overlays;
 

@@ -46,7 +46,7 @@ namespace meldenex.ui.components
         {
             // A task type of None means the city has no pending quest, so the ingredient icon is
             // hidden and a completion text is shown.
-            if (building.task.resourceType != ResourceType.None)
+            if (building.task.resourceType != ResourceType.NULL)
             {
                 icon.gameObject.SetActive(true);
                 icon.sprite = GameControl.game.values.resourceIcons.ResolveType(building.factoryResource.ingredient1.type);

@@ -38,7 +38,7 @@ namespace meldenex.ui.components {
             else {
                 ResourceType resourceType = tile.resource.type;
                 // The resource is only revealed where the tile has access and holds one.
-                if (tile.hasAccess && resourceType != ResourceType.None) {
+                if (tile.hasAccess && resourceType != ResourceType.NULL) {
                     Icon.sprite = GameControl.game.values.resourceIcons.ResolveType(resourceType);
                     ResType.text = TypeUtil.GetTypeString(resourceType.ToString());
                 }

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using meldenex.control;
-using meldenex.core;
 using meldenex.utils;
 namespace meldenex.ui.components
 {

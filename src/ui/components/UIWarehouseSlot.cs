@@ -2,7 +2,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using meldenex.analytics;
 using meldenex.control;
 using meldenex.industry.buildings;
 using meldenex.ui.building;

@@ -2,9 +2,7 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using meldenex.analytics;
 using meldenex.control;
-using meldenex.core;
 using meldenex.ui.components;
 using meldenex.utils;
 

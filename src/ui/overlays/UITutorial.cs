@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using meldenex.control;
-using meldenex.core;
 using meldenex.data.location;
 using meldenex.industry.buildings;
 using meldenex.ui.building;

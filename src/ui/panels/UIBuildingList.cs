@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using meldenex.control;
-using meldenex.core;
 using meldenex.data;
 using meldenex.ui.components;
 using meldenex.utils;

@@ -3,7 +3,6 @@ using TMPro;
 using meldenex.control;
 using meldenex.control.platforms;
 using meldenex.data;
-using meldenex.localization;
 using meldenex.tasks.task;
 using meldenex.utils;
 

@@ -5,7 +5,6 @@ using meldenex.data;
 using meldenex.control;
 using meldenex.utils;
 using meldenex.control.platforms;
-using meldenex.ui.elements;
 using meldenex.ui.components;
 using meldenex.tasks.task;
 

@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using meldenex.control;
 using meldenex.control.platforms;
 using meldenex.data;
-using meldenex.tasks.data;
-using meldenex.tasks.objectives;
 using meldenex.tasks.task;
 using meldenex.ui.components;
 
