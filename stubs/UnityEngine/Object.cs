@@ -1,36 +1,149 @@
-// Stands in for Unity's object model: Object, GameObject, Component, Transform, RectTransform, Behaviour, MonoBehaviour (UnityEngine).
+// Stands in for Unity's object model: Object, GameObject, Component, Behaviour, MonoBehaviour (UnityEngine).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	/// <summary>Base of everything in the scene. Once destroyed it converts to false and equals null, as in Unity.</summary>
 	public class Object
 	{
-		public string name { get; set; }
-		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null); }
-		public static bool operator ==(Object a, Object b) { return ReferenceEquals(a, b); }
+		string m_Name = "";
+		internal bool destroyed;
+
+		public string name
+		{
+			get { Component c = this as Component; return c != null && c.gameObject != null ? c.gameObject.name : m_Name; }
+			set { Component c = this as Component; if (c != null && c.gameObject != null) c.gameObject.name = value; else m_Name = value; }
+		}
+
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+		public static bool operator ==(Object a, Object b)
+		{
+			bool an = IsNull(a), bn = IsNull(b);
+			return an || bn ? an && bn : ReferenceEquals(a, b);
+		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public override bool Equals(object o) { return ReferenceEquals(this, o); }
+		public override bool Equals(object o) { return o is Object ? this == (Object)o : ReferenceEquals(o, null) && destroyed; }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public static T Instantiate<T>(T original) where T : Object { return original; }
-		public static void Destroy(Object obj) { }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		/// <summary>A GameObject or component is cloned with its hierarchy (see EngineHost.Clone); other objects are copied.</summary>
+		public static T Instantiate<T>(T original) where T : Object
+		{
+			if (original is GameObject) return (T)(Object)EngineHost.Clone((GameObject)(Object)original, null);
+			Component c = original as Component;
+			if (c != null)
+			{
+				var map = new Dictionary<Object, Object>();
+				EngineHost.Clone(c.gameObject, map);
+				return (T)map[c];
+			}
+			var copy = (T)original.MemberwiseClone();
+			copy.destroyed = false;
+			return copy;
+		}
+
+		/// <summary>Destroyed at the end of the current frame; immediately when no frame is running.</summary>
+		public static void Destroy(Object obj) { EngineHost.Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 	}
 
 	public sealed class GameObject : Object
 	{
-		public GameObject() { }
-		public GameObject(string name) { this.name = name; }
-		public Transform transform { get; }
+		internal readonly List<Component> components = new List<Component>();
+		internal bool blank;
+		internal bool m_Active = true;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, false) { }
+
+		internal GameObject(string name, bool blank)
+		{
+			this.name = name;
+			this.blank = blank;
+			var t = blank ? new RectTransform() : new Transform();
+			t.gameObject = this;
+			components.Add(t);
+			EngineHost.objects.Add(this);
+		}
+
+		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
-		public bool activeSelf { get; }
-		public bool activeInHierarchy { get; }
-		public void SetActive(bool value) { }
-		public T GetComponent<T>() { return default(T); }
-		public T GetComponentInChildren<T>() { return default(T); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return new T[0]; }
-		public T AddComponent<T>() where T : Component { return null; }
+		public bool activeSelf { get { return m_Active; } }
+		public bool activeInHierarchy
+		{
+			get { return m_Active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (m_Active == value) return;
+			bool was = activeInHierarchy;
+			m_Active = value;
+			if (was != activeInHierarchy) EngineHost.Refresh(this, true);
+		}
+
+		/// <summary>A blank or cloned object asked for a component it lacks adds it (the scene would have had it).</summary>
+		public T GetComponent<T>()
+		{
+			foreach (Component c in components)
+				if (c is T) return (T)(object)c;
+			if (!blank) return default(T);
+			return (T)(object)EngineHost.AddBlank(this, typeof(T));
+		}
+
+		public T[] GetComponents<T>()
+		{
+			var list = new List<T>();
+			foreach (Component c in components)
+				if (c is T) list.Add((T)(object)c);
+			return list.ToArray();
+		}
+
+		/// <summary>Itself first, then active children depth first; a blank object lacking it adds it to itself.</summary>
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			var found = new List<T>();
+			Collect(this, found, includeInactive, true, true);
+			if (found.Count > 0) return found[0];
+			return blank ? GetComponent<T>() : default(T);
+		}
+
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			var found = new List<T>();
+			Collect(this, found, includeInactive, false, false);
+			return found.ToArray();
+		}
+
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+				foreach (Component c in t.gameObject.components)
+					if (c is T) return (T)(object)c;
+			return default(T);
+		}
+
+		// The object asked is searched even when inactive (GetComponentInChildren); children only when active unless includeInactive.
+		static bool Collect<T>(GameObject go, List<T> found, bool includeInactive, bool first, bool self)
+		{
+			if (self || includeInactive || go.activeInHierarchy)
+				foreach (Component c in go.components)
+					if (c is T) { found.Add((T)(object)c); if (first) return true; }
+			foreach (Transform child in go.transform.children.ToArray())
+			{
+				if (!includeInactive && !child.gameObject.activeInHierarchy) continue;
+				if (Collect(child.gameObject, found, includeInactive, first, false) && first) return true;
+			}
+			return false;
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)EngineHost.AddComponent(this, typeof(T), false); }
+		public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType, false); }
 	}
 
 	public class Component : Object
@@ -38,60 +151,88 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-	}
-
-	public class Transform : Component
-	{
-		public Transform parent { get; set; }
-		public Vector3 position { get; set; }
-		public Vector3 localPosition { get; set; }
-		public Vector3 localScale { get; set; }
-		public Quaternion rotation { get; set; }
-		public int childCount { get { return 0; } }
-		public void SetParent(Transform parent) { }
-		public void SetParent(Transform parent, bool worldPositionStays) { }
-		public Transform GetChild(int index) { return null; }
-		public int GetSiblingIndex() { return 0; }
-		public void SetSiblingIndex(int index) { }
-		public void SetAsFirstSibling() { }
-		public void SetAsLastSibling() { }
-		public bool IsChildOf(Transform parent) { return false; }
-	}
-
-	public sealed class RectTransform : Transform
-	{
-		public Vector2 anchoredPosition { get; set; }
-		public Vector2 pivot { get; set; }
-		public Vector2 sizeDelta { get; set; }
+		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
+		internal bool awoken;
 	}
 
 	public class Behaviour : Component
 	{
-		public bool enabled { get; set; }
-		public bool isActiveAndEnabled { get { return enabled; } }
+		internal bool m_Enabled = true;
+		internal bool onState; // OnEnable sent and OnDisable not yet
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value) return;
+				m_Enabled = value;
+				if (gameObject != null) EngineHost.Refresh(gameObject, false);
+			}
+		}
+
+		public bool isActiveAndEnabled { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
 	}
 
+	/// <summary>Unity's messages (Awake, Start, Update, OnEnable...) are found by name, as Unity does; none is declared here.</summary>
 	public class MonoBehaviour : Behaviour
 	{
-		public Coroutine StartCoroutine(IEnumerator routine) { return null; }
-		public void StopCoroutine(Coroutine routine) { }
-		public void StopAllCoroutines() { }
+		internal bool started;
+
+		/// <summary>Runs to its first yield now; then it is stepped once a frame by the frame loop.</summary>
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (!gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				return null;
+			}
+			var co = new Coroutine(this, routine);
+			EngineHost.coroutines.Add(co);
+			EngineHost.Run(co);
+			return co;
+		}
+
+		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine co in EngineHost.coroutines)
+				if (co.owner == this && co.root == routine) co.done = true;
+		}
+		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 	}
 
 	public class YieldInstruction { }
-	public sealed class Coroutine : YieldInstruction { }
+
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
+
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Sprite : Object { }
-	public struct Quaternion
+	/// <summary>A running coroutine: a stack of iterators (nested ones on top) and what it waits for.</summary>
+	public sealed class Coroutine : YieldInstruction
 	{
-		public float x, y, z, w;
+		internal readonly MonoBehaviour owner;
+		internal readonly IEnumerator root;
+		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal bool done, endOfFrame;
+		internal int notBefore;
+		internal double until = -1;
+		internal Coroutine waitFor;
+
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+		{
+			this.owner = owner;
+			root = routine;
+			stack.Push(routine);
+		}
 	}
 }

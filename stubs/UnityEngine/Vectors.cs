@@ -1,4 +1,4 @@
-// Stands in for Unity's value types: Vector2, Vector3, Quaternion, Color, Rect, Bounds (UnityEngine).
+// Stands in for Unity's value types: Vector2, Vector3, Quaternion, Color, ColorUtility, Rect, Bounds (UnityEngine).
 using System;
 
 namespace UnityEngine
@@ -45,5 +45,76 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0); } }
 		public override string ToString() { return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")"; }
+	}
+	/// <summary>Kept as given; Euler builds the usual unit quaternion (rotations are only kept, nothing is drawn).</summary>
+	public struct Quaternion
+	{
+		public float x, y, z, w;
+		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			double r = Math.PI / 360;
+			double cx = Math.Cos(x * r), sx = Math.Sin(x * r), cy = Math.Cos(y * r), sy = Math.Sin(y * r), cz = Math.Cos(z * r), sz = Math.Sin(z * r);
+			return new Quaternion((float)(sx * cy * cz + cx * sy * sz), (float)(cx * sy * cz - sx * cy * sz),
+				(float)(cx * cy * sz - sx * sy * cz), (float)(cx * cy * cz + sx * sy * sz));
+		}
+	}
+
+	public static class ColorUtility
+	{
+		/// <summary>Reads #RGB, #RGBA, #RRGGBB and #RRGGBBAA.</summary>
+		public static bool TryParseHtmlString(string htmlString, out Color color)
+		{
+			color = new Color(0, 0, 0, 1);
+			if (string.IsNullOrEmpty(htmlString)) return false;
+			if (htmlString[0] != '#') return false;
+			string s = htmlString.Substring(1);
+			if (s.Length == 3 || s.Length == 4)
+			{
+				string t = "";
+				foreach (char ch in s) t += new string(ch, 2);
+				s = t;
+			}
+			if (s.Length != 6 && s.Length != 8) return false;
+			uint v;
+			if (!uint.TryParse(s, System.Globalization.NumberStyles.HexNumber, null, out v)) return false;
+			if (s.Length == 6) v = v << 8 | 0xFF;
+			color = new Color((v >> 24 & 0xFF) / 255f, (v >> 16 & 0xFF) / 255f, (v >> 8 & 0xFF) / 255f, (v & 0xFF) / 255f);
+			return true;
+		}
+	}
+
+	public struct Rect
+	{
+		float m_X, m_Y, m_Width, m_Height;
+		public Rect(float x, float y, float width, float height) { m_X = x; m_Y = y; m_Width = width; m_Height = height; }
+
+		public float x { get { return m_X; } set { m_X = value; } }
+		public float y { get { return m_Y; } set { m_Y = value; } }
+		public float width { get { return m_Width; } set { m_Width = value; } }
+		public float height { get { return m_Height; } set { m_Height = value; } }
+		public float xMin { get { return m_X; } set { float xmax = xMax; m_X = value; m_Width = xmax - m_X; } }
+		public float yMin { get { return m_Y; } set { float ymax = yMax; m_Y = value; m_Height = ymax - m_Y; } }
+		public float xMax { get { return m_X + m_Width; } set { m_Width = value - m_X; } }
+		public float yMax { get { return m_Y + m_Height; } set { m_Height = value - m_Y; } }
+
+		public bool Contains(Vector2 point)
+		{
+			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		}
+
+		public override string ToString() { return "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")"; }
+	}
+
+	public struct Bounds
+	{
+		public Vector3 center, extents;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+		public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
+		public Vector3 min { get { return center - extents; } set { SetMinMax(value, max); } }
+		public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
+		public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
 	}
 }

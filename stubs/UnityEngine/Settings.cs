@@ -1,0 +1,129 @@
+// Stands in for the scene file's inspector values (not Unity API): applies settings.json to the blank scene.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static partial class EngineHost
+	{
+		/// <summary>
+		/// Each key is a field path from the root ("values.earthValues"); its value an object of field name to
+		/// value for the object there. Data files are named relative to the settings file's folder.
+		/// </summary>
+		static void ApplySettings(Component root, string path)
+		{
+			string dir = Path.GetDirectoryName(Path.GetFullPath(path));
+			var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path), options))
+			{
+				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
+				{
+					object target = root;
+					GameObject owner = root.gameObject;
+					foreach (string name in p.Name.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+					{
+						FieldInfo f = FindField(target.GetType(), name);
+						if (f == null) { Debug.LogWarning("settings: " + p.Name + ": no field " + name + " on " + target.GetType().Name); target = null; break; }
+						object v = f.GetValue(target);
+						if (v == null)
+						{
+							v = Make(f.FieldType, name, owner);
+							f.SetValue(target, v);
+						}
+						target = v;
+						if (target == null) { Debug.LogWarning("settings: " + p.Name + ": " + name + " is null"); break; }
+						if (target is Component) owner = ((Component)target).gameObject;
+					}
+					if (target != null) ApplyObject(target, p.Value, dir, owner);
+				}
+			}
+		}
+
+		static FieldInfo FindField(Type type, string name)
+		{
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f != null) return f;
+			}
+			return null;
+		}
+
+		static void ApplyObject(object target, JsonElement json, string dir, GameObject owner)
+		{
+			if (json.ValueKind != JsonValueKind.Object) { Debug.LogWarning("settings: expected an object for " + target.GetType().Name); return; }
+			foreach (JsonProperty p in json.EnumerateObject())
+			{
+				FieldInfo f = FindField(target.GetType(), p.Name);
+				if (f == null) { Debug.LogWarning("settings: no field " + p.Name + " on " + target.GetType().Name); continue; }
+				try { f.SetValue(target, Value(f.FieldType, p.Value, f.GetValue(target), dir, owner, p.Name)); }
+				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException || e is IOException)
+				{
+					Debug.LogWarning("settings: " + target.GetType().Name + "." + p.Name + ": " + e.Message);
+				}
+			}
+		}
+
+		/// <summary>A new object for a field: a blank one for UnityEngine.Object types, else a plain instance (its own null Object fields filled).</summary>
+		static object Make(Type type, string name, GameObject owner)
+		{
+			if (typeof(Object).IsAssignableFrom(type)) return Blank(type, name, owner, 0, false);
+			if (type == typeof(string) || type.IsAbstract || type.IsInterface || !type.IsValueType && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+			object o = Activator.CreateInstance(type, true);
+			Fill(o, owner, 0);
+			return o;
+		}
+
+		static object Value(Type type, JsonElement v, object current, string dir, GameObject owner, string name)
+		{
+			Type e = ElementType(type);
+			switch (v.ValueKind)
+			{
+				case JsonValueKind.Null:
+					return type.IsValueType ? current : null;
+				case JsonValueKind.True:
+				case JsonValueKind.False:
+					return v.GetBoolean();
+				case JsonValueKind.String:
+					string s = v.GetString();
+					if (type.IsEnum) return Enum.Parse(type, s, true);
+					if (type == typeof(TextAsset)) return new TextAsset(File.ReadAllText(Path.Combine(dir, s))) { name = Path.GetFileNameWithoutExtension(s) };
+					return type == typeof(string) ? s : Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+				case JsonValueKind.Number:
+					if (e != null)
+					{
+						// A count makes that many blank elements.
+						var made = new List<object>();
+						for (int i = 0; i < v.GetInt32(); i++) made.Add(Make(e, name + i, owner));
+						return MakeList(type, made);
+					}
+					if (type.IsEnum) return Enum.ToObject(type, v.GetInt64());
+					long l;
+					if (v.TryGetInt64(out l) && type != typeof(float) && type != typeof(double) && type != typeof(decimal)) return Convert.ChangeType(l, type, CultureInfo.InvariantCulture);
+					return Convert.ChangeType(v.GetDouble(), type, CultureInfo.InvariantCulture);
+				case JsonValueKind.Array:
+					if (e == null) throw new ArgumentException("not a list or array");
+					var old = current as IList;
+					var items = new List<object>();
+					int n = 0;
+					foreach (JsonElement item in v.EnumerateArray())
+					{
+						items.Add(Value(e, item, old != null && n < old.Count ? old[n] : null, dir, owner, name + n));
+						n++;
+					}
+					return MakeList(type, items);
+				default:
+					// An object sets the fields of the object there, made if missing.
+					object target = current ?? Make(type, name, owner);
+					if (target == null) throw new ArgumentException("cannot make a " + type.Name);
+					ApplyObject(target, v, dir, target is Component ? ((Component)target).gameObject : owner);
+					return target;
+			}
+		}
+	}
+}
