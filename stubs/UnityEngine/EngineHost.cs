@@ -136,9 +136,14 @@ namespace UnityEngine
 			foreach (Component c in go.components.ToArray())
 			{
 				if (c.destroyed) continue;
-				if (!c.awoken && go.activeInHierarchy) { c.awoken = true; Send(c, "Awake", null); }
+				if (!c.awoken && go.activeInHierarchy)
+				{
+					c.awoken = c.waking = true;
+					try { Send(c, "Awake", null); }
+					finally { c.waking = false; }
+				}
 				var b = c as Behaviour;
-				if (b == null || b.destroyed) continue;
+				if (b == null || b.destroyed || b.waking) continue;
 				bool on = b.m_Enabled && go.activeInHierarchy && b.awoken;
 				if (on && !b.onState) { b.onState = true; Send(b, "OnEnable", null); }
 				else if (!on && b.onState)

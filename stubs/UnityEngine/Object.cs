@@ -157,7 +157,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		internal bool awoken;
+		internal bool awoken, waking; // waking: inside its Awake, so no OnEnable yet
 	}
 
 	public class Behaviour : Component
