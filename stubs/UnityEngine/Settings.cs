@@ -59,10 +59,16 @@ namespace UnityEngine
 			if (json.ValueKind != JsonValueKind.Object) { Debug.LogWarning("settings: expected an object for " + target.GetType().Name); return; }
 			foreach (JsonProperty p in json.EnumerateObject())
 			{
-				FieldInfo f = FindField(target.GetType(), p.Name);
-				if (f == null) { Debug.LogWarning("settings: no field " + p.Name + " on " + target.GetType().Name); continue; }
-				try { f.SetValue(target, Value(f.FieldType, p.Value, f.GetValue(target), dir, owner, p.Name)); }
-				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException || e is IOException)
+				try
+				{
+					FieldInfo f = FindField(target.GetType(), p.Name);
+					// A stand-in may keep a value behind a property of that name.
+					PropertyInfo pi = f == null ? target.GetType().GetProperty(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+					if (f != null) f.SetValue(target, Value(f.FieldType, p.Value, f.GetValue(target), dir, owner, p.Name));
+					else if (pi != null && pi.CanWrite) pi.SetValue(target, Value(pi.PropertyType, p.Value, pi.CanRead ? pi.GetValue(target) : null, dir, owner, p.Name));
+					else Debug.LogWarning("settings: no field " + p.Name + " on " + target.GetType().Name);
+				}
+				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException || e is IOException || e is AmbiguousMatchException)
 				{
 					Debug.LogWarning("settings: " + target.GetType().Name + "." + p.Name + ": " + e.Message);
 				}
