@@ -146,12 +146,9 @@ namespace UnityEngine
 				if (b == null || b.destroyed || b.waking) continue;
 				bool on = b.m_Enabled && go.activeInHierarchy && b.awoken;
 				if (on && !b.onState) { b.onState = true; Send(b, "OnEnable", null); }
-				else if (!on && b.onState)
-				{
-					b.onState = false;
-					Send(b, "OnDisable", null);
-					if (!go.activeInHierarchy && b is MonoBehaviour) StopCoroutines((MonoBehaviour)b);
-				}
+				else if (!on && b.onState) { b.onState = false; Send(b, "OnDisable", null); }
+				// An inactive object runs no coroutines, even on a disabled behaviour.
+				if (!go.activeInHierarchy && b is MonoBehaviour) StopCoroutines((MonoBehaviour)b);
 			}
 			if (recursive)
 				foreach (Transform t in go.transform.children.ToArray())
@@ -453,6 +450,7 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 			{
+				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) co.done = true;
 				if (co.done || co.endOfFrame != endOfFrame || frame < co.notBefore) continue;
 				if (co.until >= 0 && Time.m_Time < co.until) continue;
 				if (co.waitFor != null && !co.waitFor.done) continue;

@@ -90,8 +90,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in components)
 				if (c is T) return (T)(object)c;
-			if (!blank) return default(T);
-			return (T)(object)EngineHost.AddBlank(this, typeof(T));
+			return blank && !destroyed ? (T)(object)EngineHost.AddBlank(this, typeof(T)) : default(T);
 		}
 
 		public T[] GetComponents<T>()
