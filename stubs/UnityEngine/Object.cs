@@ -77,6 +77,8 @@ namespace UnityEngine
 			get { return m_Active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 
+		public bool active { get { return activeSelf; } set { SetActive(value); } }
+
 		public void SetActive(bool value)
 		{
 			if (m_Active == value) return;

@@ -28,9 +28,11 @@ namespace UnityEngine
 					foreach (string name in p.Name.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
 					{
 						FieldInfo f = FindField(target.GetType(), name);
-						if (f == null) { Debug.LogWarning("settings: " + p.Name + ": no field " + name + " on " + target.GetType().Name); target = null; break; }
-						object v = f.GetValue(target);
-						if (v == null)
+						// A path may end on a component's gameObject, e.g. to set a panel inactive: {"active": false}.
+						PropertyInfo pi = f == null ? target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public) : null;
+						if (f == null && pi == null) { Debug.LogWarning("settings: " + p.Name + ": no field " + name + " on " + target.GetType().Name); target = null; break; }
+						object v = f != null ? f.GetValue(target) : pi.GetValue(target);
+						if (v == null && f != null)
 						{
 							v = Make(f.FieldType, name, owner);
 							f.SetValue(target, v);
