@@ -4,6 +4,7 @@ using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.tasks.task;
+using meldenex.ui;
 using meldenex.ui.overlays;
 
 namespace meldenex.tasks.quests

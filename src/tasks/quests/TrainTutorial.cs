@@ -4,6 +4,7 @@ using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.tasks.task;
+using meldenex.ui;
 using meldenex.ui.overlays;
 
 namespace meldenex.tasks.quests
@@ -305,7 +306,7 @@ namespace meldenex.tasks.quests
 			overlays.Tutorial.TrainTutorial_CreateTrain.SetActive(false);
 			overlays.Tutorial.TrainTutorial_Station2TileSelect.SetActive(true);
 			overlays.Tutorial.SetTutorial(TextString6, TextString6Action);
-			GameControl.game.touchCamera.MoveCameraTo(new Vector3(0, 1), animate: true);
+			GameControl.game.touchCamera.MoveCameraTo(new Vector3(0, 1), snap: false);
 			// The train selection frame stays hidden while the player picks the destination
 			// station, and OnStep9 shows it again.
 			GameControl.game.uiGame.controls.train.SelectFrame.gameObject.SetActive(false);
