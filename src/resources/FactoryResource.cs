@@ -22,6 +22,10 @@ namespace meldenex.resources
             crafted = true;
         }
 
+        public FactoryResource(ResourceType type) : this(type, 1, 1, 1f, 1d)
+        {
+        }
+
         /// <summary>
         /// When type2 is given, quantity2 must be given too, or the cast to int throws. Leaving
         /// type2 out clears doubleIngredients, but ingredient2 keeps whatever it held before.
