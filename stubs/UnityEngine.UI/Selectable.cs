@@ -1,0 +1,189 @@
+// Stand-in for Unity's UnityEngine.UI selectables: Selectable, SpriteState, Button, Toggle, Slider and InputField.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI {
+    public struct SpriteState {
+        public Sprite pressedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
+    }
+
+    /// <summary>
+    /// Keeps interactable and pressed state and reports each state change to DoStateTransition.
+    /// Nothing is drawn, so the base transition does nothing.
+    /// </summary>
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler {
+        protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
+
+        bool m_Interactable = true;
+        Graphic m_TargetGraphic;
+        SpriteState m_SpriteState;
+        bool isPointerDown;
+
+        public bool interactable {
+            get { return m_Interactable; }
+            set {
+                if (m_Interactable == value) { return; }
+                m_Interactable = value;
+                OnSetProperty();
+            }
+        }
+
+        public Graphic targetGraphic {
+            get { return m_TargetGraphic; }
+            set {
+                if (m_TargetGraphic == value) { return; }
+                m_TargetGraphic = value;
+                OnSetProperty();
+            }
+        }
+
+        public Image image {
+            get { return m_TargetGraphic as Image; }
+            set { m_TargetGraphic = value; }
+        }
+
+        public SpriteState spriteState {
+            get { return m_SpriteState; }
+            set {
+                if (m_SpriteState.Equals(value)) { return; }
+                m_SpriteState = value;
+                OnSetProperty();
+            }
+        }
+
+        protected SelectionState currentSelectionState {
+            get {
+                if (!IsInteractable()) { return SelectionState.Disabled; }
+                return isPointerDown ? SelectionState.Pressed : SelectionState.Normal;
+            }
+        }
+
+        public virtual bool IsInteractable() {
+            return m_Interactable;
+        }
+
+        // The scene gives a selectable its own Image as target graphic.
+        protected override void Awake() {
+            if (m_TargetGraphic == null) { m_TargetGraphic = GetComponent<Image>(); }
+        }
+
+        protected override void OnEnable() {
+            isPointerDown = false;
+            DoStateTransition(currentSelectionState, true);
+        }
+
+        protected override void OnDisable() {
+            isPointerDown = false;
+        }
+
+        void OnSetProperty() {
+            if (IsActive()) { DoStateTransition(currentSelectionState, false); }
+        }
+
+        void EvaluateAndTransitionToSelectionState() {
+            if (IsActive() && IsInteractable()) { DoStateTransition(currentSelectionState, false); }
+        }
+
+        protected virtual void DoStateTransition(SelectionState state, bool instant) { }
+
+        public virtual void OnPointerDown(PointerEventData eventData) {
+            if (eventData.button != PointerEventData.InputButton.Left) { return; }
+            isPointerDown = true;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData) {
+            if (eventData.button != PointerEventData.InputButton.Left) { return; }
+            isPointerDown = false;
+            EvaluateAndTransitionToSelectionState();
+        }
+    }
+
+    /// <summary>A tap is onClick.Invoke(); a pointer click does the same while active and interactable.</summary>
+    public class Button : Selectable, IPointerClickHandler {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData) {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) { return; }
+            m_OnClick.Invoke();
+        }
+    }
+
+    /// <summary>Setting isOn to a new value fires onValueChanged, as in Unity.</summary>
+    public class Toggle : Selectable, IPointerClickHandler {
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        bool m_IsOn;
+
+        public bool isOn {
+            get { return m_IsOn; }
+            set {
+                if (m_IsOn == value) { return; }
+                m_IsOn = value;
+                onValueChanged.Invoke(m_IsOn);
+            }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData) {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) { return; }
+            isOn = !isOn;
+        }
+    }
+
+    /// <summary>
+    /// Setting value to a new value fires onValueChanged, as in Unity. The range lived in the
+    /// scene, so the value is kept as set.
+    /// </summary>
+    public class Slider : Selectable {
+        public class SliderEvent : UnityEvent<float> { }
+
+        SliderEvent m_OnValueChanged = new SliderEvent();
+        float m_Value;
+
+        public SliderEvent onValueChanged {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public virtual float value {
+            get { return m_Value; }
+            set {
+                if (m_Value == value) { return; }
+                m_Value = value;
+                m_OnValueChanged.Invoke(m_Value);
+            }
+        }
+    }
+
+    /// <summary>Setting text to a new value fires onValueChanged, as in Unity.</summary>
+    public class InputField : Selectable {
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        string m_Text = "";
+
+        public OnChangeEvent onValueChanged {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public string text {
+            get { return m_Text; }
+            set {
+                string v = value ?? "";
+                if (m_Text == v) { return; }
+                m_Text = v;
+                m_OnValueChanged.Invoke(m_Text);
+            }
+        }
+    }
+}
