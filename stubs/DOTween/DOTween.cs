@@ -176,7 +176,7 @@ namespace DG.Tweening
 		/// <summary>Turns the Euler angles from the current rotation; FastBeyond360 keeps full turns, Fast takes the shortest way.</summary>
 		public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
-			return DOTween.Add(new ValueTweener<Vector3>(target, () => target.rotation.eulerAngles, v => target.rotation = Quaternion.Euler(v.x, v.y, v.z),
+			return DOTween.Add(new ValueTweener<Vector3>(target, () => EulerOf(target.rotation), v => target.rotation = Quaternion.Euler(v.x, v.y, v.z),
 				(a, b, t) => DOTween.Lerp(a, mode == RotateMode.Fast ? Shortest(a, b) : b, t), endValue, duration));
 		}
 
@@ -184,6 +184,16 @@ namespace DG.Tweening
 		{
 			return DOTween.Add(new ValueTweener<Vector3>(target, () => target.localScale, v => target.localScale = v,
 				DOTween.Lerp, new Vector3(endValue, endValue, endValue), duration));
+		}
+
+		/// <summary>Euler angles in degrees of a rotation made in Z, X, Y order; the zero quaternion reads as no rotation.</summary>
+		static Vector3 EulerOf(Quaternion q)
+		{
+			const double deg = 180.0 / Math.PI;
+			double x = Math.Asin(Math.Max(-1.0, Math.Min(1.0, 2.0 * (q.w * q.x - q.y * q.z))));
+			double y = Math.Atan2(2.0 * (q.w * q.y + q.x * q.z), 1.0 - 2.0 * (q.x * q.x + q.y * q.y));
+			double z = Math.Atan2(2.0 * (q.w * q.z + q.x * q.y), 1.0 - 2.0 * (q.x * q.x + q.z * q.z));
+			return new Vector3((float)(x * deg), (float)(y * deg), (float)(z * deg));
 		}
 
 		static Vector3 Shortest(Vector3 a, Vector3 b)

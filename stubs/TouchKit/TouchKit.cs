@@ -5,7 +5,7 @@ using UnityEngine;
 
 public abstract class TKAbstractGestureRecognizer
 {
-	internal Vector2 location;
+	internal Vector2 location { get; set; }
 
 	public Vector2 touchLocation() { return location; }
 }
