@@ -1,0 +1,152 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using meldenex.control;
+using meldenex.data;
+using meldenex.data.location;
+using meldenex.industry;
+using meldenex.industry.transport;
+using meldenex.utils;
+
+namespace meldenex.map.moving {
+
+	/// <summary>
+	/// A pooled mover on the map: either a train, which follows its train one tile per tick and
+	/// runs its trips, or a cargo icon flying from one tile to another, which then goes back to
+	/// the pool.
+	/// </summary>
+	public class Moving : MonoBehaviour
+	{
+		/// <summary>
+		/// A train crosses one tile per economy tick.
+		/// </summary>
+		private const float TrainTime = 1f;
+		private const float CargoTime = 0.8f;
+		/// <summary>
+		/// Icons from one tick leave one after another, this far apart.
+		/// </summary>
+		private const float CargoDelay = 0.2f;
+
+		public bool isTrain;
+		public Train train;
+		public TextMeshProUGUI label;
+		public Image image;
+
+		private HexMap _map;
+		private Vector3 _from;
+		private Vector3 _to;
+		private float _time;
+		private float _duration;
+
+		public static Vector3 Lerp (Vector3 a, Vector3 b, float t)
+		{
+			if(t > 1f) t = 1f;
+			if(t < 0f) t = 0f;
+			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+		}
+
+		public void SetupTrain (HexMap map, Train train)
+		{
+			_map = map;
+			isTrain = true;
+			this.train = train;
+
+			label.gameObject.SetActive(true);
+			label.text = train.name;
+			image.sprite = GameControl.game.values.graphicAssets.GetTrain(Direction.E);
+
+			_to = HexMap.GetPosition(train.currenTile.coords.row, train.currenTile.coords.col);
+			Move(_to, _to, 0, 0);
+		}
+
+		/// <summary>
+		/// Loading flies from the source building to the train, unloading from the train to the
+		/// target building.
+		/// </summary>
+		public void SetupCargo (HexMap map, bool loading, Train train, Cargo cargo, int index)
+		{
+			if(loading)
+			{
+				SetupIcon(map, cargo.type, cargo.amount, cargo.source.tile, train.currenTile, index);
+			}
+			else
+			{
+				SetupIcon(map, cargo.type, cargo.amount, train.currenTile, cargo.target.tile, index);
+			}
+		}
+
+		public void DirectCargo (HexMap map, Building building, Building target, ResourceType type, long amount)
+		{
+			SetupIcon(map, type, amount, building.tile, target.tile, 0);
+		}
+
+		/// <summary>
+		/// Each tick a train starts its next trip once stopped with a path, unloads what is bound
+		/// for the tile it is on, and moves on to that tile.
+		/// </summary>
+		public void TickUpdate ()
+		{
+			if(train.stopped)
+			{
+				if(train.hasPath)
+				{
+					train.StartTrip();
+				}
+			}
+			else
+			{
+				train.CheckForUnloadCargo();
+			}
+
+			Vector3 to = HexMap.GetPosition(train.currenTile.coords.row, train.currenTile.coords.col);
+			if(to.x != _to.x || to.y != _to.y)
+			{
+				Direction dir = to.y == _to.y ? (to.x < _to.x ? Direction.W : Direction.E)
+					: to.y > _to.y ? (to.x < _to.x ? Direction.NW : Direction.NE) : (to.x < _to.x ? Direction.SW : Direction.SE);
+				// Straight moves use the plain sprite, diagonal ones the sprite between the two.
+				image.sprite = dir == Direction.E || dir == Direction.W ? GameControl.game.values.graphicAssets.GetTrain(dir)
+					: GameControl.game.values.graphicAssets.GetTrainMid(dir);
+			}
+			Move(transform.localPosition, to, TrainTime, 0);
+		}
+
+		private void SetupIcon (HexMap map, ResourceType type, long amount, Tile from, Tile to, int index)
+		{
+			_map = map;
+			isTrain = false;
+			train = null;
+
+			label.gameObject.SetActive(GameControl.game.gameData.showNumbers);
+			label.text = amount.FormatNumber(true);
+			image.sprite = GameControl.game.values.resourceIcons.ResolveType(type);
+
+			Move(HexMap.GetPosition(from.coords.row, from.coords.col), HexMap.GetPosition(to.coords.row, to.coords.col), CargoTime, index * CargoDelay);
+		}
+
+		private void Move (Vector3 from, Vector3 to, float duration, float delay)
+		{
+			_from = from;
+			_to = to;
+			_duration = duration;
+			_time = -delay;
+			transform.localPosition = from;
+		}
+
+		private void Update ()
+		{
+			if(_time > _duration)
+			{
+				return;
+			}
+
+			_time += Time.deltaTime;
+			transform.localPosition = Lerp(_from, _to, _duration > 0 ? _time / _duration : 1f);
+
+			if(_time > _duration && !isTrain)
+			{
+				_map.ClearMovable(this);
+			}
+		}
+	}
+
+}
