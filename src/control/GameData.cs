@@ -197,14 +197,14 @@ namespace meldenex.control
 		}
 		
 		/// <summary>
-		/// Keys are looked up by the enum name while SerializeDrills writes int values, so both
-		/// formats must line up for drills to load.
+		/// Keys are looked up by the int enum value as text, the form the int keys written by
+		/// SerializeDrills take in the saved JSON.
 		/// </summary>
 		private void DeserializeDrills (Dictionary<string, object> objs, Dictionary<ResourceType, int> drills, List<ResourceType>rawResources)
         {
             for (int i = rawResources.Count - 1; i >= 0; i--) {
-                if (objs.ContainsKey(rawResources[i].ToString())) {
-                    drills[rawResources[i]] = Convert.ToInt32(objs[rawResources[i].ToString() ]);
+                if (objs.ContainsKey(((int)rawResources[i]).ToString())) {
+                    drills[rawResources[i]] = Convert.ToInt32(objs[((int)rawResources[i]).ToString() ]);
                 }
             }
 		}
