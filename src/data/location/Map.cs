@@ -243,8 +243,8 @@ namespace meldenex.data.location {
         }
 
         /// <summary>
-        /// Nothing is refunded. Links, trains and cargo that use the building are dropped before it
-        /// leaves the tile.
+        /// Nothing is refunded. Links, stops and cargo that use the building are dropped while it
+        /// is still on the tile; trains over removed tracks look for a new path once it is gone.
         /// </summary>
         public void DeleteBuilding(Tile tile) {
             Building building = tile.building;
@@ -253,13 +253,13 @@ namespace meldenex.data.location {
                 list.Remove(building);
             }
             RemoveDirectNeighboors(tile, building);
+            DeleteTrackNeighboors(tile);
+            tile.DeleteBuilding();
             if (building is TrainTracks) {
                 for (int i = this.trains.Count - 1; i >= 0; i--) {
                     this.trains[i].TracksDeleted(tile, building as TrainTracks);
                 }
             }
-            DeleteTrackNeighboors(tile);
-            tile.DeleteBuilding();
         }
 
         /// <summary>
