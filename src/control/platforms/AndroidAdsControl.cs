@@ -53,8 +53,9 @@ namespace meldenex.control.platforms
             Tile tile = game.currentTile;
             switch (type) {
                 case AdRewardType.ResumePlay:
-                    // The offline earnings were already added once; the ad adds them again.
-                    game.map.AddCash(game.uiGame.resume.amount, true);
+                    // The offline earnings were already added once; the ad adds them again, as a
+                    // bonus that does not count as session cash.
+                    game.map.AddCash(game.uiGame.resume.amount, false);
                     game.uiGame.resume.DoubleAmount();
                     break;
                 case AdRewardType.MetropolisReward:
