@@ -123,6 +123,8 @@ namespace meldenex.industry
             if (data.TryGetValue(Fields.Name, out value)) name = value.ToString();
             if (data.TryGetValue(Fields.Level, out value)) level = Convert.ToInt32(value);
             if (data.TryGetValue(Fields.Value, out value)) mode = (BuildingMode) Convert.ToInt32(value);
+            // Warnings are not saved; a building switched off shows its off warning again.
+            if (mode == BuildingMode.Off) SetWarning(WarningType.Off);
 
             UpdateValues();
         }
