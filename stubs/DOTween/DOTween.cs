@@ -18,7 +18,7 @@ namespace DG.Tweening
 		internal float duration, elapsed;
 		internal Ease ease = Ease.OutQuad;
 		internal TweenCallback onComplete;
-		internal bool killed;
+		internal bool killed, unscaled;
 		internal virtual void Begin() { }
 		internal virtual void Apply(float eased) { }
 	}
@@ -76,10 +76,10 @@ namespace DG.Tweening
 		/// <summary>Steps every tween that existed when the frame began; a finished one is removed before its OnComplete runs.</summary>
 		static void Update()
 		{
-			float dt = Time.deltaTime;
 			foreach (Tween t in tweens.ToArray())
 			{
 				if (t.killed) continue;
+				float dt = t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
 				if (t.target is UnityEngine.Object o && !o) { Remove(t); continue; }
 				t.Begin();
 				t.elapsed += dt;
@@ -141,10 +141,10 @@ namespace DG.Tweening
 
 	public static class DOVirtual
 	{
-		/// <summary>Calls back once after the delay in game time. Time is never scaled here, so ignoreTimeScale changes nothing.</summary>
+		/// <summary>Calls back once after the delay in game time (unscaled by Time.timeScale when ignoreTimeScale).</summary>
 		public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
 		{
-			return DOTween.Add(new DelayedTween { duration = delay, ease = Ease.Linear, onComplete = callback });
+			return DOTween.Add(new DelayedTween { duration = delay, ease = Ease.Linear, onComplete = callback, unscaled = ignoreTimeScale });
 		}
 
 		public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
