@@ -88,9 +88,17 @@ namespace DG.Tweening
 				if (p >= 1f)
 				{
 					Remove(t);
-					if (t.onComplete != null) t.onComplete();
+					Complete(t);
 				}
 			}
+		}
+
+		/// <summary>Runs OnComplete; an exception in it is logged, as an exception in a Unity message is, and the frame goes on.</summary>
+		static void Complete(Tween t)
+		{
+			if (t.onComplete == null) return;
+			try { t.onComplete(); }
+			catch (Exception e) { Debug.LogException(e); }
 		}
 
 		static void Remove(Tween t)
@@ -111,7 +119,7 @@ namespace DG.Tweening
 				{
 					t.Begin();
 					t.Apply(1f);
-					if (t.onComplete != null) t.onComplete();
+					Complete(t);
 				}
 			}
 			return found.Count;
