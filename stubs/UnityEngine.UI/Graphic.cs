@@ -10,8 +10,12 @@ namespace UnityEngine.UI {
             set { m_Color = value; }
         }
 
+        // A UI object always has a RectTransform; one made by code gets it when first asked.
         public RectTransform rectTransform {
-            get { return transform as RectTransform; }
+            get {
+                RectTransform rt = transform as RectTransform;
+                return rt != null ? rt : gameObject.AddComponent<RectTransform>();
+            }
         }
 
         /// <summary>Art is a blank placeholder with no pixel size, so the rect keeps its size.</summary>

@@ -66,10 +66,8 @@ namespace UnityEngine.UI {
 
         // Looks only among the groups already there, so a blank object is not handed a new one.
         static LayoutGroup FindGroup(RectTransform rect) {
-            foreach (LayoutGroup g in rect.GetComponentsInChildren<LayoutGroup>(true)) {
-                if (g.gameObject == rect.gameObject) { return g; }
-            }
-            return null;
+            LayoutGroup[] groups = rect.GetComponents<LayoutGroup>();
+            return groups.Length > 0 ? groups[0] : null;
         }
     }
 

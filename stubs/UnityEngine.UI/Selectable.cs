@@ -19,6 +19,7 @@ namespace UnityEngine.UI {
         Graphic m_TargetGraphic;
         SpriteState m_SpriteState;
         bool isPointerDown;
+        bool m_Live; // between OnEnable and OnDisable: only then are state changes shown
 
         public bool interactable {
             get { return m_Interactable; }
@@ -69,20 +70,22 @@ namespace UnityEngine.UI {
         }
 
         protected override void OnEnable() {
+            m_Live = true;
             isPointerDown = false;
             DoStateTransition(currentSelectionState, true);
         }
 
         protected override void OnDisable() {
+            m_Live = false;
             isPointerDown = false;
         }
 
         void OnSetProperty() {
-            if (IsActive()) { DoStateTransition(currentSelectionState, false); }
+            if (m_Live) { DoStateTransition(currentSelectionState, false); }
         }
 
         void EvaluateAndTransitionToSelectionState() {
-            if (IsActive() && IsInteractable()) { DoStateTransition(currentSelectionState, false); }
+            if (m_Live && IsInteractable()) { DoStateTransition(currentSelectionState, false); }
         }
 
         protected virtual void DoStateTransition(SelectionState state, bool instant) { }
