@@ -143,14 +143,22 @@ namespace UnityEngine.UI {
     }
 
     /// <summary>
-    /// Setting value to a new value fires onValueChanged, as in Unity. The range lived in the
-    /// scene, so the value is kept as set.
+    /// Setting value clamps it to the range (rounded with wholeNumbers) and, when that changes it,
+    /// fires onValueChanged, as in Unity. The range lived in the scene: a slider whose range
+    /// settings.json does not give has none and keeps any value.
     /// </summary>
     public class Slider : Selectable {
         public class SliderEvent : UnityEvent<float> { }
 
         SliderEvent m_OnValueChanged = new SliderEvent();
         float m_Value;
+        float m_MinValue = float.NegativeInfinity;
+        float m_MaxValue = float.PositiveInfinity;
+        bool m_WholeNumbers;
+
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 
         public SliderEvent onValueChanged {
             get { return m_OnValueChanged; }
@@ -159,11 +167,15 @@ namespace UnityEngine.UI {
 
         public virtual float value {
             get { return m_Value; }
-            set {
-                if (m_Value == value) { return; }
-                m_Value = value;
-                m_OnValueChanged.Invoke(m_Value);
-            }
+            set { Set(value); }
+        }
+
+        void Set(float input) {
+            float v = System.Math.Clamp(input, System.Math.Min(m_MinValue, m_MaxValue), System.Math.Max(m_MinValue, m_MaxValue));
+            if (m_WholeNumbers) { v = (float)System.Math.Round(v); }
+            if (m_Value == v) { return; }
+            m_Value = v;
+            m_OnValueChanged.Invoke(m_Value);
         }
     }
 
