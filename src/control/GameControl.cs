@@ -233,10 +233,11 @@ namespace meldenex.control {
                 {
                     float localVersion = ObscuredPrefs.GetFloat(Fields.Version);
                     // The float comparison is exact, so any stored version other than 0.59 loads
-                    // the local save here. The cloud checks below still run after it.
+                    // the local save here, once: the cloud checks below would load it again.
                     if (localVersion != _version && SaveLoadManager.hasSaved)
                     {
                         LoadMapData(false);
+                        return;
                     }
 
                 }

@@ -648,8 +648,6 @@ namespace meldenex.serialize
                                 {
                                     train.currenTile = train.station.tile;
                                 }
-                                GameControl.game.AddMapTrain(train);
-
                             }
                             catch (Exception e)
                             {

@@ -1,0 +1,200 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+using Xunit;
+using CodeStage.AntiCheat.ObscuredTypes;
+using meldenex.data;
+using meldenex.industry;
+using meldenex.industry.transport;
+using meldenex.map.moving;
+using meldenex.serialize;
+
+namespace Game.Tests
+{
+    public class SaveTests
+    {
+        /// <summary>Skips the tutorial as a player does, then builds an extractor on (2,-1).</summary>
+        internal static ExtractorBuilding SkipAndBuild()
+        {
+            Play.game.uiGame.taskOverlays.Tutorial.Skip.onClick.Invoke();
+            return (ExtractorBuilding)Build(2, -1, Play.game.uiGame.controls.create.Extractor);
+        }
+
+        internal static Building Build(int row, int col, UnityEngine.UI.Button create)
+        {
+            Play.game.OnSelectTile(Play.map.GetTile(row, col));
+            create.onClick.Invoke();
+            return Play.map.GetTile(row, col).building;
+        }
+
+        static string ServerFile { get { return Path.Combine(Play.DataPath, "gamesparks.json"); } }
+
+        static JsonObject Server(JsonObject store = null)
+        {
+            store = store ?? JsonNode.Parse(File.ReadAllText(ServerFile)).AsObject();
+            return store["players"][(string)store["deviceUser"]].AsObject();
+        }
+
+        /// <summary>Sets the play time the server holds with the cloud save.</summary>
+        static void SetCloudTime(long seconds)
+        {
+            JsonObject store = JsonNode.Parse(File.ReadAllText(ServerFile)).AsObject();
+            Server(store)["time"] = seconds;
+            File.WriteAllText(ServerFile, store.ToJsonString());
+        }
+
+        /// <summary>A cloud save of a map with an extractor, then a local save that also has a station on (2,1).</summary>
+        static long CloudThenLocalSave()
+        {
+            Play.NewInstall();
+            SkipAndBuild();
+            // The hand save sends the last local save; the autosave would have made this one.
+            SaveLoadManager.Save();
+            Play.game.uiGame.options.SaveGame.onClick.Invoke();
+            Play.Frames(2);
+            Build(2, 1, Play.game.uiGame.controls.create.Station);
+            SaveLoadManager.Save();
+            return ObscuredPrefs.GetLong(Fields.StartTimeStamp);
+        }
+
+        static bool LocalLoaded { get { return Play.map.GetTile(2, 1).building is TrainStation; } }
+
+        [Fact]
+        public void TheSavedBuildingAndCashComeBackAfterARestart()
+        {
+            Play.NewInstall();
+            SkipAndBuild();
+            Play.Ticks(30);
+            // The autosave's Save() is held back for 5 s of wall-clock time; this is the save it makes.
+            SaveLoadManager.Save();
+            double cash = Play.map.cash;
+
+            Play.Restart();
+
+            Assert.IsType<ExtractorBuilding>(Play.map.GetTile(2, -1).building);
+            Assert.Equal(cash, Play.map.cash, 0);
+        }
+
+        [Fact]
+        public void SavingToTheCloudByHandStoresTheMapOnTheServer()
+        {
+            Play.NewInstall();
+            SkipAndBuild();
+            Play.game.uiGame.options.Open();
+            Play.game.uiGame.options.SaveGame.onClick.Invoke();
+            Play.Frames(2);
+
+            Assert.StartsWith("Last Save: ", Play.game.uiGame.options.LastSaveLabel.text);
+            Assert.Equal(SaveLoadManager.SaveString, (string)Server()["map"]);
+            Assert.Equal("0.56", (string)Server()["version"]);
+        }
+
+        [Fact]
+        public void PlayTimesFarApartAskWhichSaveToLoadAndLoadTheChosenOne()
+        {
+            long local = CloudThenLocalSave();
+            SetCloudTime(local + 200);
+
+            Play.Restart();
+            Assert.True(Play.game.uiGame.welcome.Conflict.activeSelf);
+            Assert.Null(Play.map);
+            Play.game.uiGame.welcome.Remote.onClick.Invoke();
+            Assert.False(Play.game.uiGame.welcome.Conflict.activeSelf);
+            Assert.IsType<ExtractorBuilding>(Play.map.GetTile(2, -1).building);
+            Assert.False(LocalLoaded);
+
+            Play.Restart();
+            Play.game.uiGame.welcome.Local.onClick.Invoke();
+            Assert.True(LocalLoaded);
+        }
+
+        [Fact]
+        public void PlayTimesWithin95SecondsLoadTheLaterSaveAndATieLoadsTheCloud()
+        {
+            long local = CloudThenLocalSave();
+
+            SetCloudTime(local + 95);
+            Play.Restart();
+            Assert.False(LocalLoaded);
+
+            SetCloudTime(local - 95);
+            Play.Restart();
+            Assert.True(LocalLoaded);
+
+            SetCloudTime(local);
+            Play.Restart();
+            Assert.False(LocalLoaded);
+            Assert.False(Play.game.uiGame.welcome.Conflict.activeSelf);
+        }
+
+        [Fact]
+        public void MapAndGameDataValuesSurviveASaveAndLoad()
+        {
+            Play.NewInstall();
+            SkipAndBuild().name = "Mill";
+            TrainStation station = (TrainStation)Build(2, 1, Play.game.uiGame.controls.create.Station);
+            Train train = Play.game.CreateTrain(station);
+            Play.game.UpdateTrain(train);
+            Play.map.AddCash(1234);
+            Play.map.AddCash(100, false);
+            Play.map.AddKey();
+            Play.map.IncreaseTechLevel();
+            Play.map.boostLevels = 7;
+            Play.map.UpdateBoost();
+            Play.game.gameData.AddDrill(ResourceType.Coal);
+            Play.game.gameData.techPoints = 42;
+            var map = Play.map;
+            SaveLoadManager.Save();
+
+            Play.Restart();
+
+            Assert.Equal(map.cash, Play.map.cash, 0);
+            Assert.Equal(map.cashSession, Play.map.cashSession, 0);
+            Assert.Equal(map.lifeTimeCash, Play.map.lifeTimeCash, 0);
+            Assert.Equal((map.keys, map.keysSession, map.techLevel), (Play.map.keys, Play.map.keysSession, Play.map.techLevel));
+            Assert.Equal(1.007f, Play.map.boost, 4);
+            Assert.Equal(1, Play.game.gameData.GetDrills(ResourceType.Coal));
+            Assert.Equal(42d, (double)Play.game.gameData.techPoints);
+            Assert.Equal("Mill", Play.map.GetTile(2, -1).building.name);
+            Train loaded = Assert.Single(Play.map.trains);
+            Assert.Equal((train.level, train.weightLimit), (loaded.level, loaded.weightLimit));
+            Assert.Same(Play.map.GetTile(2, 1).building, loaded.station);
+        }
+
+        static string Int(int v) { return "{\"$type\":\"System.Int32\",\"$content\":" + v + "}"; }
+
+        [Fact]
+        public void ASaveInThe055FormatLoadsWithOneViewForEachTrain()
+        {
+            // What LoadManager055 reads: typed values where it casts, lists of dictionaries where it expects them.
+            const string Dicts = "\"System.Collections.Generic.List`1[System.Collections.Generic.Dictionary`2[System.String,System.Object]]\"";
+            string tile = "{\"Id\":" + Int(0) + ",\"AreaType\":" + Int(0) + ",\"TileType\":5,\"Row\":" + Int(0) + ",\"Col\":" + Int(0)
+                + ",\"Type\":{\"Type\":" + (int)ResourceType.RawWood + ",\"Value\":500,\"Value2\":500}}";
+            string json = "{\"Version\":{\"$type\":\"System.Single\",\"$content\":0.55},\"LoaderVersion\":{\"$type\":\"System.Single\",\"$content\":0.55}"
+                + ",\"Stats\":{\"MapType\":0,\"Seed\":" + Int(7) + ",\"drw\":" + Int(3) + ",\"Cash\":4321,\"Keys\":2}"
+                + ",\"Areas\":[{\"Id\":" + Int(0) + ",\"Row\":" + Int(0) + ",\"Col\":" + Int(0) + ",\"Value\":true}]"
+                + ",\"Tiles\":[" + tile + "," + tile.Replace("\"Id\":" + Int(0), "\"Id\":" + Int(1)).Replace("\"Col\":" + Int(0), "\"Col\":" + Int(1)) + "]"
+                + ",\"Extractors\":{\"$type\":" + Dicts + ",\"$content\":[{\"TileId\":" + Int(0) + ",\"Id\":5,\"Level\":4}]}"
+                + ",\"TrainStations\":{\"$type\":" + Dicts + ",\"$content\":[{\"TileId\":" + Int(1) + ",\"Id\":6,\"Trains\":{\"$type\":" + Dicts
+                + ",\"$content\":[{\"Id\":0,\"Level\":2,\"Route\":{\"$type\":\"System.Int32[]\",\"$content\":[1]}}]}}]}"
+                + ",\"TaskMode\":{\"Level\":7}}";
+            Play.NewInstall();
+            ObscuredPrefs.SetByteArray(Fields.Map, LZF_Compress.Compress(Encoding.ASCII.GetBytes(json)));
+            ObscuredPrefs.SetFloat(Fields.Version, 0.55f);
+
+            Play.Restart();
+
+            Assert.Equal(4321d, Play.map.cash);
+            Assert.Equal(2, Play.map.keys);
+            Assert.Equal(4, Assert.IsType<ExtractorBuilding>(Play.map.GetTile(0, 0).building).level);
+            Assert.Equal(3, Play.game.gameData.GetDrills(ResourceType.RawWood));
+            // An old save is loaded once, and its gift of 12 time crystals is given once.
+            Assert.Equal(12, (int)Play.game.gameData.crystals);
+            Train train = Assert.Single(Play.map.trains);
+            Assert.Equal(2, train.level);
+            Assert.Same(Play.map.GetTile(0, 1), train.currenTile);
+            Assert.Single(Play.game.hexMap.MovingParent.GetComponentsInChildren<Moving>(), m => m.isTrain && m.train == train);
+        }
+    }
+}
