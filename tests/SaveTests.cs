@@ -51,6 +51,7 @@ namespace Game.Tests
             SkipAndBuild();
             // The hand save sends the last local save; the autosave would have made this one.
             SaveLoadManager.Save();
+            Play.game.uiGame.openOptions.onClick.Invoke();
             Play.game.uiGame.options.SaveGame.onClick.Invoke();
             Play.Frames(2);
             Build(2, 1, Play.game.uiGame.controls.create.Station);
@@ -81,7 +82,7 @@ namespace Game.Tests
         {
             Play.NewInstall();
             SkipAndBuild();
-            Play.game.uiGame.options.Open();
+            Play.game.uiGame.openOptions.onClick.Invoke();
             Play.game.uiGame.options.SaveGame.onClick.Invoke();
             Play.Frames(2);
 

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 
@@ -101,6 +102,15 @@ namespace UnityEngine
 					string s = v.GetString();
 					if (type.IsEnum) return Enum.Parse(type, s, true);
 					if (type == typeof(TextAsset)) return new TextAsset(File.ReadAllText(Path.Combine(dir, s))) { name = Path.GetFileNameWithoutExtension(s) };
+					// A prefab's component: a type name for a GameObject field puts that component on it, e.g. a list's row template.
+					if (type == typeof(GameObject))
+					{
+						Type c = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(s)).FirstOrDefault(t => t != null);
+						if (c == null) throw new ArgumentException("no component type " + s);
+						var go = (GameObject)(current ?? Make(type, name, owner));
+						AddBlank(go, c);
+						return go;
+					}
 					return type == typeof(string) ? s : Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
 				case JsonValueKind.Number:
 					if (e != null)

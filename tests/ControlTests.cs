@@ -1,0 +1,124 @@
+using System.Linq;
+using Xunit;
+using meldenex.control;
+using meldenex.industry;
+using meldenex.tasks.quests;
+using meldenex.ui.components;
+
+namespace Game.Tests
+{
+    public class ControlTests
+    {
+        [Fact]
+        public void TheTutorialAdvancesAsThePlayerBuildsAndSkipLoadsTheCityTask()
+        {
+            Play.NewInstall();
+            var tutorial = Play.game.uiGame.taskOverlays.Tutorial;
+            tutorial.TapClick.onClick.Invoke();
+            Assert.True(tutorial.Tutorial_SelectTileExtractor.activeSelf);
+
+            Play.game.touchCamera.tileSelected(Play.map.GetTile(2, -1));
+            Assert.True(tutorial.Tutorial_SelectExtractor.activeSelf);
+            Play.game.uiGame.controls.create.Extractor.onClick.Invoke();
+            Assert.IsType<ExtractorBuilding>(Play.map.GetTile(2, -1).building);
+            Assert.False(tutorial.Tutorial_SelectExtractor.activeSelf);
+            Assert.StartsWith("You are now extracting", tutorial.TutorialText.text);
+
+            tutorial.Skip.onClick.Invoke();
+            Assert.IsType<CityTutorial>(Play.game.taskControl.currentTask);
+            Metropolis city = Assert.IsType<Metropolis>(Play.map.GetTile(0, 0).building);
+            Assert.Equal(2, city.friendliness);
+        }
+
+        [Fact]
+        public void EditingTheNameRenamesTheSelectedBuilding()
+        {
+            Play.NewInstall();
+            ExtractorBuilding extractor = SaveTests.SkipAndBuild();
+            // The scene holds the edit dialog on the building panel's header.
+            UIEditName edit = Play.game.uiGame.controls.extractor.Header.GetComponent<UIEditName>();
+
+            edit.Edit.onClick.Invoke();
+            Assert.Equal(extractor.name, edit.NewName.text);
+            edit.NewName.text = "Mill";
+            edit.NewName.onEndEdit.Invoke(edit.NewName.text);
+
+            Assert.Equal("Mill", extractor.name);
+            Assert.False(edit.EditName.activeSelf);
+        }
+
+        [Fact]
+        public void TheOptionsTogglesMuteSoundAndMusicAndHideIcons()
+        {
+            Play.NewInstall();
+            var options = Play.game.uiGame.options;
+            Play.game.uiGame.openOptions.onClick.Invoke();
+            options.toggleSFX.isOn = true;
+            options.toggleMusic.isOn = true;
+            options.showIcons.isOn = false;
+
+            Assert.True(SoundManager.GetSoundMuted());
+            Assert.True(SoundManager.GetMusicMuted());
+            Assert.False(Play.game.gameData.showIcons);
+
+            options.toggleSFX.isOn = false;
+            Assert.False(SoundManager.GetSoundMuted());
+        }
+
+        [Fact]
+        public void TheBuildingListShowsEachTabsBuildingsAndARowSelectsItsTile()
+        {
+            Play.NewInstall();
+            ExtractorBuilding extractor = SaveTests.SkipAndBuild();
+            var list = Play.game.uiGame.buildingList;
+            Play.game.uiGame.openControl.onClick.Invoke();
+            Assert.True(list.gameObject.activeSelf);
+            list.Cities.onClick.Invoke();
+            Assert.Equal(Play.map.metropolisBuildings.Count, list.RList.itemsList.Count);
+
+            list.Extractors.onClick.Invoke();
+            var row = Assert.Single(list.RList.itemsList);
+            Play.game.OnSelectTile(Play.map.GetTile(0, 0));
+            row.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+            Assert.Same(extractor, ((UIBuildingListExtractorItem)row).building);
+            Assert.Same(extractor.tile, Play.game.currentTile);
+        }
+
+        [Fact]
+        public void TheBackButtonClosesTheLastOpenedWindowFirst()
+        {
+            Play.NewInstall();
+            SaveTests.SkipAndBuild();
+            Play.game.uiGame.openOptions.onClick.Invoke();
+            Play.game.uiGame.openControl.onClick.Invoke();
+
+            Play.game.CloseLastOpenWindow();
+            Assert.False(Play.game.uiGame.buildingList.gameObject.activeSelf);
+            Assert.True(Play.game.uiGame.options.gameObject.activeSelf);
+            Play.game.CloseLastOpenWindow();
+            Assert.False(Play.game.uiGame.options.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ANewGameFromTheOptionsStartsAFreshMapWithTwoMillion()
+        {
+            Play.NewInstall();
+            SaveTests.SkipAndBuild();
+            // NewGame ignores calls for 10 s after the first start's new game.
+            Play.Ticks(10);
+            var old = Play.map;
+
+            Play.game.uiGame.openOptions.onClick.Invoke();
+            Play.game.uiGame.options.NewGame.onClick.Invoke();
+            Assert.True(Play.game.uiGame.options.newGameConfirm.gameObject.activeSelf);
+            Assert.Same(old, Play.map);
+            Play.game.uiGame.options.newGameConfirm.confirm.onClick.Invoke();
+
+            Assert.NotSame(old, Play.map);
+            Assert.Equal(2000000d, Play.map.cash);
+            Assert.False(Play.map.GetTile(2, -1).hasBuilding);
+            Assert.IsType<Tutorial>(Play.game.taskControl.currentTask);
+        }
+    }
+}
