@@ -62,7 +62,8 @@ namespace Game.Tests
             Assert.False(Play.game.gameData.showIcons);
 
             options.toggleSFX.isOn = false;
-            Assert.False(SoundManager.GetSoundMuted());
+            options.toggleMusic.isOn = false;
+            Assert.False(SoundManager.GetSoundMuted() || SoundManager.GetMusicMuted());
         }
 
         [Fact]

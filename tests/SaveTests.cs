@@ -127,6 +127,12 @@ namespace Game.Tests
             Play.Restart();
             Assert.False(LocalLoaded);
             Assert.False(Play.game.uiGame.welcome.Conflict.activeSelf);
+
+            // Without a local save (a new device) the cloud save loads.
+            SetCloudTime(local - 95);
+            File.Delete(Path.Combine(Play.DataPath, "ObscuredPrefs.json"));
+            Play.Restart();
+            Assert.IsType<ExtractorBuilding>(Play.map.GetTile(2, -1).building);
         }
 
         [Fact]
@@ -140,6 +146,7 @@ namespace Game.Tests
             Play.map.AddCash(1234);
             Play.map.AddCash(100, false);
             Play.map.AddKey();
+            Play.map.resets = 2;
             Play.map.IncreaseTechLevel();
             Play.map.boostLevels = 7;
             Play.map.UpdateBoost();
@@ -153,7 +160,7 @@ namespace Game.Tests
             Assert.Equal(map.cash, Play.map.cash, 0);
             Assert.Equal(map.cashSession, Play.map.cashSession, 0);
             Assert.Equal(map.lifeTimeCash, Play.map.lifeTimeCash, 0);
-            Assert.Equal((map.keys, map.keysSession, map.techLevel), (Play.map.keys, Play.map.keysSession, Play.map.techLevel));
+            Assert.Equal((map.keys, map.keysSession, map.resets, map.techLevel), (Play.map.keys, Play.map.keysSession, Play.map.resets, Play.map.techLevel));
             Assert.Equal(1.007f, Play.map.boost, 4);
             Assert.Equal(1, Play.game.gameData.GetDrills(ResourceType.Coal));
             Assert.Equal(42d, (double)Play.game.gameData.techPoints);
