@@ -55,6 +55,12 @@ namespace meldenex.control
                 {
                     for (; secondsPassed < end; secondsPassed++)
                     {
+                        // The TV boost runs out on its tick, as it does live; TimeTraveled takes
+                        // the warp's seconds off its time at the end.
+                        if (game.gameData.tvBoost && secondsPassed >= game.gameData.boostTVTime)
+                        {
+                            game.gameData.boostGoldMultiplier = 1;
+                        }
                         game.map.TickUpdate();
                         earnedCash += game.map.moneyPS;
                         game.hexMap.TickUpdate();

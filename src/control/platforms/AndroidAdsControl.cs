@@ -78,8 +78,10 @@ namespace meldenex.control.platforms
                     game.uiGame.zeppelinReward.GetSecondReward();
                     break;
                 case AdRewardType.Prestige:
-                    // Tech points for the map's cash, keeping the map, as the RK booster gives.
-                    game.ResetKeepGame();
+                    // The ad stands in for the reset button's cash requirement: the map is reset
+                    // for tech points as that button does, so it cannot be repeated for free.
+                    game.uiGame.specialTech.gameObject.SetActive(false);
+                    game.ResetGame();
                     break;
                 case AdRewardType.Colonists:
                     game.map.specialCash += game.values.TechColonistsAmount;
