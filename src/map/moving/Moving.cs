@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using meldenex.assets;
 using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
@@ -81,8 +82,9 @@ namespace meldenex.map.moving {
 		}
 
 		/// <summary>
-		/// Each tick a train starts its next trip once stopped with a path, unloads what is bound
-		/// for the tile it is on, and moves on to that tile.
+		/// Runs after the map's tick has moved the train. Train.TickUpdate only loads, so the mover
+		/// unloads what is bound for the tile the train is now on, or starts the next trip once the
+		/// train has stopped at the end of its path; then it moves the sprite to that tile.
 		/// </summary>
 		public void TickUpdate ()
 		{
@@ -99,13 +101,24 @@ namespace meldenex.map.moving {
 			}
 
 			Vector3 to = HexMap.GetPosition(train.currenTile.coords.row, train.currenTile.coords.col);
+			// The sprite turns only when the train changes tile: east and west use the plain
+			// sprite, the four diagonals (rows up or down) the one between.
 			if(to.x != _to.x || to.y != _to.y)
 			{
-				Direction dir = to.y == _to.y ? (to.x < _to.x ? Direction.W : Direction.E)
-					: to.y > _to.y ? (to.x < _to.x ? Direction.NW : Direction.NE) : (to.x < _to.x ? Direction.SW : Direction.SE);
-				// Straight moves use the plain sprite, diagonal ones the sprite between the two.
-				image.sprite = dir == Direction.E || dir == Direction.W ? GameControl.game.values.graphicAssets.GetTrain(dir)
-					: GameControl.game.values.graphicAssets.GetTrainMid(dir);
+				IGraphicAssets assets = GameControl.game.values.graphicAssets;
+				bool west = to.x < _to.x;
+				if(to.y == _to.y)
+				{
+					image.sprite = assets.GetTrain(west ? Direction.W : Direction.E);
+				}
+				else if(to.y > _to.y)
+				{
+					image.sprite = assets.GetTrainMid(west ? Direction.NW : Direction.NE);
+				}
+				else
+				{
+					image.sprite = assets.GetTrainMid(west ? Direction.SW : Direction.SE);
+				}
 			}
 			Move(transform.localPosition, to, TrainTime, 0);
 		}
