@@ -48,8 +48,8 @@ namespace meldenex.control
 
             while (secondsPassed < seconds)
             {
-                // Each second is one tick as GameControl.Update runs it, trains and their stops
-                // included; only the cash is held back.
+                // Each second is one economy tick as GameControl.Update runs it, with the train
+                // stops it would rebuild on the next frame; the views are redrawn at the end.
                 int end = Math.Min(seconds, secondsPassed + Math.Max(1, seconds / Frames));
                 try
                 {
@@ -57,7 +57,6 @@ namespace meldenex.control
                     {
                         game.map.TickUpdate();
                         earnedCash += game.map.moneyPS;
-                        game.hexMap.TickUpdate();
                         game.map.UpdateTrainStops();
                     }
                 }

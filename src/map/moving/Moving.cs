@@ -12,9 +12,8 @@ using meldenex.utils;
 namespace meldenex.map.moving {
 
 	/// <summary>
-	/// A pooled mover on the map: either a train, which follows its train one tile per tick and
-	/// runs its trips, or a cargo icon flying from one tile to another, which then goes back to
-	/// the pool.
+	/// A pooled mover on the map: either a train, which follows its train one tile per tick, or a
+	/// cargo icon flying from one tile to another, which then goes back to the pool.
 	/// </summary>
 	public class Moving : MonoBehaviour
 	{
@@ -82,24 +81,11 @@ namespace meldenex.map.moving {
 		}
 
 		/// <summary>
-		/// Runs after the map's tick has moved the train. Train.TickUpdate only loads, so the mover
-		/// unloads what is bound for the tile the train is now on, or starts the next trip once the
-		/// train has stopped at the end of its path; then it moves the sprite to that tile.
+		/// Runs after the map's tick has moved the train (and loaded, unloaded or restarted it):
+		/// the sprite follows it to its tile over one tick.
 		/// </summary>
 		public void TickUpdate ()
 		{
-			if(train.stopped)
-			{
-				if(train.hasPath)
-				{
-					train.StartTrip();
-				}
-			}
-			else
-			{
-				train.CheckForUnloadCargo();
-			}
-
 			Vector3 to = HexMap.GetPosition(train.currenTile.coords.row, train.currenTile.coords.col);
 			// The sprite turns only when the train changes tile: east and west use the plain
 			// sprite, the four diagonals (rows up or down) the one between.
