@@ -79,7 +79,7 @@ namespace meldenex.control.platforms
                     break;
                 case AdRewardType.Prestige:
                     // The ad stands in for the reset button's cash requirement: the map is reset
-                    // for tech points as that button does, so it cannot be repeated for free.
+                    // for tech points as that button does, so each watch costs the map.
                     game.uiGame.specialTech.gameObject.SetActive(false);
                     game.ResetGame();
                     break;
