@@ -114,5 +114,66 @@ namespace Game.Tests
             Assert.Equal(320, train.weightLimit);
             Assert.Equal(cash - cost, Play.map.cash, 0.01);
         }
+    
+        /// <summary>
+        /// Unlocks the area east of the start with a key, then joins both cities by a line of
+        /// track along row 0 with a fabricator beside it building a wood drill, and buys a train.
+        /// </summary>
+        static Train BuildCityLine(out Metropolis home, out Metropolis east, out Fabricator fabricator)
+        {
+            NewGameWithoutTutorial();
+            Play.map.keys = 1;
+            Tap(0, 7);
+            Play.game.uiGame.controls.unlock.unlock.onClick.Invoke();
+            home = Play.map.metropolisBuildings[0];
+            east = Play.map.GetTile(0, 13).building as Metropolis;
+            Build<TrainStation>(0, 1, create.Station);
+            for (int col = 2; col < 12; col++)
+                Build<TrainTracks>(0, col, create.Track);
+            Build<TrainStation>(0, 12, create.Station);
+            Play.map.cash = 1e17;
+            Tap(1, 5);
+            create.Special.onClick.Invoke();
+            Play.game.uiGame.createBuilding.CreateFabricator.clickArea.onClick.Invoke();
+            fabricator = Play.map.GetTile(1, 5).building as Fabricator;
+            Play.game.uiGame.controls.fabricator.slots[0].Select.onClick.Invoke();
+            // What completed requests leave in the city: engineers and a passenger for the east.
+            home.engineers = 3;
+            home.AddPassenger(east.tile.area.level);
+            Tap(0, 1);
+            Play.game.uiGame.controls.station.Create.onClick.Invoke();
+            Tap(0, 12);
+            return Play.map.trains[0];
+        }
+
+        [Fact]
+        public void TrainsTakePassengersToCitiesAndEngineersToFabricators()
+        {
+            BuildCityLine(out Metropolis home, out Metropolis east, out Fabricator fabricator);
+            double rewards = Play.map.lifeTimeCash - Play.map.cashSession;
+            double session = Play.map.cashSession;
+
+            Play.Ticks(30);
+            Assert.Equal(0, home.engineers);
+            Assert.Equal(3, fabricator.engineers);
+            Assert.Empty(home.inventory);
+            // A passenger delivered pays 1 % of the session cash.
+            Assert.Equal(session * 0.01, Play.map.lifeTimeCash - Play.map.cashSession - rewards, 0.1);
+        }
+
+        [Fact]
+        public void ADeletedTrainReturnsItsCargoToItsSources()
+        {
+            Train train = BuildCityLine(out Metropolis home, out Metropolis east, out Fabricator fabricator);
+            Play.Ticks(15);
+            Assert.Equal(2, train.cargo.Count);
+            Assert.Equal(0, home.engineers);
+
+            Play.game.uiGame.controls.train.deleteTrain.onClick.Invoke();
+            Play.game.uiGame.deleteTrain.confirm.onClick.Invoke();
+            Assert.Empty(Play.map.trains);
+            Assert.Equal(3, home.engineers);
+            Assert.True(home.HasPassenger(east.tile.area.level));
+        }
     }
 }

@@ -315,12 +315,13 @@ namespace meldenex.industry
                 if (max > 4)
                 {
                     int areaId;
-                    // Random.Range excludes max, so ids range 1 to unlockedAreas; the loop skips
-                    // this city's own area, which ends because at least four ids are possible.
+                    // Random.Range excludes max, so the destination is one of the levels 1 to
+                    // unlockedAreas, each explored area having its own; the loop skips this city's
+                    // own area, which ends because at least four levels are possible.
                     do
                     {
                         areaId = Random.Range(1, max);
-                    } while (areaId == tile.area.id);
+                    } while (areaId == tile.area.level);
                     AddItem(new BuildingResource(ResourceType.Passenger, 1, areaId));
                 }
             }

@@ -139,7 +139,7 @@ namespace meldenex.industry.transport
             switch(crg.type)
             {
                 case ResourceType.Passenger:
-                    (crg.source as Metropolis).AddPassenger(crg.target.level);
+                    (crg.source as Metropolis).AddPassenger(crg.target.tile.area.level);
                     break;
                 case ResourceType.Engineer:
                     (crg.source as Metropolis).engineers += (int)crg.amount;
@@ -312,7 +312,8 @@ namespace meldenex.industry.transport
 
                         // If the target needs none of this type, the cargo goes back to its source
                         // and the loop ends, so other cargo for this tile waits for a later check.
-                        if(crg.target.CraftingRequiredAmount(crg.type) == 0)
+                        // A city asks for no passengers, yet always takes them.
+                        if(crg.type != ResourceType.Passenger && crg.target.CraftingRequiredAmount(crg.type) == 0)
                         {
                             ReturnCargo(crg);
                             break;
