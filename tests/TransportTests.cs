@@ -175,5 +175,45 @@ namespace Game.Tests
             Assert.Equal(3, home.engineers);
             Assert.True(home.HasPassenger(east.tile.area.level));
         }
+    
+        static bool Warned(TrainStation station)
+        {
+            return Play.game.uiGame.controls.train.HListStops.GetComponentsInChildren<UITrainStop>()
+                .Any(stop => stop.station == station && stop.warning.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ARouteFlagsItsUnreachableStationAndHoldsAtMostFive()
+        {
+            NewGameWithoutTutorial();
+            TrainStation a = Build<TrainStation>(0, 1, create.Station);
+            Build<TrainTracks>(0, 2, create.Track);
+            TrainStation b = Build<TrainStation>(0, 3, create.Station);
+            TrainStation lone = Build<TrainStation>(3, 3, create.Station);
+            var panel = Play.game.uiGame.controls.train;
+
+            Tap(0, 1);
+            Play.game.uiGame.controls.station.Create.onClick.Invoke();
+            Train train = Play.map.trains[0];
+            Tap(3, 3);
+            Assert.False(train.hasPath);
+            Assert.True(Warned(lone));
+
+            panel.addStation.onClick.Invoke();
+            Tap(0, 3);
+            Assert.False(Warned(b));
+            // The same station twice in a row is refused.
+            panel.addStation.onClick.Invoke();
+            Tap(0, 3);
+            Assert.Equal(new[] { a, lone, b }, train.route);
+
+            panel.addStation.onClick.Invoke();
+            Tap(0, 1);
+            panel.addStation.onClick.Invoke();
+            Tap(0, 3);
+            Assert.Equal(5, train.route.Count);
+            Assert.Equal("5/5", panel.Stations.text);
+            Assert.False(panel.addPanel.activeSelf);
+        }
     }
 }

@@ -255,9 +255,10 @@ namespace meldenex.ui.panels
 
             if (update)
             {
-                CreatePath();
-
+                // Cells first, so the warnings CreatePath sets land on the cells shown.
                 UpdateStations();
+
+                CreatePath();
             }
             
             // Selection mode ends even when the pick was rejected.
@@ -311,9 +312,9 @@ namespace meldenex.ui.panels
                     {
                         route.RemoveAt(index);
                     }
-                    CreatePath();
-
                     UpdateStations();
+
+                    CreatePath();
                     break;
 
                 case TrainEventType.ViewStation:
@@ -351,8 +352,9 @@ namespace meldenex.ui.panels
                 s++;
             }
 
-            // Legs are checked only when the built path stops short of the last route station.
-            if (train.hasPath && train.path[train.pathL - 1] != train.route[train.route.Count - 1].tile)
+            // Legs are checked only when the built path, if any, stops short of the last route
+            // station.
+            if (!train.hasPath || train.path[train.pathL - 1] != train.route[train.route.Count - 1].tile)
             {
                 TrainStation origin = route[0];
                 for (r = 1; r < rLen; r++)
