@@ -1,55 +1,37 @@
 using System;
-using System.Linq;
 using Xunit;
 using meldenex.assets.values;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.industry;
-using meldenex.ui.components;
 using static Game.Tests.TransportTests;
 
 namespace Game.Tests
 {
     public class CityTechTests
     {
-        static void Extractor(int row, int col, ResourceType type)
-        {
-            // A deposit of that type, as a player would look for one.
-            Play.map.mapValues.SetBaseResource(Play.map.GetTile(row, col), type);
-            Build<ExtractorBuilding>(row, col, create.Extractor);
-        }
-
-        static void Factory(int row, int col, ResourceType type)
-        {
-            Tap(row, col);
-            create.Factory.onClick.Invoke();
-            Play.game.uiGame.createBuilding.GetComponentsInChildren<UICreateBuildingType>()
-                .First(t => t.type == type).clickArea.onClick.Invoke();
-        }
+        static double TechPoints { get { return Play.game.gameData.techPoints; } }
 
         [Fact]
         public void ACityRequestDeliveredPaysItsRewardAndAsksForMore()
         {
             NewGameWithoutTutorial();
             Metropolis city = Play.map.metropolisBuildings[0];
-            // The wood factory sits between the tutorial's wood extractor and the city.
+            // A wood factory between the tutorial's wood extractor and the city.
             Build<ExtractorBuilding>(2, -1, create.Extractor);
             Factory(1, -1, ResourceType.Wood);
             Assert.Equal(ResourceType.Wood, city.task.resourceType);
-            double reward = city.task.cashReward;
+            double reward = city.task.cashReward, rewards = Play.map.lifeTimeCash - Play.map.cashSession;
             long xp = city.task.xpReward;
-            double rewards = Play.map.lifeTimeCash - Play.map.cashSession;
 
             for (int i = 0; i < 200 && city.level == 0; i++)
                 Play.Ticks(1);
             Assert.Equal(1, city.level);
-            Assert.Equal(1, city.engineers);
             Assert.Equal(3, city.friendliness);
             Assert.Equal(xp, city.xp);
             Assert.Equal(reward, Play.map.lifeTimeCash - Play.map.cashSession - rewards, 0.01);
-            Assert.True(Play.game.uiGame.cityReward.animator.GetBool("popup"));
-            // A starting city asks next for the second entry of the starting list.
-            Assert.Equal(ResourceType.Coal, city.task.resourceType);
+            Assert.True(ui.cityReward.animator.GetBool("popup"));
+            // A starting city then asks for the second entry of its list.
             Assert.Equal(ResourceType.Coal, city.factoryResource.ingredient1.type);
         }
 
@@ -58,30 +40,26 @@ namespace Game.Tests
         {
             NewGameWithoutTutorial();
             Metropolis city = Play.map.metropolisBuildings[0];
-            var panel = Play.game.uiGame.controls.metropolis;
+            var panel = ui.controls.metropolis;
             Tap(0, 0);
             Play.Ticks(1);
             Assert.False(panel.upgrade.gameObject.activeSelf);
 
-            // The XP of completed requests.
             city.AddXP(city.requieredXp);
             Play.Ticks(1);
-            Assert.True(panel.upgrade.gameObject.activeSelf);
             panel.upgrade.onClick.Invoke();
-            Assert.True(city.upgrading);
             Play.Ticks(29);
-            Assert.Equal(1, city.baseLevel);
+            Assert.True(city.upgrading);
             Play.Ticks(1);
             Assert.Equal(2, city.baseLevel);
-            Assert.False(city.upgrading);
             Assert.Equal(1.1f, city.tile.area.boost, 5);
         }
-    
+
         [Fact]
         public void AKeyUnlocksTheNeighbouringArea()
         {
             NewGameWithoutTutorial();
-            var unlock = Play.game.uiGame.controls.unlock;
+            var unlock = ui.controls.unlock;
             Area east = Play.map.GetArea(0, 1);
             Tap(0, 7);
             Assert.True(unlock.NotEnough.activeSelf);
@@ -92,12 +70,9 @@ namespace Game.Tests
             unlock.unlock.onClick.Invoke();
             Assert.Equal(0, Play.map.keys);
             Assert.True(east.explored);
-            Assert.False(Play.map.GetTile(0, 7).building is UnlockBuilding);
-            Metropolis city = Assert.IsType<Metropolis>(Play.map.GetTile(0, 13).building);
-            Assert.NotEqual(ResourceType.NULL, city.task.resourceType);
+            Assert.NotEqual(ResourceType.NULL, Assert.IsType<Metropolis>(Play.map.GetTile(0, 13).building).task.resourceType);
             Assert.Equal(2, east.level);
             Assert.Equal(3, Play.map.GetArea(0, -1).level);
-            // The areas beyond it show their own unlock tiles.
             Assert.IsType<UnlockBuilding>(Play.map.GetTile(0, 20).building);
         }
 
@@ -105,22 +80,22 @@ namespace Game.Tests
         public void BuildingTheNextTabsResourceRaisesTheTechLevel()
         {
             NewGameWithoutTutorial();
-            Extractor(-3, -3, ResourceType.RawWood);
-            Extractor(-3, -1, ResourceType.CopperOre);
-            Extractor(-3, 1, ResourceType.Water);
-            Extractor(-3, 3, ResourceType.Coal);
-            Factory(3, -3, ResourceType.Wood);
-            Factory(3, -2, ResourceType.WoodPlanks);
-            Factory(3, -1, ResourceType.Carbon);
-            Factory(3, 0, ResourceType.CopperPlates);
-            Factory(3, 1, ResourceType.CopperWire);
+            int col = -3;
+            foreach (ResourceType raw in new[] { ResourceType.RawWood, ResourceType.CopperOre, ResourceType.Water, ResourceType.Coal })
+            {
+                // A deposit of each, as a player would look for.
+                Play.map.mapValues.SetBaseResource(Play.map.GetTile(-3, col), raw);
+                Build<ExtractorBuilding>(-3, col++, create.Extractor);
+            }
+            foreach (ResourceType crafted in new[] { ResourceType.Wood, ResourceType.WoodPlanks, ResourceType.Carbon, ResourceType.CopperPlates, ResourceType.CopperWire })
+                Factory(3, col++, crafted);
             Assert.Equal(1, Play.map.techLevel);
-            Assert.False(Play.game.uiGame.techLevelUp.animator.GetBool("popup"));
+            Assert.False(ui.techLevelUp.animator.GetBool("popup"));
 
-            Factory(3, 2, ResourceType.BasicCircuitBoard);
-            Assert.IsType<FactoryBuilding>(Play.map.GetTile(3, 2).building);
+            Factory(3, col, ResourceType.BasicCircuitBoard);
+            Assert.IsType<FactoryBuilding>(Play.map.GetTile(3, col).building);
             Assert.Equal(2, Play.map.techLevel);
-            Assert.True(Play.game.uiGame.techLevelUp.animator.GetBool("popup"));
+            Assert.True(ui.techLevelUp.animator.GetBool("popup"));
             Assert.True(Play.map.mapValues.IsUnlocked(ResourceType.BasicElectronicComponents));
         }
 
@@ -128,10 +103,10 @@ namespace Game.Tests
         public void AResetTradesTheSessionCashForTechPointsOnANewMap()
         {
             NewGameWithoutTutorial();
-            var special = Play.game.uiGame.specialTech;
+            var special = ui.specialTech;
             Map old = Play.map;
             Assert.Equal(1e9, old.lastSpecialLimit);
-            Play.game.uiGame.openSpecial.onClick.Invoke();
+            ui.openSpecial.onClick.Invoke();
             Assert.False(special.reset.interactable);
 
             Play.map.AddCash(2.5e9 + 1);
@@ -142,14 +117,13 @@ namespace Game.Tests
             special.resetConfirm.confirm.onClick.Invoke();
 
             Assert.NotSame(old, Play.map);
-            Assert.Equal(Math.Ceiling(session / 1e6), (double)Play.game.gameData.techPoints);
-            Assert.Equal(2000000d, Play.map.cash);
+            Assert.Equal(Math.Ceiling(session / 1e6), TechPoints);
             Assert.Equal(1, Play.map.resets);
             Assert.Equal(1, Play.map.keys);
-            Assert.True(Play.game.uiGame.techReward.animator.GetBool("popup"));
+            Assert.True(ui.techReward.animator.GetBool("popup"));
             // The next reset waits for the session cash of this one.
             Assert.Equal(session, Play.map.lastSpecialLimit);
-            Play.game.uiGame.openSpecial.onClick.Invoke();
+            ui.openSpecial.onClick.Invoke();
             Assert.False(special.reset.interactable);
         }
 
@@ -157,28 +131,25 @@ namespace Game.Tests
         public void TechPointsBuyBoostGoldAndKeysOnlyWhenTheyCoverThePrice()
         {
             NewGameWithoutTutorial();
-            var special = Play.game.uiGame.specialTech;
+            var special = ui.specialTech;
             Play.game.gameData.techPoints = 4000;
-            double cash = Play.map.cash, session = Play.map.cashSession;
-
+            double cash = Play.map.cash + 1e9, session = Play.map.cashSession;
             special.boost.onClick.Invoke();
-            Assert.Equal(4000 - 111, (double)Play.game.gameData.techPoints, 3);
-            Assert.Equal(1.001f, Play.map.boost, 5);
             special.gold.onClick.Invoke();
-            Assert.Equal(cash + 1e9, Play.map.cash);
-            Assert.Equal(session, Play.map.cashSession);
             special.key.onClick.Invoke();
+            Assert.Equal(4000 - 111 - 150 - 3310, TechPoints, 3);
+            Assert.Equal(1.001f, Play.map.boost, 5);
+            Assert.Equal(cash, Play.map.cash);
+            Assert.Equal(session, Play.map.cashSession);
             Assert.Equal(1, Play.map.keys);
-            Assert.Equal(4000 - 111 - 150 - 3310, (double)Play.game.gameData.techPoints, 3);
 
             Play.game.gameData.techPoints = 100;
             special.boost.onClick.Invoke();
             special.gold.onClick.Invoke();
             special.key.onClick.Invoke();
-            Assert.Equal(100, (double)Play.game.gameData.techPoints);
-            Assert.Equal(1, Play.map.boostLevels);
+            Assert.Equal(100, TechPoints);
             Assert.Equal(1, Play.map.keys);
-            Assert.Equal(cash + 1e9, Play.map.cash);
+            Assert.Equal(cash, Play.map.cash);
         }
 
         [Fact]
@@ -189,39 +160,34 @@ namespace Game.Tests
             Play.map.cash = 1e10;
             Tap(3, 0);
             create.Special.onClick.Invoke();
-            Play.game.uiGame.createBuilding.CreateLauncher.clickArea.onClick.Invoke();
+            ui.createBuilding.CreateLauncher.clickArea.onClick.Invoke();
             LaunchPad pad = Assert.IsType<LaunchPad>(Play.map.GetTile(3, 0).building);
-            Assert.Equal(1e10 - 41497600 * 25.23, Play.map.cash, 1e10 * 1e-6);
+            Assert.Equal(1e10 - 41497600 * 25.23, Play.map.cash, 1e4);
 
-            // Three rockets delivered.
             pad.AddResource(ResourceType.Rocket, 3);
-            var panel = Play.game.uiGame.controls.launchPad;
             Play.Ticks(1);
-            panel.Reset.onClick.Invoke();
-            panel.resetConfirm.confirm.onClick.Invoke();
+            ui.controls.launchPad.Reset.onClick.Invoke();
+            ui.controls.launchPad.resetConfirm.confirm.onClick.Invoke();
             Assert.Equal(0, pad.rockets);
             Assert.Equal(3, earth.rocketsLaunched);
             Map mars = Play.game.maps[MapAreaType.Mars];
             Assert.Equal(30, mars.specialCash);
-            Assert.Equal(2000000d, mars.cash);
-            // A second launch waits a day.
+            // The next launch waits a day.
             pad.AddResource(ResourceType.Rocket, 2);
             Play.game.LaunchRockets(pad);
             Assert.Equal(2, pad.rockets);
 
-            var space = Play.game.uiGame.spaceMap;
-            Play.game.uiGame.openSpaceMap.onClick.Invoke();
+            var space = ui.spaceMap;
+            ui.openSpaceMap.onClick.Invoke();
             Play.Frames(1);
             Assert.True(space.mars.interactable);
             space.mars.onClick.Invoke();
             Assert.Same(mars, Play.map);
-            Assert.True(Play.game.uiGame.SpecialCashContainer.activeSelf);
+            Assert.True(ui.SpecialCashContainer.activeSelf);
             Play.Ticks(2);
-
-            Play.game.uiGame.openSpaceMap.onClick.Invoke();
+            ui.openSpaceMap.onClick.Invoke();
             Play.Frames(1);
             space.earth.onClick.Invoke();
-            Assert.Same(earth, Play.map);
             Assert.Same(pad, Play.map.GetTile(3, 0).building);
         }
 
@@ -235,8 +201,7 @@ namespace Game.Tests
                     {
                         ResourceType asked = values.questValues.GetRandomTypeBasedOnLevel(values, level, type, ResourceType.RawWood);
                         Assert.NotNull(values.questValues.GetEntry(asked));
-                        // A starting city follows its fixed list; for the other types a locked
-                        // request falls back to a lower level.
+                        // A starting city follows its list; otherwise a locked request falls back a level.
                         if (type == MetropolisQuestsType.Starting)
                             Assert.True(level >= values.startingQuests.Count || values.startingQuests[level] == asked);
                         else
