@@ -48,16 +48,21 @@ namespace meldenex.control
 
             while (secondsPassed < seconds)
             {
-                // Each second is one tick as GameControl.Update runs it, trains and their stops
-                // included; only the cash is held back.
+                // Each second is one economy tick as GameControl.Update runs it, with the train
+                // stops it would rebuild on the next frame; the views are redrawn at the end.
                 int end = Math.Min(seconds, secondsPassed + Math.Max(1, seconds / Frames));
                 try
                 {
                     for (; secondsPassed < end; secondsPassed++)
                     {
+                        // The TV boost runs out on its tick, as it does live; TimeTraveled takes
+                        // the warp's seconds off its time at the end.
+                        if (game.gameData.tvBoost && secondsPassed >= game.gameData.boostTVTime)
+                        {
+                            game.gameData.boostGoldMultiplier = 1;
+                        }
                         game.map.TickUpdate();
                         earnedCash += game.map.moneyPS;
-                        game.hexMap.TickUpdate();
                         game.map.UpdateTrainStops();
                     }
                 }
