@@ -228,7 +228,13 @@ namespace Game.Tests
             Assert.True(second.HasRequest(ResourceType.RawWood));
             Play.Ticks(1);
             Assert.Equal(4, first.storages[ResourceType.RawWood].stored + second.storages[ResourceType.RawWood].stored);
-            Assert.True(second.storages[ResourceType.RawWood].stored > 0);
+            long sold = second.storages[ResourceType.RawWood].stored;
+            Assert.True(sold > 0);
+
+            cash = Play.map.cash;
+            ((UIWarehouseSlot)ui.warehouse.RList.itemsList[0]).buttonSellAll.onClick.Invoke();
+            Assert.Equal(0, second.storages[ResourceType.RawWood].stored);
+            Assert.Equal(cash + sold * 12 * T(4, -1).area.boost, Play.map.cash, 6);
         }
 
         [Fact]

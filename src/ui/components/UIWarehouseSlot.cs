@@ -99,7 +99,7 @@ namespace meldenex.ui.components
 
 		protected void OnSellAll()
 		{
-			this.warehouseControl.warehouse.SellAmount(this.storageData);
+			GameControl.game.map.AddCash(this.warehouseControl.warehouse.SellAmount(this.storageData));
 		}
 	}
 }
