@@ -88,6 +88,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnMarsAnUpgradeAlsoSpendsOneColonistPerLevelBought()
+        {
+            Start();
+            Play.game.CreateMap(MapAreaType.Mars);
+            Play.game.ChangeMap(MapAreaType.Mars);
+            var tile = Play.map.GetArea(0, 0).tiles.Find(t => t.hasAccess && !t.hasBuilding && t.resource.type != ResourceType.NULL);
+            ExtractorBuilding extractor = Extractor(tile.coords.row, tile.coords.col);
+            Play.map.specialCash = 10;
+            Play.game.uiGame.buyAmount.ChangeMode.onClick.Invoke();
+            BuyAmount(1);
+            ui.extractor.buttonUpdate.onClick.Invoke();
+            Assert.Equal(2, extractor.level);
+            Assert.Equal(9, Play.map.specialCash);
+            BuyAmount(3);
+            Play.Ticks(1);
+            Assert.False(ui.extractor.buttonUpdate.interactable);
+            ui.extractor.buttonUpdate.onClick.Invoke();
+            Assert.Equal(2, extractor.level);
+            Assert.Equal(9, Play.map.specialCash);
+        }
+
+        [Fact]
         public void WarningsFollowDepletionAndTheFactorysInputs()
         {
             Start();

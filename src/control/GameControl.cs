@@ -1482,9 +1482,9 @@ namespace meldenex.control {
             switch (map.mapArea)
             {
                 case MapAreaType.Mars:
-                    // On Mars, an upgrade also costs buyAmount special cash, and both costs must
-                    // be covered.
-                    upgradable = upgradable && buyAmount <= map.specialCash;
+                    // On Mars, an upgrade also costs one special cash per level bought, and both
+                    // costs must be covered.
+                    upgradable = upgradable && GetBuyAmount(building.level) <= map.specialCash;
                     break;
             }
             if (upgradable)
@@ -1493,7 +1493,7 @@ namespace meldenex.control {
                 switch (map.mapArea)
                 {
                     case MapAreaType.Mars:
-                        map.specialCash -= buyAmount;
+                        map.specialCash -= GetBuyAmount(building.level);
                         break;
                 }
                 building.IncreaseLevel(GetBuyAmount(building.level));

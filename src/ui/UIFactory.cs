@@ -139,8 +139,8 @@ namespace meldenex.ui
 				bool isMars = GameControl.game.map.mapArea == MapAreaType.Mars;
 				if (isMars)
 				{
-					// On Mars an upgrade also costs special cash equal to buyAmount.
-					interactable = (interactable && GameControl.game.buyAmount <= GameControl.game.map.specialCash);
+					// On Mars an upgrade also costs one special cash per level bought.
+					interactable = (interactable && GameControl.game.GetBuyAmount(this.buildingData.level) <= GameControl.game.map.specialCash);
 					if (!interactable)
 					{
 						// Once shown, the overlay is only hidden in Clear.
