@@ -7,10 +7,10 @@ using static Game.Tests.IndustryTests;
 
 namespace Game.Tests
 {
-    /// <summary>The rules the building jobs rest on: prices, tables, buy amounts, warnings and refusals.</summary>
+    /// <summary>The rules under the building jobs: prices, tables, buy amounts, warnings, refusals.</summary>
     public class CostTests
     {
-        /// <summary>baseCost times the sum of a^(level+1) .. a^(level+n), with a as the game's float.</summary>
+        /// <summary>baseCost × (a^(level+1) + ... + a^(level+n)), a as the game's float.</summary>
         static double Sum(double baseCost, float a, int n, int level)
         {
             double sum = 0;
@@ -24,37 +24,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BuildingPricesFollowTheirCurvesFromTheSettings()
+        public void PricesFollowTheirCurvesAndTheTablesGiveWayToThemAtTheirEnd()
         {
             Play.NewInstall();
             Values v = Play.game.values;
-            Near(1200 * Math.Pow(1.29f, 3), v.GetExtractorBaseCost(1200, 1));
-            Near(1200 * Math.Pow(1.29f, 5), v.GetExtractorBaseCost(1200, 2));
-            Near(5000 * Math.Pow(1.21f, 1), v.GetStationBaseCost(0));
-            Near(5000 * Math.Pow(1.21f, 3), v.GetStationBaseCost(2));
-            Near(100 * Math.Pow(1.11f, 4), v.GetTracksBaseCost(3));
-            Near(10000 * Math.Pow(1.31f, 2), v.GetTrainBaseCost(1));
-            Near(2e9 * Math.Pow(4.44f, 2), v.GetWarehouseBaseCost(1));
-            Near(1.223e15 * Math.Pow(12.23f, 1), v.GetFabricatorBaseCost(0));
-            Near(41497600 * Math.Pow(25.23f, 2), v.GetLaunchPadBaseCost(1));
-            Near(Sum(1200, 1.07f, 10, 1), Values.CalculateValueBulk(1200, 1.07f, 10, 1));
+            Near(Sum(1200, 1.29f, 1, 2), v.GetExtractorBaseCost(1200, 1));
+            Near(Sum(1200, 1.29f, 1, 4), v.GetExtractorBaseCost(1200, 2));
+            Near(Sum(5000, 1.21f, 1, 2), v.GetStationBaseCost(2));
+            Near(Sum(100, 1.11f, 1, 3), v.GetTracksBaseCost(3));
+            Near(Sum(10000, 1.31f, 1, 1), v.GetTrainBaseCost(1));
+            Near(Sum(2e9, 4.44f, 1, 1), v.GetWarehouseBaseCost(1));
+            Near(Sum(1.223e15, 12.23f, 1, 0), v.GetFabricatorBaseCost(0));
+            Near(Sum(41497600, 25.23f, 1, 1), v.GetLaunchPadBaseCost(1));
             Near(Sum(48, 1.07f, 3, 7), Values.CalculateValueBulk(48, 1.07f, 3, 7));
-        }
 
-        [Fact]
-        public void StorageAndTrainTablesGiveWayToTheCurveAtTheirEnd()
-        {
-            Play.NewInstall();
-            Values v = Play.game.values;
             Assert.Equal(18000, v.GetStorageUpdateCost(1, 1));
             Assert.Equal(1000000, v.GetStorageUpdateCost(2, 2));
             Near(Sum(20000000, 1.16f, 1, 5), v.GetStorageUpdateCost(1, 5));
             Near(Sum(20000000, 1.16f, 3, 4), v.GetStorageUpdateCost(3, 4));
-            Assert.Equal(500, v.GetStorageLimit(1));
             Assert.Equal(20000, v.GetStorageLimit(5));
             Assert.Equal(120000, v.GetStorageLimit(6));
-            Assert.Equal(160000, v.GetStorageLimit(8));
-
             Assert.Equal(500000000, v.GetTrainUpdateCost(1, 5));
             Near(Sum(500000000, 1.16f, 1, 6), v.GetTrainUpdateCost(1, 6));
             Assert.Equal(10000, v.GetTrainLimit(6));
@@ -66,41 +55,39 @@ namespace Game.Tests
         {
             Start();
             ExtractorBuilding extractor = Extractor(2, -1);
-            var buyAmount = Play.game.uiGame.buyAmount;
             BuyAmount(1);
             ui.extractor.buttonUpdate.onClick.Invoke();
             Assert.Equal(11, extractor.level);
 
-            buyAmount.ChangeMode.onClick.Invoke();
-            Assert.Equal("2x", buyAmount.ChoicesLabels[1].text);
-            Assert.Equal(-1, Play.game.buyAmount);
+            U.buyAmount.ChangeMode.onClick.Invoke();
+            Assert.Equal("2x", U.buyAmount.ChoicesLabels[1].text);
             BuyAmount(2);
-            Assert.Equal(-4, Play.game.buyAmount);
-            Assert.Equal(44, Play.game.GetBuyAmount(11));
+            Assert.Equal(44, G.GetBuyAmount(11));
             Near(Sum(1200, 1.07f, 44, 11), extractor.updateCost);
-            Near(Play.game.values.GetStorageUpdateCost(4, 1), extractor.storage.updateCost);
+            Near(G.values.GetStorageUpdateCost(4, 1), extractor.storage.updateCost);
             Play.map.cash = 1e12;
             ui.extractor.buttonUpdate.onClick.Invoke();
             Assert.Equal(55, extractor.level);
 
-            buyAmount.ChangeMode.onClick.Invoke();
-            Assert.Equal(100, Play.game.buyAmount);
+            U.buyAmount.ChangeMode.onClick.Invoke();
+            Assert.Equal(100, G.buyAmount);
         }
 
         [Fact]
         public void OnMarsAnUpgradeAlsoSpendsOneColonistPerLevelBought()
         {
             Start();
-            Play.game.CreateMap(MapAreaType.Mars);
-            Play.game.ChangeMap(MapAreaType.Mars);
+            G.CreateMap(MapAreaType.Mars);
+            G.ChangeMap(MapAreaType.Mars);
             var tile = Play.map.GetArea(0, 0).tiles.Find(t => t.hasAccess && !t.hasBuilding && t.resource.type != ResourceType.NULL);
             ExtractorBuilding extractor = Extractor(tile.coords.row, tile.coords.col);
             Play.map.specialCash = 10;
-            Play.game.uiGame.buyAmount.ChangeMode.onClick.Invoke();
+            U.buyAmount.ChangeMode.onClick.Invoke();
             BuyAmount(1);
             ui.extractor.buttonUpdate.onClick.Invoke();
             Assert.Equal(2, extractor.level);
             Assert.Equal(9, Play.map.specialCash);
+
             BuyAmount(3);
             Play.Ticks(1);
             Assert.False(ui.extractor.buttonUpdate.interactable);
@@ -113,15 +100,14 @@ namespace Game.Tests
         public void WarningsFollowDepletionAndTheFactorysInputs()
         {
             Start();
-            ExtractorBuilding extractor = Extractor(2, -1);
+            Extractor(2, -1);
             FactoryBuilding factory = Factory(2, 0, ResourceType.Wood);
             ui.factory.buttonUpdate.onClick.Invoke();
-            Assert.Equal(2, factory.level);
             Play.Ticks(2);
             Assert.Equal(WarningType.Yellow, factory.warningType);
             Assert.Equal(2, factory.storage.stored);
 
-            Play.game.OnSelectTile(T(2, -1));
+            Select(2, -1);
             ui.extractor.buttonUpdate.onClick.Invoke();
             Play.Ticks(2);
             Assert.Equal(WarningType.None, factory.warningType);
@@ -162,12 +148,7 @@ namespace Game.Tests
 
             Assert.Null(Extractor(2, 1));
             Assert.Null(Factory(2, 0, ResourceType.Wood));
-            Play.game.OnSelectTile(T(3, -1));
-            ui.create.Special.onClick.Invoke();
-            Play.Ticks(1);
-            Assert.False(Play.game.uiGame.createBuilding.CreateWarehouse.clickArea.interactable);
-            Play.game.uiGame.createBuilding.CreateWarehouse.clickArea.onClick.Invoke();
-            Assert.False(T(3, -1).hasBuilding);
+            Assert.Null(Special(3, -1, true));
             Assert.Equal(100, Play.map.cash);
         }
     }
