@@ -40,6 +40,7 @@ namespace Game.Tests
 
             Assert.Equal(18000, v.GetStorageUpdateCost(1, 1));
             Assert.Equal(1000000, v.GetStorageUpdateCost(2, 2));
+            Assert.Equal(20000000, v.GetStorageUpdateCost(1, 4));
             Near(Sum(20000000, 1.16f, 1, 5), v.GetStorageUpdateCost(1, 5));
             Near(Sum(20000000, 1.16f, 3, 4), v.GetStorageUpdateCost(3, 4));
             Assert.Equal(20000, v.GetStorageLimit(5));

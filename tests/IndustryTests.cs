@@ -103,6 +103,12 @@ namespace Game.Tests
             Play.Ticks(5);
             Assert.Equal(5, extractor.storage.stored);
             Assert.Equal(deposit - 5, T(2, -1).resource.remainingDeposits);
+
+            // A second extractor of the same resource is priced two steps further along.
+            Play.map.mapValues.SetBaseResource(T(2, 1), ResourceType.RawWood);
+            cash = Play.map.cash;
+            Extractor(2, 1);
+            Assert.Equal(cash - 1200 * System.Math.Pow(1.29f, 5), Play.map.cash, 3);
         }
 
         [Fact]
