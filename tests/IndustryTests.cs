@@ -53,13 +53,10 @@ namespace Game.Tests
             return T(row, col).building;
         }
 
-        /// <summary>A tap on a buy amount choice; the scene's toggle group turned the others off.</summary>
+        /// <summary>A tap on a buy amount choice; the scene's toggle group turns the others off.</summary>
         internal static void BuyAmount(int choice)
         {
-            Toggle[] choices = U.buyAmount.Choices;
-            for (int i = 0; i < choices.Length; i++)
-                if (i != choice) choices[i].isOn = false;
-            choices[choice].isOn = true;
+            U.buyAmount.Choices[choice].isOn = true;
         }
 
         static void PickResource(ResourceType type)
@@ -318,6 +315,16 @@ namespace Game.Tests
             Assert.False(T(2, -1).hasBuilding);
             Assert.DoesNotContain(extractor, Play.map.extractorsBuildings);
             Assert.True(ui.create.gameObject.activeSelf);
+
+            // Tracks have no panel, only the delete-tracks button.
+            Select(1, 1);
+            ui.create.Track.onClick.Invoke();
+            Assert.IsType<TrainTracks>(T(1, 1).building);
+            Assert.False(U.deleteConfirm.gameObject.activeSelf);
+            U.deleteTracks.GetComponent<Button>().onClick.Invoke();
+            Assert.True(U.deleteConfirm.gameObject.activeSelf);
+            U.deleteConfirm.confirm.onClick.Invoke();
+            Assert.False(T(1, 1).hasBuilding);
         }
     }
 }

@@ -130,6 +130,7 @@ namespace meldenex.ui
 
             openSpaceMap.onClick.AddListener(spaceMap.Open);
             openMassDelete.onClick.AddListener(massDelete.Open);
+            deleteTracks.GetComponent<Button>().onClick.AddListener(() => GameControl.game.ConfirmDeleteBuilding());
             openTimeMachine.onClick.AddListener(timeMachine.Open);
 
             openShop.onClick.AddListener(() => {

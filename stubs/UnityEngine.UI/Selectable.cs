@@ -126,12 +126,28 @@ namespace UnityEngine.UI {
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool m_IsOn;
+        ToggleGroup m_Group;
+
+        /// <summary>The scene's toggle group: turning one of its toggles on turns the others off first.</summary>
+        public ToggleGroup group {
+            get { return m_Group; }
+            set {
+                if (m_Group != null) { m_Group.toggles.Remove(this); }
+                m_Group = value;
+                if (m_Group != null) { m_Group.toggles.Add(this); }
+            }
+        }
 
         public bool isOn {
             get { return m_IsOn; }
             set {
                 if (m_IsOn == value) { return; }
                 m_IsOn = value;
+                if (m_IsOn && m_Group != null) {
+                    foreach (Toggle other in m_Group.toggles.ToArray()) {
+                        if (other != this) { other.isOn = false; }
+                    }
+                }
                 onValueChanged.Invoke(m_IsOn);
             }
         }
@@ -140,6 +156,10 @@ namespace UnityEngine.UI {
             if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) { return; }
             isOn = !isOn;
         }
+    }
+
+    public class ToggleGroup : UIBehaviour {
+        internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
     }
 
     /// <summary>

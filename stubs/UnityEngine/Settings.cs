@@ -16,8 +16,11 @@ namespace UnityEngine
 		/// Each key is a field path from the root ("values.earthValues"); its value an object of field name to
 		/// value for the object there. Data files are named relative to the settings file's folder.
 		/// </summary>
+		static Component settingsRoot;
+
 		static void ApplySettings(Component root, string path)
 		{
+			settingsRoot = root;
 			string dir = Path.GetDirectoryName(Path.GetFullPath(path));
 			var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
 			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path), options))
@@ -110,6 +113,14 @@ namespace UnityEngine
 						var go = (GameObject)(current ?? Make(type, name, owner));
 						AddBlank(go, c);
 						return go;
+					}
+					// A scene reference: a component field given a field path from the root gets that object's component.
+					if (typeof(Component).IsAssignableFrom(type))
+					{
+						object at = settingsRoot;
+						foreach (string part in s.Split('.')) at = FindField(at.GetType(), part).GetValue(at);
+						GameObject scene = ((Component)at).gameObject;
+						return scene.components.FirstOrDefault(type.IsInstanceOfType) ?? AddBlank(scene, type);
 					}
 					return type == typeof(string) ? s : Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
 				case JsonValueKind.Number:
