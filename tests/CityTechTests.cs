@@ -134,6 +134,7 @@ namespace Game.Tests
             var special = ui.specialTech;
             Play.game.gameData.techPoints = 4000;
             double cash = Play.map.cash + 1e9, session = Play.map.cashSession;
+            ui.openSpecial.onClick.Invoke();
             special.boost.onClick.Invoke();
             special.gold.onClick.Invoke();
             special.key.onClick.Invoke();

@@ -260,6 +260,8 @@ namespace Game.Tests
             Start();
             Tile tile = T(2, 1);
             ResourceType other = tile.resource.type == ResourceType.Coal ? ResourceType.Water : ResourceType.Coal;
+            U.openShop.onClick.Invoke();
+            Play.Frames(1, 0f);
             U.store.BuyChangeTile.onClick.Invoke();
             Assert.True(U.notEnoughCola.gameObject.activeSelf);
             G.touchCamera.tileSelected(tile);
@@ -272,8 +274,11 @@ namespace Game.Tests
             File.WriteAllText(path, store.ToJsonString());
             Play.Restart();
 
+            U.openShop.onClick.Invoke();
+            Play.Frames(1, 0f);
             U.store.BuyChangeTile.onClick.Invoke();
             G.touchCamera.tileSelected(tile);
+            Play.Frames(1, 0f);
             PickResource(other);
             Assert.Equal(other, tile.resource.type);
             Play.Frames(10);

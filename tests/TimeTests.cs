@@ -123,6 +123,7 @@ namespace Game.Tests
             Assert.Equal(3, (int)game.gameData.crystals);
 
             game.uiGame.openTimeMachine.onClick.Invoke();
+            Play.Frames(1, 0f);
             UITimeMachine machine = game.uiGame.timeMachine;
             machine.timeAmount.value = 4;
             Assert.False(machine.confirm.interactable);
