@@ -97,6 +97,10 @@ namespace Game.Tests
             Assert.Equal(2, Play.map.techLevel);
             Assert.True(ui.techLevelUp.animator.GetBool("popup"));
             Assert.True(Play.map.mapValues.IsUnlocked(ResourceType.BasicElectronicComponents));
+
+            // The last tab is the top level on both maps: nothing raises the level past it.
+            Assert.False(Play.game.values.earthValues.UpdateTechLevel(8, ResourceType.Rocket));
+            Assert.False(Play.game.values.marsValues.UpdateTechLevel(8, ResourceType.Freighter));
         }
 
         [Fact]

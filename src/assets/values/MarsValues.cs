@@ -395,10 +395,13 @@ namespace meldenex.assets.values {
 		}
 
 		/// <summary>
-		/// techLevel is 1-based here. A value of 0 or one above TechLevelMax falls outside the
-		/// list.
+		/// techLevel is 1-based here. Any level at or above the list count returns false before
+		/// the index is used, as on Earth.
 		/// </summary>
 		public override bool UpdateTechLevel(int techLevel, ResourceType type) {
+			if (techLevel >= TechTreeLevels.Count) {
+				return false;
+			}
 			return TechTreeLevels[techLevel - 1] == type;
 		}
 
