@@ -65,6 +65,13 @@ namespace Game.Tests
         {
             Play.NewInstall();
             SkipAndBuild();
+            // A train whose only station is deleted stays where it stood.
+            Build(2, 1, Play.game.uiGame.controls.create.Station);
+            Play.game.uiGame.controls.station.Create.onClick.Invoke();
+            Play.game.uiGame.controls.train.close.onClick.Invoke();
+            Play.game.OnSelectTile(Play.map.GetTile(2, 1));
+            Play.game.ConfirmDeleteBuilding();
+            Play.game.uiGame.deleteConfirm.confirm.onClick.Invoke();
             Play.Ticks(30);
             // The autosave's Save() is held back for 5 s of wall-clock time; this is the save it makes.
             SaveLoadManager.Save();
@@ -74,6 +81,7 @@ namespace Game.Tests
 
             Assert.IsType<ExtractorBuilding>(Play.map.GetTile(2, -1).building);
             Assert.Equal(cash, Play.map.cash, 0);
+            Assert.Same(Play.map.GetTile(2, 1), Assert.Single(Play.map.trains).currenTile);
         }
 
         [Fact]

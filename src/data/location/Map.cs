@@ -598,10 +598,12 @@ namespace meldenex.data.location {
             Train train = new Train();
             List<TrainStation> route = new List<TrainStation>();
             List<Tile> path = new List<Tile>();
+            Tile first = null;
             object obj;
             if (data.TryGetValue(Fields.Route, out obj)) {
                 foreach (object id in obj as IEnumerable) {
                     Tile tile = this.idTiles[Convert.ToInt32(id)];
+                    first = first ?? tile;
                     if (tile.building is TrainStation) {
                         route.Add(tile.building as TrainStation);
                     }
@@ -639,10 +641,14 @@ namespace meldenex.data.location {
 
             if (train.hasPath && train.pathI >= 0 && train.pathI < train.pathL) {
                 train.currenTile = train.path[train.pathI];
-            } else if (train.station != null) {
-                train.currenTile = train.station.tile;
+            } else {
+                // A train whose only station was deleted stays on its tile; one whose route was
+                // emptied has no tile to stand on and is dropped.
+                train.currenTile = train.station != null ? train.station.tile : first;
             }
-            AddTrain(train);
+            if (train.currenTile != null) {
+                AddTrain(train);
+            }
         }
         #endregion
     }
