@@ -180,6 +180,13 @@ namespace Game.Tests
             Assert.False(Warned(b));
             Assert.Equal("5/5", panel.Stations.text);
             Assert.False(panel.addPanel.activeSelf);
+
+            // A replacement given up on does not carry over to the next train's first pick.
+            panel.HListStops.GetComponentsInChildren<UITrainStop>().First().changeStation.onClick.Invoke();
+            panel.cancelSelect.onClick.Invoke();
+            Train next = BuyTrain(0, 3);
+            Tap(0, 1);
+            Assert.Equal(new[] { b, a }, next.route);
         }
     }
 }

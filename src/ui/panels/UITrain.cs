@@ -419,6 +419,7 @@ namespace meldenex.ui.panels
 
         void OnCancelSelect()
         {
+            replaceStation = null;
             if (stationSelect)
             {
                 stationSelect = false;
