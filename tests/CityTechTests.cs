@@ -53,6 +53,16 @@ namespace Game.Tests
             Play.Ticks(1);
             Assert.Equal(2, city.baseLevel);
             Assert.Equal(1.1f, city.tile.area.boost, 5);
+
+            // The ad ends the next upgrade on the next tick, even across a restart before it.
+            city.AddXP(city.requieredXp);
+            Play.Ticks(1);
+            panel.upgrade.onClick.Invoke();
+            panel.upgradeAds.onClick.Invoke();
+            meldenex.serialize.SaveLoadManager.Save();
+            Play.Restart();
+            Play.Ticks(1);
+            Assert.Equal(3, Play.map.metropolisBuildings[0].baseLevel);
         }
 
         [Fact]

@@ -63,11 +63,11 @@ namespace meldenex.control.platforms
                     game.uiGame.cityReward.DoubleEarned();
                     break;
                 case AdRewardType.MetropolisUpgrade:
-                    // The selected city's upgrade loses all its remaining time and ends on the
-                    // next tick.
+                    // The selected city's upgrade is left one second and ends on the next tick;
+                    // a save made before then still holds a running upgrade.
                     Metropolis metropolis = tile != null && tile.hasBuilding ? tile.building as Metropolis : null;
                     if (metropolis != null) {
-                        metropolis.WrapUpgrade(metropolis.upgradeTime);
+                        metropolis.WrapUpgrade(metropolis.upgradeTime - 1);
                     }
                     break;
                 case AdRewardType.Drill:
