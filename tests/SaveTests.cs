@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -139,9 +141,17 @@ namespace Game.Tests
         {
             Play.NewInstall();
             SkipAndBuild().name = "Mill";
-            TrainStation station = (TrainStation)Build(2, 1, Play.game.uiGame.controls.create.Station);
+            var create = Play.game.uiGame.controls.create;
+            TrainStation station = (TrainStation)Build(0, 6, create.Station);
+            for (int col = 5; col > 0; col--)
+                Build(0, col, col > 1 ? create.Track : create.Station);
             Train train = Play.game.CreateTrain(station);
             Play.game.UpdateTrain(train);
+            // The line passes the unlock building on (0,7), which the stops take for a source; a
+            // stop set by hand saves the ids of the enabled ones.
+            train.CreatePath(new List<TrainStation> { station, (TrainStation)Play.map.GetTile(0, 1).building });
+            train.UpdateStops();
+            train.autoStops = false;
             Play.map.AddCash(1234);
             Play.map.AddCash(100, false);
             Play.map.AddKey();
@@ -166,7 +176,10 @@ namespace Game.Tests
             Assert.Equal("Mill", Play.map.GetTile(2, -1).building.name);
             Train loaded = Assert.Single(Play.map.trains);
             Assert.Equal((train.level, train.weightLimit), (loaded.level, loaded.weightLimit));
-            Assert.Same(Play.map.GetTile(2, 1).building, loaded.station);
+            Assert.Same(Play.map.GetTile(0, 6).building, loaded.station);
+            // Unlock buildings are rebuilt on load, with ids no loaded building has.
+            var ids = Play.map.idTiles.Values.Where(t => t.hasBuilding).Select(t => t.building.id);
+            Assert.Equal(ids.Count(), ids.Distinct().Count());
         }
 
         static string Int(int v) { return "{\"$type\":\"System.Int32\",\"$content\":" + v + "}"; }

@@ -582,6 +582,13 @@ namespace meldenex.data.location {
                     UpdateDirectTransfers(tile, tile.building);
                 }
             }
+            // Unlock buildings are not saved: those rebuilt while loading took ids that loaded
+            // buildings may also have, so they get new ones past every loaded id.
+            foreach (Tile tile in this.idTiles.Values) {
+                if (tile.building is UnlockBuilding) {
+                    tile.building.id = Building.IDCOUNT++;
+                }
+            }
             foreach (Area area in this.idAreas.Values) {
                 Area.IDCOUNT = Math.Max(Area.IDCOUNT, area.id + 1);
             }
@@ -632,8 +639,12 @@ namespace meldenex.data.location {
             if (data.TryGetValue(Fields.Stops, out obj)) {
                 train.DisableAllStops();
                 string[] ids = obj.ToString().Split(',');
+                // A stop from an unlock building, which is not saved, matches nothing.
+                Building source, target;
                 for (int i = 0; i + 1 < ids.Length; i += 2) {
-                    train.EnableStop(this.idBuildings[int.Parse(ids[i])] as ExtractorBuilding, this.idBuildings[int.Parse(ids[i + 1])]);
+                    this.idBuildings.TryGetValue(int.Parse(ids[i]), out source);
+                    this.idBuildings.TryGetValue(int.Parse(ids[i + 1]), out target);
+                    train.EnableStop(source as ExtractorBuilding, target);
                 }
             }
 
