@@ -155,6 +155,7 @@ namespace Game.Tests
             Play.map.AddCash(1234);
             Play.map.AddCash(100, false);
             Play.map.AddKey();
+            Play.map.metropolisBuildings[0].AddPassenger(2);
             Play.map.resets = 2;
             Play.map.IncreaseTechLevel();
             Play.map.boostLevels = 7;
@@ -171,6 +172,7 @@ namespace Game.Tests
             Assert.Equal(map.lifeTimeCash, Play.map.lifeTimeCash, 0);
             Assert.Equal((map.keys, map.keysSession, map.resets, map.techLevel), (Play.map.keys, Play.map.keysSession, Play.map.resets, Play.map.techLevel));
             Assert.Equal(1.007f, Play.map.boost, 4);
+            Assert.True(Play.map.metropolisBuildings[0].HasPassenger(2));
             Assert.Equal(1, Play.game.gameData.GetDrills(ResourceType.Coal));
             Assert.Equal(42d, (double)Play.game.gameData.techPoints);
             Assert.Equal("Mill", Play.map.GetTile(2, -1).building.name);

@@ -538,9 +538,9 @@ namespace meldenex.industry
                     Dictionary<string, object> inventoryData2 = inventoryData[i] as Dictionary<string, object>;
                     int type = Convert.ToInt32(inventoryData2[Fields.Type]);
 
-                    // Entries with a positive type become map keys instead of city inventory; only
-                    // the others are loaded back into the inventory.
-                    if (type > 0)
+                    // Entries with a positive type other than passengers become map keys instead of
+                    // city inventory; only the others are loaded back into the inventory.
+                    if (type > 0 && type != (int)ResourceType.Passenger)
                     {
                         GameControl.game.map.AddKey();
                         continue;
