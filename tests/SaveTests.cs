@@ -140,7 +140,10 @@ namespace Game.Tests
         public void MapAndGameDataValuesSurviveASaveAndLoad()
         {
             Play.NewInstall();
-            SkipAndBuild().name = "Mill";
+            ExtractorBuilding mill = SkipAndBuild();
+            mill.name = "Mill";
+            mill.tile.resource.remainingDeposits = 1;
+            Play.Ticks(1);
             var create = Play.game.uiGame.controls.create;
             TrainStation station = (TrainStation)Build(0, 6, create.Station);
             for (int col = 5; col > 0; col--)
@@ -176,6 +179,7 @@ namespace Game.Tests
             Assert.Equal(1, Play.game.gameData.GetDrills(ResourceType.Coal));
             Assert.Equal(42d, (double)Play.game.gameData.techPoints);
             Assert.Equal("Mill", Play.map.GetTile(2, -1).building.name);
+            Assert.True(((ExtractorBuilding)Play.map.GetTile(2, -1).building).depleted);
             Train loaded = Assert.Single(Play.map.trains);
             Assert.Equal((train.level, train.weightLimit), (loaded.level, loaded.weightLimit));
             Assert.Same(Play.map.GetTile(0, 6).building, loaded.station);

@@ -66,8 +66,8 @@ namespace meldenex.resources
         }
 
         /// <summary>
-        /// Keys that are absent keep their current values. The unlimited flag is rebuilt from the
-        /// remaining deposits, because it is not stored.
+        /// Keys that are absent keep their current values. The unlimited and depleted flags are
+        /// rebuilt from the remaining deposits, because they are not stored.
         /// </summary>
         public void Deserialize(Dictionary<string, object> data)
         {
@@ -85,6 +85,7 @@ namespace meldenex.resources
                 totalDeposits = Convert.ToInt64(obj);
             }
             unlimited = remainingDeposits == -1;
+            depleted = remainingDeposits == 0;
         }
 
     }
