@@ -165,6 +165,7 @@ namespace Game.Tests
             Play.map.UpdateBoost();
             Play.game.gameData.AddDrill(ResourceType.Coal);
             Play.game.gameData.techPoints = 42;
+            Play.game.gameData.AddTVBoost(600);
             var map = Play.map;
             SaveLoadManager.Save();
 
@@ -178,6 +179,8 @@ namespace Game.Tests
             Assert.True(Play.map.metropolisBuildings[0].HasPassenger(2));
             Assert.Equal(1, Play.game.gameData.GetDrills(ResourceType.Coal));
             Assert.Equal(42d, (double)Play.game.gameData.techPoints);
+            // A TV boost still running doubles the income again.
+            Assert.Equal(2, Play.game.gameData.boostGoldMultiplier);
             Assert.Equal("Mill", Play.map.GetTile(2, -1).building.name);
             Assert.True(((ExtractorBuilding)Play.map.GetTile(2, -1).building).depleted);
             Train loaded = Assert.Single(Play.map.trains);

@@ -274,9 +274,10 @@ namespace meldenex.control
 				lastPauseTime = new DateTime(Convert.ToInt64(obj));
 			}
 			
-			// tvBoost is not saved; it is rebuilt from the remaining boost time.
-			// boostGoldMultiplier is neither saved nor restored here.
+			// tvBoost and the gold multiplier it doubles are not saved; they are rebuilt from the
+			// remaining boost time.
 			tvBoost = boostTVTime > 0;
+			boostGoldMultiplier = tvBoost ? 2 : 1;
 		}
 		#endregion
 	}
