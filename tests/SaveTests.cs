@@ -139,12 +139,13 @@ namespace Game.Tests
         [Fact]
         public void MapAndGameDataValuesSurviveASaveAndLoad()
         {
-            Play.NewInstall();
-            ExtractorBuilding mill = SkipAndBuild();
+            // No tutorial step is left to set a city request after the load.
+            TransportTests.NewGameWithoutTutorial();
+            var create = Play.game.uiGame.controls.create;
+            ExtractorBuilding mill = (ExtractorBuilding)Build(2, -1, create.Extractor);
             mill.name = "Mill";
             mill.tile.resource.remainingDeposits = 1;
             Play.Ticks(1);
-            var create = Play.game.uiGame.controls.create;
             TrainStation station = (TrainStation)Build(0, 6, create.Station);
             for (int col = 5; col > 0; col--)
                 Build(0, col, col > 1 ? create.Track : create.Station);
@@ -166,6 +167,11 @@ namespace Game.Tests
             Play.game.gameData.AddDrill(ResourceType.Coal);
             Play.game.gameData.techPoints = 42;
             Play.game.gameData.AddTVBoost(600);
+            // A city request rolled with the city's tech boost pays that boost.
+            Metropolis city = Play.map.metropolisBuildings[0];
+            city.IncreaseTechBoost(2);
+            city.LoadTask(true);
+            double reward = city.task.cashReward;
             var map = Play.map;
             SaveLoadManager.Save();
 
@@ -177,6 +183,7 @@ namespace Game.Tests
             Assert.Equal((map.keys, map.keysSession, map.resets, map.techLevel), (Play.map.keys, Play.map.keysSession, Play.map.resets, Play.map.techLevel));
             Assert.Equal(1.007f, Play.map.boost, 4);
             Assert.True(Play.map.metropolisBuildings[0].HasPassenger(2));
+            Assert.Equal(reward, Play.map.metropolisBuildings[0].task.cashReward, 6);
             Assert.Equal(1, Play.game.gameData.GetDrills(ResourceType.Coal));
             Assert.Equal(42d, (double)Play.game.gameData.techPoints);
             // A TV boost still running doubles the income again.

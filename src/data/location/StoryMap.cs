@@ -405,11 +405,12 @@ namespace meldenex.data.location {
                         Metropolis metropolis = new meldenex.industry.Metropolis(metropolisTile);
                         metropolis.Deserialize(metropolisData);
                         area.AddMetropolis(metropolis);
+                        // The boost comes first, since the task's cash reward is scaled by it.
+                        area.UpdateBoost();
                         // LoadTask(false) here, where a new metropolis in ExploreArea uses
                         // LoadTask(true).
                         metropolis.LoadTask(false);
                         AddBuilding(metropolisTile, metropolis, true);
-                        area.UpdateBoost();
                         // Registered in the building index by hand after AddBuilding.
                         this.idBuildings[metropolis.id] = metropolis;
                     }
