@@ -198,6 +198,29 @@ namespace Game.Tests
             Assert.Equal(ids.Count(), ids.Distinct().Count());
         }
 
+        [Fact]
+        public void AGameLoadsWithTheGoodsOfADeletedBuildingStillOnATrain()
+        {
+            TransportTests.NewGameWithoutTutorial();
+            var create = Play.game.uiGame.controls.create;
+            Build(2, -1, create.Extractor);
+            TransportTests.Factory(2, 0, ResourceType.Wood);
+            TrainStation start = (TrainStation)Build(2, 1, create.Station);
+            Build(1, 1, create.Track);
+            Train train = Play.game.CreateTrain(start);
+            train.CreatePath(new List<TrainStation> { start, (TrainStation)Build(0, 1, create.Station) });
+            Play.Ticks(5);
+            Assert.NotEmpty(train.cargo);
+            Play.game.OnSelectTile(Play.map.GetTile(2, 0));
+            Play.game.DeleteBuilding();
+            SaveLoadManager.Save();
+
+            Play.Restart();
+
+            // The goods go with their source, and the save loads instead of a new game starting.
+            Assert.Empty(Assert.Single(Play.map.trains).cargo);
+        }
+
         static string Int(int v) { return "{\"$type\":\"System.Int32\",\"$content\":" + v + "}"; }
 
         [Fact]

@@ -622,15 +622,22 @@ namespace meldenex.data.location {
             train.SetPath(path.Count > 0 ? path : null, route);
             train.UpdateStops();
 
+            Building source, target;
             if (data.TryGetValue(Fields.Cargo, out obj)) {
                 foreach (object item in obj as IEnumerable) {
                     Dictionary<string, object> cargoData = item as Dictionary<string, object>;
+                    // Goods whose source was deleted while they were on board have nowhere to go
+                    // back to, so they are dropped.
+                    if (!this.idBuildings.TryGetValue(Convert.ToInt32(cargoData[Fields.Source]), out source)
+                        || !this.idBuildings.TryGetValue(Convert.ToInt32(cargoData[Fields.Target]), out target)) {
+                        continue;
+                    }
                     Cargo cargo = new Cargo();
                     cargo.Deserialize(cargoData);
                     cargo.train = train;
                     cargo.targetTracks = this.idTiles[Convert.ToInt32(cargoData[Fields.TargetTracks])];
-                    cargo.source = this.idBuildings[Convert.ToInt32(cargoData[Fields.Source])];
-                    cargo.target = this.idBuildings[Convert.ToInt32(cargoData[Fields.Target])];
+                    cargo.source = source;
+                    cargo.target = target;
                     train.cargo.Add(cargo);
                 }
             }
@@ -640,7 +647,6 @@ namespace meldenex.data.location {
                 train.DisableAllStops();
                 string[] ids = obj.ToString().Split(',');
                 // A stop from an unlock building, which is not saved, matches nothing.
-                Building source, target;
                 for (int i = 0; i + 1 < ids.Length; i += 2) {
                     this.idBuildings.TryGetValue(int.Parse(ids[i]), out source);
                     this.idBuildings.TryGetValue(int.Parse(ids[i + 1]), out target);
