@@ -221,6 +221,33 @@ namespace Game.Tests
             Assert.Empty(Assert.Single(Play.map.trains).cargo);
         }
 
+        [Fact]
+        public void AGameLoadsWithALaunchPadOnMarsBesideATrainLine()
+        {
+            TransportTests.NewGameWithoutTutorial();
+            Play.game.CreateMap(MapAreaType.Mars);
+            Play.game.ChangeMap(MapAreaType.Mars);
+            Play.map.cash = 1e17;
+            var create = Play.game.uiGame.controls.create;
+            foreach (var (row, col) in new[] { (2, 1), (1, 1), (0, 1), (2, 0), (1, 2) })
+                Play.map.GetTile(row, col).hasAccess = true;
+            TrainStation start = (TrainStation)Build(2, 1, create.Station);
+            Build(1, 1, create.Track);
+            TrainStation end = (TrainStation)Build(0, 1, create.Station);
+            // The line passes a warehouse, then the launch pad, which has no recipe on Mars.
+            IndustryTests.Special(2, 0, true);
+            Build(1, 2, create.Special);
+            Play.game.uiGame.createBuilding.CreateLauncher.clickArea.onClick.Invoke();
+            Play.game.CreateTrain(start).CreatePath(new List<TrainStation> { start, end });
+            SaveLoadManager.Save();
+
+            Play.Restart();
+
+            Assert.Equal(MapAreaType.Mars, Play.map.mapArea);
+            Assert.IsType<LaunchPad>(Play.map.GetTile(1, 2).building);
+            Assert.Single(Play.map.trains);
+        }
+
         static string Int(int v) { return "{\"$type\":\"System.Int32\",\"$content\":" + v + "}"; }
 
         [Fact]

@@ -22,8 +22,13 @@ namespace meldenex.resources
             crafted = true;
         }
 
+        /// <summary>
+        /// A city's or launch pad's recipe. Its ingredient is NULL until SetIngredients names one,
+        /// so a launch pad on Mars, which is given none, still has one to read.
+        /// </summary>
         public FactoryResource(ResourceType type) : this(type, 1, 1, 1f, 1d)
         {
+            SetIngredients(ResourceType.NULL, 0);
         }
 
         /// <summary>
