@@ -198,54 +198,46 @@ namespace Game.Tests
             Assert.Equal(ids.Count(), ids.Distinct().Count());
         }
 
-        [Fact]
-        public void AGameLoadsWithTheGoodsOfADeletedBuildingStillOnATrain()
+        /// <summary>Stations on (2,1) and (0,1), tracks on (1,1), and a train between them.</summary>
+        static Train Line()
         {
-            TransportTests.NewGameWithoutTutorial();
             var create = Play.game.uiGame.controls.create;
-            Build(2, -1, create.Extractor);
-            TransportTests.Factory(2, 0, ResourceType.Wood);
             TrainStation start = (TrainStation)Build(2, 1, create.Station);
             Build(1, 1, create.Track);
             Train train = Play.game.CreateTrain(start);
             train.CreatePath(new List<TrainStation> { start, (TrainStation)Build(0, 1, create.Station) });
+            return train;
+        }
+
+        [Fact]
+        public void AGameLoadsWithGoodsOfADeletedBuildingOnATrainAndALaunchPadOnMarsBesideALine()
+        {
+            TransportTests.NewGameWithoutTutorial();
+            Build(2, -1, Play.game.uiGame.controls.create.Extractor);
+            TransportTests.Factory(2, 0, ResourceType.Wood);
+            Train train = Line();
             Play.Ticks(5);
             Assert.NotEmpty(train.cargo);
             Play.game.OnSelectTile(Play.map.GetTile(2, 0));
             Play.game.DeleteBuilding();
-            SaveLoadManager.Save();
-
-            Play.Restart();
-
-            // The goods go with their source, and the save loads instead of a new game starting.
-            Assert.Empty(Assert.Single(Play.map.trains).cargo);
-        }
-
-        [Fact]
-        public void AGameLoadsWithALaunchPadOnMarsBesideATrainLine()
-        {
-            TransportTests.NewGameWithoutTutorial();
             Play.game.CreateMap(MapAreaType.Mars);
             Play.game.ChangeMap(MapAreaType.Mars);
             Play.map.cash = 1e17;
-            var create = Play.game.uiGame.controls.create;
             foreach (var (row, col) in new[] { (2, 1), (1, 1), (0, 1), (2, 0), (1, 2) })
                 Play.map.GetTile(row, col).hasAccess = true;
-            TrainStation start = (TrainStation)Build(2, 1, create.Station);
-            Build(1, 1, create.Track);
-            TrainStation end = (TrainStation)Build(0, 1, create.Station);
+            Line();
             // The line passes a warehouse, then the launch pad, which has no recipe on Mars.
             IndustryTests.Special(2, 0, true);
-            Build(1, 2, create.Special);
+            Build(1, 2, Play.game.uiGame.controls.create.Special);
             Play.game.uiGame.createBuilding.CreateLauncher.clickArea.onClick.Invoke();
-            Play.game.CreateTrain(start).CreatePath(new List<TrainStation> { start, end });
             SaveLoadManager.Save();
 
             Play.Restart();
 
-            Assert.Equal(MapAreaType.Mars, Play.map.mapArea);
+            // The save loads instead of a new game starting; the goods went with their source.
             Assert.IsType<LaunchPad>(Play.map.GetTile(1, 2).building);
             Assert.Single(Play.map.trains);
+            Assert.Empty(Assert.Single(Play.game.maps[MapAreaType.Earth].trains).cargo);
         }
 
         static string Int(int v) { return "{\"$type\":\"System.Int32\",\"$content\":" + v + "}"; }
