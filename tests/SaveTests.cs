@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -145,20 +147,39 @@ namespace Game.Tests
         [Fact]
         public void MapAndGameDataValuesSurviveASaveAndLoad()
         {
-            Play.NewInstall();
-            SkipAndBuild().name = "Mill";
-            TrainStation station = (TrainStation)Build(2, 1, Play.game.uiGame.controls.create.Station);
+            // No tutorial step is left to set a city request after the load.
+            TransportTests.NewGameWithoutTutorial();
+            var create = Play.game.uiGame.controls.create;
+            ExtractorBuilding mill = (ExtractorBuilding)Build(2, -1, create.Extractor);
+            mill.name = "Mill";
+            mill.tile.resource.remainingDeposits = 1;
+            Play.Ticks(1);
+            TrainStation station = (TrainStation)Build(0, 6, create.Station);
+            for (int col = 5; col > 0; col--)
+                Build(0, col, col > 1 ? create.Track : create.Station);
             Train train = Play.game.CreateTrain(station);
             Play.game.UpdateTrain(train);
+            // The line passes the unlock building on (0,7), which the stops take for a source; a
+            // stop set by hand saves the ids of the enabled ones.
+            train.CreatePath(new List<TrainStation> { station, (TrainStation)Play.map.GetTile(0, 1).building });
+            train.UpdateStops();
+            train.autoStops = false;
             Play.map.AddCash(1234);
             Play.map.AddCash(100, false);
             Play.map.AddKey();
+            Play.map.metropolisBuildings[0].AddPassenger(2);
             Play.map.resets = 2;
             Play.map.IncreaseTechLevel();
             Play.map.boostLevels = 7;
             Play.map.UpdateBoost();
             Play.game.gameData.AddDrill(ResourceType.Coal);
             Play.game.gameData.techPoints = 42;
+            Play.game.gameData.AddTVBoost(600);
+            // A city request rolled with the city's tech boost pays that boost.
+            Metropolis city = Play.map.metropolisBuildings[0];
+            city.IncreaseTechBoost(2);
+            city.LoadTask(true);
+            double reward = city.task.cashReward;
             var map = Play.map;
             SaveLoadManager.Save();
 
@@ -169,12 +190,62 @@ namespace Game.Tests
             Assert.Equal(map.lifeTimeCash, Play.map.lifeTimeCash, 0);
             Assert.Equal((map.keys, map.keysSession, map.resets, map.techLevel), (Play.map.keys, Play.map.keysSession, Play.map.resets, Play.map.techLevel));
             Assert.Equal(1.007f, Play.map.boost, 4);
+            Assert.True(Play.map.metropolisBuildings[0].HasPassenger(2));
+            Assert.Equal(reward, Play.map.metropolisBuildings[0].task.cashReward, 6);
             Assert.Equal(1, Play.game.gameData.GetDrills(ResourceType.Coal));
             Assert.Equal(42d, (double)Play.game.gameData.techPoints);
+            // A TV boost still running doubles the income again.
+            Assert.Equal(2, Play.game.gameData.boostGoldMultiplier);
             Assert.Equal("Mill", Play.map.GetTile(2, -1).building.name);
+            Assert.True(((ExtractorBuilding)Play.map.GetTile(2, -1).building).depleted);
             Train loaded = Assert.Single(Play.map.trains);
             Assert.Equal((train.level, train.weightLimit), (loaded.level, loaded.weightLimit));
-            Assert.Same(Play.map.GetTile(2, 1).building, loaded.station);
+            Assert.Same(Play.map.GetTile(0, 6).building, loaded.station);
+            // Unlock buildings are rebuilt on load, with ids no loaded building has.
+            var ids = Play.map.idTiles.Values.Where(t => t.hasBuilding).Select(t => t.building.id);
+            Assert.Equal(ids.Count(), ids.Distinct().Count());
+        }
+
+        /// <summary>Stations on (2,1) and (0,1), tracks on (1,1), and a train between them.</summary>
+        static Train Line()
+        {
+            var create = Play.game.uiGame.controls.create;
+            TrainStation start = (TrainStation)Build(2, 1, create.Station);
+            Build(1, 1, create.Track);
+            Train train = Play.game.CreateTrain(start);
+            train.CreatePath(new List<TrainStation> { start, (TrainStation)Build(0, 1, create.Station) });
+            return train;
+        }
+
+        [Fact]
+        public void AGameLoadsWithGoodsOfADeletedBuildingOnATrainAndALaunchPadOnMarsBesideALine()
+        {
+            TransportTests.NewGameWithoutTutorial();
+            Build(2, -1, Play.game.uiGame.controls.create.Extractor);
+            TransportTests.Factory(2, 0, ResourceType.Wood);
+            Train train = Line();
+            Play.Ticks(5);
+            Assert.NotEmpty(train.cargo);
+            Play.game.OnSelectTile(Play.map.GetTile(2, 0));
+            Play.game.DeleteBuilding();
+            Play.game.CreateMap(MapAreaType.Mars);
+            Play.game.ChangeMap(MapAreaType.Mars);
+            Play.map.cash = 1e17;
+            foreach (var (row, col) in new[] { (2, 1), (1, 1), (0, 1), (2, 0), (1, 2) })
+                Play.map.GetTile(row, col).hasAccess = true;
+            Line();
+            // The line passes a warehouse, then the launch pad, which has no recipe on Mars.
+            IndustryTests.Special(2, 0, true);
+            Build(1, 2, Play.game.uiGame.controls.create.Special);
+            Play.game.uiGame.createBuilding.CreateLauncher.clickArea.onClick.Invoke();
+            SaveLoadManager.Save();
+
+            Play.Restart();
+
+            // The save loads instead of a new game starting; the goods went with their source.
+            Assert.IsType<LaunchPad>(Play.map.GetTile(1, 2).building);
+            Assert.Single(Play.map.trains);
+            Assert.Empty(Assert.Single(Play.game.maps[MapAreaType.Earth].trains).cargo);
         }
 
         static string Int(int v) { return "{\"$type\":\"System.Int32\",\"$content\":" + v + "}"; }

@@ -582,6 +582,13 @@ namespace meldenex.data.location {
                     UpdateDirectTransfers(tile, tile.building);
                 }
             }
+            // Unlock buildings are not saved: those rebuilt while loading took ids that loaded
+            // buildings may also have, so they get new ones past every loaded id.
+            foreach (Tile tile in this.idTiles.Values) {
+                if (tile.building is UnlockBuilding) {
+                    tile.building.id = Building.IDCOUNT++;
+                }
+            }
             foreach (Area area in this.idAreas.Values) {
                 Area.IDCOUNT = Math.Max(Area.IDCOUNT, area.id + 1);
             }
@@ -617,15 +624,22 @@ namespace meldenex.data.location {
             train.SetPath(path.Count > 0 ? path : null, route);
             train.UpdateStops();
 
+            Building source, target;
             if (data.TryGetValue(Fields.Cargo, out obj)) {
                 foreach (object item in obj as IEnumerable) {
                     Dictionary<string, object> cargoData = item as Dictionary<string, object>;
+                    // Goods whose source was deleted while they were on board have nowhere to go
+                    // back to, so they are dropped.
+                    if (!this.idBuildings.TryGetValue(Convert.ToInt32(cargoData[Fields.Source]), out source)
+                        || !this.idBuildings.TryGetValue(Convert.ToInt32(cargoData[Fields.Target]), out target)) {
+                        continue;
+                    }
                     Cargo cargo = new Cargo();
                     cargo.Deserialize(cargoData);
                     cargo.train = train;
                     cargo.targetTracks = this.idTiles[Convert.ToInt32(cargoData[Fields.TargetTracks])];
-                    cargo.source = this.idBuildings[Convert.ToInt32(cargoData[Fields.Source])];
-                    cargo.target = this.idBuildings[Convert.ToInt32(cargoData[Fields.Target])];
+                    cargo.source = source;
+                    cargo.target = target;
                     train.cargo.Add(cargo);
                 }
             }
@@ -634,8 +648,11 @@ namespace meldenex.data.location {
             if (data.TryGetValue(Fields.Stops, out obj)) {
                 train.DisableAllStops();
                 string[] ids = obj.ToString().Split(',');
+                // A stop from an unlock building, which is not saved, matches nothing.
                 for (int i = 0; i + 1 < ids.Length; i += 2) {
-                    train.EnableStop(this.idBuildings[int.Parse(ids[i])] as ExtractorBuilding, this.idBuildings[int.Parse(ids[i + 1])]);
+                    this.idBuildings.TryGetValue(int.Parse(ids[i]), out source);
+                    this.idBuildings.TryGetValue(int.Parse(ids[i + 1]), out target);
+                    train.EnableStop(source as ExtractorBuilding, target);
                 }
             }
 
