@@ -192,12 +192,17 @@ namespace Game.Tests
             Play.game.LaunchRockets(pad);
             Assert.Equal(2, pad.rockets);
 
+            // A new train's panel, still waiting for a stop, closes with the map it belongs to.
+            Build<TrainStation>(2, 1, create.Station);
+            Tap(2, 1);
+            ui.controls.station.Create.onClick.Invoke();
             var space = ui.spaceMap;
             ui.openSpaceMap.onClick.Invoke();
             Play.Frames(1);
             Assert.True(space.mars.interactable);
             space.mars.onClick.Invoke();
             Assert.Same(mars, Play.map);
+            Assert.False(ui.controls.train.gameObject.activeSelf);
             Assert.True(ui.SpecialCashContainer.activeSelf);
             Play.Ticks(2);
             ui.openSpaceMap.onClick.Invoke();

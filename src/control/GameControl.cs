@@ -397,11 +397,13 @@ namespace meldenex.control {
                 return;
             }
             gameData.mapArea = mapArea;
-            // The selected tile belongs to the old map, so it is dropped before the switch.
+            // The selected tile and an open train panel belong to the old map, so they are dropped
+            // before the switch.
             _currentTile = null;
 
             hexMap.Clear();
             hexMap.SetSelected(null);
+            uiGame.controls.ShowNone();
             SelectNone();
             if(map != null)
             {
