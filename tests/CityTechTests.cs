@@ -120,6 +120,10 @@ namespace Game.Tests
             var special = ui.specialTech;
             Map old = Play.map;
             Assert.Equal(1e9, old.lastSpecialLimit);
+            // A new train's panel, still waiting for a stop, goes with the old map.
+            Build<TrainStation>(2, 1, create.Station);
+            Tap(2, 1);
+            ui.controls.station.Create.onClick.Invoke();
             ui.openSpecial.onClick.Invoke();
             Assert.False(special.reset.interactable);
 
@@ -131,6 +135,7 @@ namespace Game.Tests
             special.resetConfirm.confirm.onClick.Invoke();
 
             Assert.NotSame(old, Play.map);
+            Assert.False(ui.controls.train.gameObject.activeSelf);
             Assert.Equal(Math.Ceiling(session / 1e6), TechPoints);
             Assert.Equal(1, Play.map.resets);
             Assert.Equal(1, Play.map.keys);

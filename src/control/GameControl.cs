@@ -1634,6 +1634,8 @@ namespace meldenex.control {
             }            
             hexMap.Clear();
             hexMap.SetSelected(null);
+            // A train panel left open belongs to the old map too.
+            uiGame.controls.ShowNone();
             SelectNone();
             // ID counters restart from zero so that a new or loaded map numbers its objects
             // consistently.
