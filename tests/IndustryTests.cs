@@ -252,6 +252,11 @@ namespace Game.Tests
             Assert.True(T(2, -1).resource.remainingDeposits > 1000);
             Play.Ticks(1);
             Assert.Equal(3, extractor.storage.stored);
+
+            // The panel's slots are the same on both maps, and each has a drill on both.
+            foreach (UIFabricatorSlot slot in ui.fabricator.slots)
+                foreach (var values in new meldenex.assets.values.MapValues[] { G.values.earthValues, G.values.marsValues })
+                    Assert.NotNull(values.drillValues.GetEntry(slot.type));
         }
 
         [Fact]
