@@ -1,8 +1,10 @@
 using Xunit;
 using meldenex.control;
 using meldenex.industry;
+using meldenex.serialize;
 using meldenex.tasks.quests;
 using meldenex.ui.components;
+using meldenex.ui.overlays;
 
 namespace Game.Tests
 {
@@ -27,6 +29,19 @@ namespace Game.Tests
             Assert.IsType<CityTutorial>(Play.game.taskControl.currentTask);
             Metropolis city = Assert.IsType<Metropolis>(Play.map.GetTile(0, 0).building);
             Assert.Equal(2, city.friendliness);
+        }
+
+        [Fact]
+        public void ARestartInTheTutorialsLeavesTheMapFree()
+        {
+            Play.NewInstall();
+            SaveTests.SkipAndBuild();
+            SaveLoadManager.Save();
+            Play.Restart();
+            // The city tutorial waits for a tap on the city: no overlay or map block covers the map.
+            UITutorial tutorial = Play.game.uiGame.taskOverlays.Tutorial;
+            Assert.False(tutorial.gameObject.activeSelf);
+            Assert.False(tutorial.MapBlock.gameObject.activeSelf);
         }
 
         [Fact]
