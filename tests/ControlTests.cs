@@ -1,5 +1,6 @@
 using Xunit;
 using meldenex.control;
+using meldenex.data;
 using meldenex.industry;
 using meldenex.serialize;
 using meldenex.tasks.quests;
@@ -32,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARestartInTheTutorialsLeavesTheMapFree()
+        public void ARestartInTheTutorialsLeavesTheMapFreeAndTheTrainTutorialResumesOnItsOverlay()
         {
             Play.NewInstall();
             SaveTests.SkipAndBuild();
@@ -42,6 +43,18 @@ namespace Game.Tests
             UITutorial tutorial = Play.game.uiGame.taskOverlays.Tutorial;
             Assert.False(tutorial.gameObject.activeSelf);
             Assert.False(tutorial.MapBlock.gameObject.activeSelf);
+
+            TransportTests.Factory(2, 0, ResourceType.Wood);
+            TransportTests.Tap(0, 0);
+            tutorial.Skip.onClick.Invoke();
+            TransportTests.Tap(2, 0);
+            TransportTests.Build<TrainStation>(2, 1, Play.game.uiGame.controls.create.Station);
+            SaveLoadManager.Save();
+            Play.Restart();
+            tutorial = Play.game.uiGame.taskOverlays.Tutorial;
+            Assert.IsType<TrainTutorial>(Play.game.taskControl.currentTask);
+            Assert.True(tutorial.gameObject.activeSelf);
+            Assert.StartsWith("To create a route", tutorial.TutorialText.text);
         }
 
         [Fact]

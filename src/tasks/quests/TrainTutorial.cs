@@ -79,10 +79,12 @@ namespace meldenex.tasks.quests
 			}
 			else if (!GameControl.game.map.GetTile(0, 1).hasBuilding)
 			{
+				overlays.Show(TaskOverlayType.Tutorial);
 				OnStep2();
 			}
 			else if (!GameControl.game.map.GetTile(1, 1).hasBuilding)
 			{
+				overlays.Show(TaskOverlayType.Tutorial);
 				OnStep4();
 			}
 			else
