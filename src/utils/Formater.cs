@@ -155,8 +155,8 @@ namespace meldenex.utils
                 // trillion for example
                 int mod = exp1 % 3;
                 // Convert and ToString use the current culture, which must match the format
-                // output.
-                part1 = (b1 * Math.Pow(10, mod)).ToString();
+                // output. G15 rounds off the product's binary tail, so 2.001 * 10 shows 20.01.
+                part1 = (b1 * Math.Pow(10, mod)).ToString("G15");
             }
             else
             {
