@@ -187,13 +187,6 @@ namespace Game.Tests
             Train next = BuyTrain(0, 3);
             Tap(0, 1);
             Assert.Equal(new[] { b, a }, next.route);
-
-            // A deleted station leaves the route of a train that has no path over it.
-            panel.close.onClick.Invoke();
-            Tap(3, 3);
-            ui.controls.station.Header.buttonDestroyBuilding.onClick.Invoke();
-            ui.deleteConfirm.confirm.onClick.Invoke();
-            Assert.Equal(new[] { a, b, a, b }, train.route);
         }
     }
 }

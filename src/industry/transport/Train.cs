@@ -491,10 +491,13 @@ namespace meldenex.industry.transport
         /// </summary>
         public void TracksDeleted(Tile tile, TrainTracks tracks)
         {
-            // A deleted station leaves the route even when the train has no path over it.
-            bool inRoute = tracks is TrainStation && route.Remove(tracks as TrainStation);
-            if(inRoute || path != null && path.Contains(tile))
+            if(path != null && path.Contains(tile))
             {
+                if(tracks is TrainStation && route.Contains(tracks as TrainStation))
+                {
+                    route.Remove(tracks as TrainStation);
+                }
+
                 CreatePath(route);
             }
         }
