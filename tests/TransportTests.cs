@@ -98,6 +98,9 @@ namespace Game.Tests
             ui.controls.train.buttonUpdateTrain.onClick.Invoke();
             Assert.Equal(320, train.weightLimit);
             Assert.Equal(cash, Play.map.cash, 0.01);
+
+            ui.controls.train.close.onClick.Invoke();
+            Assert.False(ui.controls.train.gameObject.activeSelf);
         }
 
         // The east area unlocked, a line on row 0 from city to city, a fabricator beside it, a train.

@@ -456,9 +456,11 @@ namespace meldenex.ui.panels
 
         /// <summary>
         /// Selection mode is dropped before selecting nothing so the map returns to tile select.
+        /// The panel is hidden first: selecting nothing keeps a visible train panel up.
         /// </summary>
         void CloseTrainPanel()
         {
+            gameObject.SetActive(false);
             Clear();
             if (stationSelect)
             {
