@@ -42,7 +42,6 @@ namespace UnityEngine
 
 	public sealed class TextAsset : Object
 	{
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; }
 	}
@@ -89,7 +88,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled }
+	public enum AnalyticsResult { Ok }
 
 	/// <summary>Events are accepted and logged; nothing is sent.</summary>
 	public static class Analytics

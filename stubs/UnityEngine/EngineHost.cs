@@ -53,11 +53,10 @@ namespace UnityEngine
 			inFrame = true;
 			try
 			{
-				Time.frameCount = ++frame;
+				frame++;
 				Time.unscaledDeltaTime = deltaTime;
 				Time.deltaTime = deltaTime * Time.timeScale;
 				Time.m_Time += Time.deltaTime;
-				Time.m_UnscaledTime += deltaTime;
 				foreach (MonoBehaviour b in behaviours.ToArray())
 				{
 					if (b.destroyed || !b.onState || b.started) continue;

@@ -56,7 +56,6 @@ namespace UnityEngine
 		internal bool blank;
 		internal bool m_Active = true;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool blank)
@@ -121,14 +120,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-				foreach (Component c in t.gameObject.components)
-					if (c is T) return (T)(object)c;
-			return default(T);
-		}
-
 		// The object asked is searched even when inactive (GetComponentInChildren); children only when active unless includeInactive.
 		static bool Collect<T>(GameObject go, List<T> found, bool includeInactive, bool first, bool self)
 		{
@@ -144,7 +135,6 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)EngineHost.AddComponent(this, typeof(T), false); }
-		public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType, false); }
 	}
 
 	public class Component : Object
@@ -154,10 +144,7 @@ namespace UnityEngine
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 		internal bool awoken, waking; // waking: inside its Awake, so no OnEnable yet
 	}
 
@@ -198,14 +185,6 @@ namespace UnityEngine
 			EngineHost.Run(co);
 			return co;
 		}
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in EngineHost.coroutines)
-				if (co.owner == this && co.root == routine) co.done = true;
-		}
-		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 	}
 
 	public class YieldInstruction { }
@@ -222,7 +201,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done, endOfFrame;
 		internal int notBefore;
@@ -232,7 +210,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			root = routine;
 			stack.Push(routine);
 		}
 	}

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
@@ -25,7 +24,6 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
-		public static void InitState(int seed) { rng = new System.Random(seed); }
 		internal static void Reset() { rng = new System.Random(); }
 
 		public static float value { get { return rng.Next(0, 0x1000001) / (float)0x1000000; } }
@@ -52,35 +50,29 @@ namespace UnityEngine
 	/// <summary>Game time as stepped by EngineHost.Step; realtimeSinceStartup is the wall clock.</summary>
 	public static class Time
 	{
-		internal static double m_Time, m_UnscaledTime;
+		internal static double m_Time;
 		internal static Stopwatch clock = Stopwatch.StartNew();
 
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get { return (float)m_Time; } }
-		public static float unscaledTime { get { return (float)m_UnscaledTime; } }
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
 		internal static void Reset()
 		{
-			m_Time = m_UnscaledTime = 0;
+			m_Time = 0;
 			deltaTime = unscaledDeltaTime = 0;
 			timeScale = 1f;
-			frameCount = 0;
 			clock.Restart();
 		}
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
 	/// <summary>No input device here: nothing is ever pressed or touched.</summary>
@@ -98,11 +90,10 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1080; } }
 		public static int height { get { return 1920; } }
-		public static float dpi { get { return 420f; } }
 		public static bool fullScreen { get; set; } = true;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+	public enum RuntimePlatform { Android = 11, WebGLPlayer = 17 }
 
 	public static class Application
 	{
@@ -121,6 +112,5 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
-		public static void Quit() { Debug.Log("Application.Quit"); }
 	}
 }

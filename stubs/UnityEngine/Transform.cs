@@ -1,11 +1,10 @@
 // Stands in for Unity's Transform and RectTransform (UnityEngine): parent, ordered children, positions and scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	/// <summary>World position is the parents' positions plus the scaled local offsets (rotation plays no part: nothing is drawn).</summary>
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_Parent;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -45,7 +44,6 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 
 		public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -63,7 +61,6 @@ namespace UnityEngine
 
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.children.IndexOf(this); }
 
@@ -74,9 +71,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		/// <summary>True for itself and for any transform below parent, as in Unity.</summary>
 		public bool IsChildOf(Transform parent)
@@ -102,6 +96,5 @@ namespace UnityEngine
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 	}
 }
