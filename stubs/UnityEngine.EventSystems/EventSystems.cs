@@ -1,35 +1,21 @@
-// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem, event data and the pointer handler interfaces.
+// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem, event data and the pointer-down handler interface.
 namespace UnityEngine.EventSystems {
     /// <summary>Base of the UI components; the engine calls these messages through virtual dispatch.</summary>
     public abstract class UIBehaviour : MonoBehaviour {
         protected virtual void Awake() { }
         protected virtual void OnEnable() { }
-        protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
 
         public virtual bool IsActive() {
             return isActiveAndEnabled;
         }
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
 
-    public class BaseEventData {
-        public BaseEventData(EventSystem eventSystem) {
-            this.eventSystem = eventSystem;
-        }
-        public EventSystem eventSystem { get; }
-    }
-
-    public class PointerEventData : BaseEventData {
+    public class PointerEventData {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public InputButton button = InputButton.Left;
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
     /// <summary>

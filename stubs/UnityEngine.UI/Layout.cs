@@ -15,18 +15,18 @@ namespace UnityEngine.UI {
         public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
 
-        /// <summary>Along the stacking axis sizes and spacing add up; across it the largest child counts.</summary>
-        protected void CalcAlongAxis(int axis, bool stacked, float spacing) {
+        /// <summary>Along the stacking axis the active children's sizes and the spacing between them add up.</summary>
+        protected void CalcAlongAxis(int axis, float spacing) {
             float size = 0;
             int count = 0;
             for (int i = 0; i < transform.childCount; i++) {
                 RectTransform child = transform.GetChild(i) as RectTransform;
                 if (child == null || !child.gameObject.activeInHierarchy) { continue; }
                 float s = axis == 0 ? LayoutUtility.GetPreferredWidth(child) : LayoutUtility.GetPreferredHeight(child);
-                size = stacked ? size + s : System.Math.Max(size, s);
+                size += s;
                 count++;
             }
-            if (stacked && count > 1) { size += spacing * (count - 1); }
+            if (count > 1) { size += spacing * (count - 1); }
             if (axis == 0) { m_Preferred.x = size; } else { m_Preferred.y = size; }
         }
     }
@@ -36,13 +36,11 @@ namespace UnityEngine.UI {
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup {
-        public override void CalculateLayoutInputHorizontal() { CalcAlongAxis(0, true, spacing); }
-        public override void CalculateLayoutInputVertical() { CalcAlongAxis(1, false, spacing); }
+        public override void CalculateLayoutInputHorizontal() { CalcAlongAxis(0, spacing); }
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup {
-        public override void CalculateLayoutInputHorizontal() { CalcAlongAxis(0, false, spacing); }
-        public override void CalculateLayoutInputVertical() { CalcAlongAxis(1, true, spacing); }
+        public override void CalculateLayoutInputVertical() { CalcAlongAxis(1, spacing); }
     }
 
     public class GridLayoutGroup : LayoutGroup {

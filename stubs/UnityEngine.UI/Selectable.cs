@@ -12,7 +12,7 @@ namespace UnityEngine.UI {
     /// Keeps interactable and pressed state and reports each state change to DoStateTransition.
     /// Nothing is drawn, so the base transition does nothing.
     /// </summary>
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler {
+    public class Selectable : UIBehaviour, IPointerDownHandler {
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
         bool m_Interactable = true;
@@ -95,16 +95,10 @@ namespace UnityEngine.UI {
             isPointerDown = true;
             EvaluateAndTransitionToSelectionState();
         }
-
-        public virtual void OnPointerUp(PointerEventData eventData) {
-            if (eventData.button != PointerEventData.InputButton.Left) { return; }
-            isPointerDown = false;
-            EvaluateAndTransitionToSelectionState();
-        }
     }
 
-    /// <summary>A tap is onClick.Invoke(); a pointer click does the same while active and interactable.</summary>
-    public class Button : Selectable, IPointerClickHandler {
+    /// <summary>A tap is onClick.Invoke().</summary>
+    public class Button : Selectable {
         public class ButtonClickedEvent : UnityEvent { }
 
         ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -113,15 +107,10 @@ namespace UnityEngine.UI {
             get { return m_OnClick; }
             set { m_OnClick = value; }
         }
-
-        public virtual void OnPointerClick(PointerEventData eventData) {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) { return; }
-            m_OnClick.Invoke();
-        }
     }
 
     /// <summary>Setting isOn to a new value fires onValueChanged, as in Unity.</summary>
-    public class Toggle : Selectable, IPointerClickHandler {
+    public class Toggle : Selectable {
         public class ToggleEvent : UnityEvent<bool> { }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
@@ -150,11 +139,6 @@ namespace UnityEngine.UI {
                 }
                 onValueChanged.Invoke(m_IsOn);
             }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData) {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) { return; }
-            isOn = !isOn;
         }
     }
 
