@@ -23,10 +23,7 @@ namespace GameSparks.Api.Responses
         public string JSONString { get { return JsonSerializer.Serialize(data.BaseData); } }
     }
 
-    public class AuthenticationResponse : GSTypedResponse
-    {
-        public string UserId { get { return data.GetString("userId"); } }
-    }
+    public class AuthenticationResponse : GSTypedResponse { }
 
     public class LogEventResponse : GSTypedResponse { }
 
@@ -55,8 +52,6 @@ namespace GameSparks.Api.Responses
             }
 
             public string ShortCode { get { return item.GetString("shortCode"); } }
-
-            public long? Quantity { get { return item.GetLong("quantity"); } }
         }
 
         public GSEnumerable<_Boughtitem> BoughtItems

@@ -54,7 +54,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; private set; }
         /// <summary>Set only on a product bought through a purchase a test marked paid.</summary>
         public string receipt { get; internal set; }
-        public bool hasReceipt { get { return receipt != null; } }
 
         internal Product(ProductDefinition definition)
         {
