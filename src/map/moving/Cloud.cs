@@ -36,7 +36,7 @@ namespace meldenex.map.moving {
 		private void Update ()
 		{
 			_time += Time.deltaTime;
-			transform.localPosition = Moving.Lerp(_from, _to, _time / _duration);
+			transform.localPosition = Vector3.Lerp(_from, _to, _time / _duration);
 
 			if(_time >= _duration)
 			{

@@ -38,13 +38,6 @@ namespace meldenex.map.moving {
 		private float _time;
 		private float _duration;
 
-		public static Vector3 Lerp (Vector3 a, Vector3 b, float t)
-		{
-			if(t > 1f) t = 1f;
-			if(t < 0f) t = 0f;
-			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
 		public void SetupTrain (HexMap map, Train train)
 		{
 			_map = map;
@@ -139,7 +132,7 @@ namespace meldenex.map.moving {
 			}
 
 			_time += Time.deltaTime;
-			transform.localPosition = Lerp(_from, _to, _duration > 0 ? _time / _duration : 1f);
+			transform.localPosition = Vector3.Lerp(_from, _to, _duration > 0 ? _time / _duration : 1f);
 
 			if(_time > _duration && !isTrain)
 			{

@@ -55,7 +55,7 @@ namespace meldenex.map.moving {
 		private void Update ()
 		{
 			_time += Time.deltaTime;
-			transform.position = Moving.Lerp(_from, _to, _time / FlightTime);
+			transform.position = Vector3.Lerp(_from, _to, _time / FlightTime);
 
 			if(_time >= FlightTime)
 			{
