@@ -27,7 +27,7 @@ namespace meldenex.map.moving {
 		/// </summary>
 		private const float CargoDelay = 0.2f;
 
-		public bool isTrain;
+		public bool isTrain { get { return train != null; } }
 		public Train train;
 		public TextMeshProUGUI label;
 		public Image image;
@@ -41,7 +41,6 @@ namespace meldenex.map.moving {
 		public void SetupTrain (HexMap map, Train train)
 		{
 			_map = map;
-			isTrain = true;
 			this.train = train;
 
 			label.gameObject.SetActive(true);
@@ -105,7 +104,6 @@ namespace meldenex.map.moving {
 		private void SetupIcon (HexMap map, ResourceType type, long amount, Tile from, Tile to, int index)
 		{
 			_map = map;
-			isTrain = false;
 			train = null;
 
 			label.gameObject.SetActive(GameControl.game.gameData.showNumbers);
