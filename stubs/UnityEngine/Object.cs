@@ -1,5 +1,4 @@
 // Stands in for Unity's object model: Object, GameObject, Component, Behaviour, MonoBehaviour (UnityEngine).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
