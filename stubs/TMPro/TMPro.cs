@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TMPro {
-    public abstract class TMP_Text : MaskableGraphic {
+    public abstract class TMP_Text : Graphic {
         protected string m_text = "";
 
         public virtual string text {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI graphics: Graphic, MaskableGraphic, Image and Text (state only; nothing is drawn).
+// Stand-in for Unity's UnityEngine.UI graphics: Graphic, Image and Text (state only; nothing is drawn).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
@@ -22,9 +22,7 @@ namespace UnityEngine.UI {
         public virtual void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic {
+    public class Image : Graphic {
         [SerializeField] Sprite m_Sprite;
         float m_FillAmount = 1f;
 
@@ -39,7 +37,7 @@ namespace UnityEngine.UI {
         }
     }
 
-    public class Text : MaskableGraphic {
+    public class Text : Graphic {
         string m_Text = "";
 
         public virtual string text {

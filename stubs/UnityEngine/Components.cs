@@ -1,4 +1,4 @@
-// Stands in for Unity's scene components and assets: Camera, Renderer, SpriteRenderer, Sprite, Animator, ParticleSystem, Collider2D, BoxCollider2D, TextAsset (UnityEngine).
+// Stands in for Unity's scene components and assets: Camera, SpriteRenderer, Sprite, Animator, ParticleSystem, BoxCollider2D, TextAsset (UnityEngine).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,9 +29,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Renderer : Component { }
-
-	public sealed class SpriteRenderer : Renderer
+	public sealed class SpriteRenderer : Component
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
@@ -65,18 +63,13 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; }
 	}
 
-	public class Collider2D : Behaviour
-	{
-		public virtual bool OverlapPoint(Vector2 point) { return false; }
-	}
-
 	/// <summary>An axis-aligned box of size times the lossy scale, centred on the position plus offset.</summary>
-	public sealed class BoxCollider2D : Collider2D
+	public sealed class BoxCollider2D : Behaviour
 	{
 		public Vector2 size { get; set; } = new Vector2(1, 1);
 		public Vector2 offset { get; set; }
 
-		public override bool OverlapPoint(Vector2 point)
+		public bool OverlapPoint(Vector2 point)
 		{
 			Vector3 s = transform.lossyScale, p = transform.position;
 			float w = Mathf.Abs(size.x * s.x), h = Mathf.Abs(size.y * s.y);

@@ -186,18 +186,16 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
 	/// <summary>A running coroutine: a stack of iterators (nested ones on top) and what it waits for.</summary>
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
