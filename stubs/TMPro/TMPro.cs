@@ -27,7 +27,6 @@ namespace TMPro {
 
         public SubmitEvent onEndEdit {
             get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
         }
 
         public string text {

@@ -32,7 +32,6 @@ namespace UnityEngine.EventSystems {
                 if (s_Current == null) { s_Current = new GameObject("EventSystem").AddComponent<EventSystem>(); }
                 return s_Current;
             }
-            set { s_Current = value; }
         }
 
         public GameObject currentSelectedGameObject { get { return m_Selected; } }

@@ -32,16 +32,10 @@ namespace UnityEngine.UI {
 
         public Graphic targetGraphic {
             get { return m_TargetGraphic; }
-            set {
-                if (m_TargetGraphic == value) { return; }
-                m_TargetGraphic = value;
-                OnSetProperty();
-            }
         }
 
         public Image image {
             get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
         }
 
         public SpriteState spriteState {
@@ -105,7 +99,6 @@ namespace UnityEngine.UI {
 
         public ButtonClickedEvent onClick {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
     }
 
@@ -166,7 +159,6 @@ namespace UnityEngine.UI {
 
         public SliderEvent onValueChanged {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public virtual float value {
@@ -192,7 +184,6 @@ namespace UnityEngine.UI {
 
         public OnChangeEvent onValueChanged {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public string text {
