@@ -20,12 +20,11 @@ public class TKTapRecognizer : TKAbstractGestureRecognizer
 public class TKPanRecognizer : TKAbstractGestureRecognizer
 {
 	public int minimumNumberOfTouches = 1;
-	public float minPanDistanceCm;
 	public Vector2 deltaTranslation;
 	public Action<TKPanRecognizer> gestureRecognizedEvent;
 	public Action<TKPanRecognizer> gestureCompleteEvent;
 
-	public TKPanRecognizer(float minPanDistanceCm = 0.5f) { this.minPanDistanceCm = minPanDistanceCm; }
+	public TKPanRecognizer(float minPanDistanceCm = 0.5f) { }
 }
 
 public class TKPinchRecognizer : TKAbstractGestureRecognizer
