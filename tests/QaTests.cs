@@ -1,4 +1,10 @@
+using System.Linq;
+using UnityEngine.UI;
 using Xunit;
+using meldenex.data;
+using meldenex.industry;
+using meldenex.industry.transport;
+using meldenex.ui.components;
 
 namespace Game.Tests
 {
@@ -11,6 +17,31 @@ namespace Game.Tests
             Play.map.cash = 2.001e10;
             Play.Ticks(1);
             Assert.Equal("20.01 Billion", Play.game.uiGame.money.text);
+        }
+
+        [Fact]
+        public void AWarehouseSlotAddedBesideARunningLineBecomesAStopOfItsTrain()
+        {
+            TransportTests.NewGameWithoutTutorial();
+            var create = TransportTests.create;
+            TransportTests.Build<ExtractorBuilding>(2, -1, create.Extractor);
+            TransportTests.Factory(2, 0, ResourceType.Wood);
+            TransportTests.Build<TrainStation>(2, 1, create.Station);
+            TransportTests.Build<TrainTracks>(1, 1, create.Track);
+            TransportTests.Build<TrainStation>(0, 1, create.Station);
+            TransportTests.Tap(2, 1);
+            TransportTests.ui.controls.station.Create.onClick.Invoke();
+            TransportTests.Tap(0, 1);
+            Train train = Play.map.trains.Single();
+            Play.map.cash = 1e11;
+            Warehouse warehouse = IndustryTests.Special(0, 2, true) as Warehouse;
+            Play.Ticks(1);
+            TransportTests.ui.controls.warehouse.Create.onClick.Invoke();
+            TransportTests.ui.changeResource.RList.itemsList.Cast<UIResourceType>().First(r => r.type == ResourceType.Wood).GetComponent<Button>().onClick.Invoke();
+            ((UIWarehouseSlot)TransportTests.ui.controls.warehouse.RList.itemsList.Single()).Request.isOn = true;
+            Play.Ticks(1);
+            // Without a restart, which rebuilt the stops.
+            Assert.Contains(train.stops, s => s.target == warehouse && s.type == ResourceType.Wood);
         }
     }
 }

@@ -231,14 +231,6 @@ namespace meldenex.data.location {
 
             if (informNeighboors && !this.loading) {
                 UpdateDirectTransfers(tile, building);
-                for (int j = 0; j < 6; j++) {
-                    Tile neighboor = Neighboor(tile, (Direction)j);
-                    if (neighboor != null && neighboor.building is TrainTracks) {
-                        for (int i = this.trains.Count - 1; i >= 0; i--) {
-                            this.trains[i].TrackNeighboorAdded(neighboor);
-                        }
-                    }
-                }
             }
         }
 
@@ -280,7 +272,8 @@ namespace meldenex.data.location {
 
         /// <summary>
         /// Links the building with its six neighbours both ways, and drops the links that no longer
-        /// apply, e.g. after a warehouse slot or a city task changed.
+        /// apply, e.g. after a warehouse slot or a city task changed. Trains running past the tile
+        /// look for stops again, as what the building takes or gives may have changed.
         /// </summary>
         public void UpdateDirectTransfers(Tile tile, Building building) {
             for (int j = 0; j < 6; j++) {
@@ -289,6 +282,11 @@ namespace meldenex.data.location {
                     continue;
                 }
                 Building other = neighboor.building;
+                if (other is TrainTracks && !this.loading) {
+                    for (int i = this.trains.Count - 1; i >= 0; i--) {
+                        this.trains[i].TrackNeighboorAdded(neighboor);
+                    }
+                }
                 if (other is ExtractorBuilding) {
                     if (Feeds(other, building)) {
                         (other as ExtractorBuilding).AddDirectCargo(building);
@@ -573,8 +571,6 @@ namespace meldenex.data.location {
                     LoadTrain(item as Dictionary<string, object>);
                 }
             }
-            SetLoading(false);
-
             foreach (Tile tile in this.idTiles.Values) {
                 Tile.IDCOUNT = Math.Max(Tile.IDCOUNT, tile.id + 1);
                 if (tile.hasBuilding) {
@@ -582,6 +578,7 @@ namespace meldenex.data.location {
                     UpdateDirectTransfers(tile, tile.building);
                 }
             }
+            SetLoading(false);
             // Unlock buildings are not saved: those rebuilt while loading took ids that loaded
             // buildings may also have, so they get new ones past every loaded id.
             foreach (Tile tile in this.idTiles.Values) {
