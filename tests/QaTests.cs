@@ -43,5 +43,19 @@ namespace Game.Tests
             // Without a restart, which rebuilt the stops.
             Assert.Contains(train.stops, s => s.target == warehouse && s.type == ResourceType.Wood);
         }
+
+        [Fact]
+        public void AStationPanelLeftOpenOffersATrainOnceItIsAffordable()
+        {
+            TransportTests.NewGameWithoutTutorial();
+            TransportTests.Build<TrainStation>(2, 1, TransportTests.create.Station);
+            Play.map.cash = 10;
+            TransportTests.Tap(3, 3);
+            TransportTests.Tap(2, 1);
+            Assert.False(TransportTests.ui.controls.station.Create.interactable);
+            Play.map.cash = 1e9;
+            Play.Ticks(1);
+            Assert.True(TransportTests.ui.controls.station.Create.interactable);
+        }
     }
 }

@@ -101,6 +101,7 @@ namespace meldenex.ui
             {
                 _trains[i].TickUpdate();
             }
+            UpdateCreate();
         }
 
 
