@@ -263,9 +263,7 @@ namespace Game.Tests
                 + ",\"Tiles\":[" + tile + "," + tile.Replace("\"Id\":" + Int(0), "\"Id\":" + Int(1)).Replace("\"Col\":" + Int(0), "\"Col\":" + Int(1)) + "]"
                 + ",\"Extractors\":{\"$type\":" + Dicts + ",\"$content\":[{\"TileId\":" + Int(0) + ",\"Id\":5,\"Level\":4}]}"
                 + ",\"TrainStations\":{\"$type\":" + Dicts + ",\"$content\":[{\"TileId\":" + Int(1) + ",\"Id\":6,\"Trains\":{\"$type\":" + Dicts
-                + ",\"$content\":[{\"Id\":0,\"Level\":2,\"Route\":{\"$type\":\"System.Int32[]\",\"$content\":[1]},\"Stops\":\"5,99\""
-                // Goods and a stop of a building deleted before the save.
-                + ",\"Cargo\":{\"$type\":" + Dicts + ",\"$content\":[{\"TargetTracks\":" + Int(1) + ",\"Source\":" + Int(99) + ",\"Target\":" + Int(5) + "}]}}]}}]}"
+                + ",\"$content\":[{\"Id\":0,\"Level\":2,\"Route\":{\"$type\":\"System.Int32[]\",\"$content\":[1]}}]}}]}"
                 + ",\"TaskMode\":{\"Level\":7}}";
             Play.NewInstall();
             ObscuredPrefs.SetByteArray(Fields.Map, LZF_Compress.Compress(Encoding.ASCII.GetBytes(json)));
@@ -281,7 +279,6 @@ namespace Game.Tests
             Assert.Equal(12, (int)Play.game.gameData.crystals);
             Train train = Assert.Single(Play.map.trains);
             Assert.Equal(2, train.level);
-            Assert.Empty(train.cargo);
             Assert.Same(Play.map.GetTile(0, 1), train.currenTile);
             Assert.Single(Play.game.hexMap.MovingParent.GetComponentsInChildren<Moving>(), m => m.isTrain && m.train == train);
         }

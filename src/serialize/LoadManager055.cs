@@ -602,16 +602,11 @@ namespace meldenex.serialize
                                     for (i3 = objDList.Count, le3 = 0; le3 < i3; le3++)
                                     {
                                         d = objDList[le3];
-                                        Building source, target;
-                                        if (!LoadManager055.idBuildings.TryGetValue((int)d[Fields.Source], out source) || !LoadManager055.idBuildings.TryGetValue((int)d[Fields.Target], out target))
-                                        {
-                                            continue;
-                                        }
                                         cargo = new Cargo();
                                         cargo.Deserialize(d);
                                         cargo.targetTracks = LoadManager055.idTiles[(int)d[Fields.TargetTracks]];
-                                        cargo.source = source;
-                                        cargo.target = target;
+                                        cargo.source = LoadManager055.idBuildings[(int)d[Fields.Source]];
+                                        cargo.target = LoadManager055.idBuildings[(int)d[Fields.Target]];
                                         cargos.Add(cargo);
                                     }
                                     // Cargo is added before Deserialize runs, so the train's own
@@ -627,10 +622,7 @@ namespace meldenex.serialize
                                     string[] props = (obj as string).Split(new char[] { ',' });
                                     for (i3 = 0, le3 = props.Length / 2; i3 < le3; i3++)
                                     {
-                                        Building source, target;
-                                        LoadManager055.idBuildings.TryGetValue(int.Parse(props[i3 * 2]), out source);
-                                        LoadManager055.idBuildings.TryGetValue(int.Parse(props[(i3 * 2) + 1]), out target);
-                                        train.EnableStop(source as ExtractorBuilding, target);
+                                        train.EnableStop(LoadManager055.idBuildings[int.Parse(props[i3 * 2])] as ExtractorBuilding, LoadManager055.idBuildings[int.Parse(props[(i3 * 2) + 1])]);
                                     }
                                 }
                                 // The starting tile is chosen in this order: the first station
