@@ -53,6 +53,9 @@ namespace Game.Tests
             GS.GameSparksAvailable(false);
             game.uiGame.openShop.onClick.Invoke();
             store.BuyBoost.onClick.Invoke();
+            // Refused by the store itself, which stays open; then a cola pack is refused as well.
+            Assert.True(store.gameObject.activeSelf);
+            game.uiGame.alert.label2.text = "";
             game.uiGame.buyCola.onClick.Invoke();
             store.cola1.onClick.Invoke();
             Play.Frames(10);
