@@ -89,6 +89,8 @@ namespace Game.Tests
             Assert.Equal(2, extractor.level);
             Assert.Equal(9, Play.map.specialCash);
 
+            // Cash covers it; the nine colonists left do not.
+            Play.map.cash = 1e15;
             BuyAmount(3);
             Play.Ticks(1);
             Assert.False(ui.extractor.buttonUpdate.interactable);
