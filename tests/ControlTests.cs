@@ -124,8 +124,20 @@ namespace Game.Tests
             Play.game.CloseLastOpenWindow();
             Assert.False(Play.game.uiGame.buildingList.gameObject.activeSelf);
             Assert.True(Play.game.uiGame.options.gameObject.activeSelf);
+            // A confirm dialog closed by its own button leaves Back to the window under it.
+            Play.game.uiGame.controls.extractor.Header.buttonDestroyBuilding.onClick.Invoke();
+            Play.game.uiGame.deleteConfirm.close.onClick.Invoke();
             Play.game.CloseLastOpenWindow();
             Assert.False(Play.game.uiGame.options.gameObject.activeSelf);
+            // The task window that Skip opened is next; with none left, Back minimizes.
+            Play.game.CloseLastOpenWindow();
+            Assert.False(Play.game.uiGame.tasks.gameObject.activeSelf);
+            var output = new System.IO.StringWriter();
+            var stdout = System.Console.Out;
+            System.Console.SetOut(output);
+            try { Play.game.CloseLastOpenWindow(); }
+            finally { System.Console.SetOut(stdout); }
+            Assert.Contains("Minimize", output.ToString());
         }
 
         [Fact]

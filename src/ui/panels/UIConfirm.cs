@@ -41,6 +41,7 @@ namespace meldenex.ui.panels
 
         public override void CloseWindow()
         {
+            base.CloseWindow();
             gameObject.SetActive(false);
         }
 
