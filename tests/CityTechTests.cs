@@ -1,9 +1,11 @@
 using System;
+using System.Linq;
 using Xunit;
 using meldenex.assets.values;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.industry;
+using meldenex.ui.components;
 using static Game.Tests.TransportTests;
 
 namespace Game.Tests
@@ -108,9 +110,29 @@ namespace Game.Tests
             Assert.True(ui.techLevelUp.animator.GetBool("popup"));
             Assert.True(Play.map.mapValues.IsUnlocked(ResourceType.BasicElectronicComponents));
 
+            // The window shows the first tab's page alone with its materials; an item fills the info card.
+            ui.openTech.onClick.Invoke();
+            Play.Frames(1);
+            UITechItemTab[] tabs = Play.game.values.earthValues.techTabs.GetComponentsInChildren<UITechItemTab>(true);
+            Assert.Equal(8, tabs.Length);
+            UITechItem[] items = ShownPage(ResourceType.BasicCircuitBoard).GetComponentsInChildren<UITechItem>(true);
+            Assert.Equal(10, items.Length);
+            items.First(i => i.TechType == ResourceType.RawWood).ClickArea.onClick.Invoke();
+            Assert.Equal("Raw Wood", ui.techTree.tectItemInfo.title.text);
+            tabs[1].tabButton.onClick.Invoke();
+            ShownPage(ResourceType.BasicElectronicComponents);
+
             // The last tab is the top level on both maps: nothing raises the level past it.
             Assert.False(Play.game.values.earthValues.UpdateTechLevel(8, ResourceType.Rocket));
             Assert.False(Play.game.values.marsValues.UpdateTechLevel(8, ResourceType.Freighter));
+        }
+
+        /// <summary>The one page the tech tree window shows, which must be the page of that tab.</summary>
+        internal static UnityEngine.GameObject ShownPage(ResourceType tab)
+        {
+            var shown = Assert.Single(ui.techTree.pagesTypes, p => p.page.activeSelf);
+            Assert.Equal(tab, shown.type);
+            return shown.page;
         }
 
         [Fact]
@@ -208,6 +230,10 @@ namespace Game.Tests
             space.mars.onClick.Invoke();
             Assert.Same(mars, Play.map);
             Assert.False(ui.controls.train.gameObject.activeSelf);
+            // The tech tree shows the Mars tab set and its first page.
+            Assert.True(Play.game.values.marsValues.techTabs.activeSelf);
+            Assert.False(Play.game.values.earthValues.techTabs.activeSelf);
+            ShownPage(ResourceType.PrintedCircuitBoard);
             Assert.True(ui.SpecialCashContainer.activeSelf);
             Play.Ticks(2);
             ui.openSpaceMap.onClick.Invoke();

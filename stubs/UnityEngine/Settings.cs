@@ -27,27 +27,41 @@ namespace UnityEngine
 			{
 				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
 				{
-					object target = root;
-					GameObject owner = root.gameObject;
-					foreach (string name in p.Name.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
-					{
-						FieldInfo f = FindField(target.GetType(), name);
-						// A path may end on a component's gameObject, e.g. to set a panel inactive: {"active": false}.
-						PropertyInfo pi = f == null ? target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public) : null;
-						if (f == null && pi == null) { Debug.LogWarning("settings: " + p.Name + ": no field " + name + " on " + target.GetType().Name); target = null; break; }
-						object v = f != null ? f.GetValue(target) : pi.GetValue(target);
-						if (v == null && f != null)
-						{
-							v = Make(f.FieldType, name, owner);
-							f.SetValue(target, v);
-						}
-						target = v;
-						if (target == null) { Debug.LogWarning("settings: " + p.Name + ": " + name + " is null"); break; }
-						if (target is Component) owner = ((Component)target).gameObject;
-					}
+					GameObject owner;
+					object target = Find(p.Name, out owner);
 					if (target != null) ApplyObject(target, p.Value, dir, owner);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The object at a field path from the root, each null field on the way made; a name that is no field or
+		/// property of an object in the scene is its child of that name, made if missing, as the hierarchy held it.
+		/// </summary>
+		static object Find(string path, out GameObject owner)
+		{
+			object target = settingsRoot;
+			owner = settingsRoot.gameObject;
+			foreach (string name in path.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				FieldInfo f = FindField(target.GetType(), name);
+				// A path may end on a component's gameObject, e.g. to set a panel inactive: {"active": false}.
+				PropertyInfo pi = f == null ? target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public) : null;
+				object v;
+				if (f != null || pi != null) v = f != null ? f.GetValue(target) : pi.GetValue(target);
+				else if (target is GameObject || target is Component) v = owner.transform.children.Select(t => t.gameObject).FirstOrDefault(g => g.name == name) ?? NewChild(name, owner);
+				else { Debug.LogWarning("settings: " + path + ": no field " + name + " on " + target.GetType().Name); return null; }
+				if (v == null && f != null)
+				{
+					v = Make(f.FieldType, name, owner);
+					f.SetValue(target, v);
+				}
+				target = v;
+				if (target == null) { Debug.LogWarning("settings: " + path + ": " + name + " is null"); return null; }
+				if (target is Component) owner = ((Component)target).gameObject;
+				if (target is GameObject) owner = (GameObject)target;
+			}
+			return target;
 		}
 
 		static FieldInfo FindField(Type type, string name)
@@ -67,6 +81,28 @@ namespace UnityEngine
 			{
 				try
 				{
+					// The hierarchy the scene held: "parent" moves an object under the one at that path; "children" makes
+					// new children, each holding the component its "component" names, the other values that component's fields.
+					GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
+					if (go != null && p.Name == "parent")
+					{
+						GameObject parent;
+						Find(p.Value.GetString(), out parent);
+						go.transform.SetParent(parent.transform, false);
+						continue;
+					}
+					if (go != null && p.Name == "children")
+					{
+						foreach (JsonElement child in p.Value.EnumerateArray())
+						{
+							JsonElement type;
+							GameObject made = NewChild("child", go);
+							object at = child.TryGetProperty("component", out type) ? AddBlank(made, ComponentType(type.GetString())) : (object)made;
+							ApplyObject(at, child, dir, made);
+						}
+						continue;
+					}
+					if (p.Name == "component") continue;
 					FieldInfo f = FindField(target.GetType(), p.Name);
 					// A stand-in may keep a value behind a property of that name.
 					PropertyInfo pi = f == null ? target.GetType().GetProperty(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
@@ -91,6 +127,13 @@ namespace UnityEngine
 			return o;
 		}
 
+		static Type ComponentType(string name)
+		{
+			Type c = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+			if (c == null) throw new ArgumentException("no component type " + name);
+			return c;
+		}
+
 		static object Value(Type type, JsonElement v, object current, string dir, GameObject owner, string name)
 		{
 			Type e = ElementType(type);
@@ -108,18 +151,15 @@ namespace UnityEngine
 					// A prefab's component: a type name for a GameObject field puts that component on it, e.g. a list's row template.
 					if (type == typeof(GameObject))
 					{
-						Type c = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(s)).FirstOrDefault(t => t != null);
-						if (c == null) throw new ArgumentException("no component type " + s);
 						var go = (GameObject)(current ?? Make(type, name, owner));
-						AddBlank(go, c);
+						AddBlank(go, ComponentType(s));
 						return go;
 					}
 					// A scene reference: a component field given a field path from the root gets that object's component.
 					if (typeof(Component).IsAssignableFrom(type))
 					{
-						object at = settingsRoot;
-						foreach (string part in s.Split('.')) at = FindField(at.GetType(), part).GetValue(at);
-						GameObject scene = ((Component)at).gameObject;
+						GameObject scene;
+						Find(s, out scene);
 						return scene.components.FirstOrDefault(type.IsInstanceOfType) ?? AddBlank(scene, type);
 					}
 					return type == typeof(string) ? s : Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
