@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameSparks.Core;
 using Xunit;
 using meldenex.control;
@@ -111,6 +112,13 @@ namespace Game.Tests
             Assert.Equal(cash + bonus, Play.map.cash, 3);
             Assert.False(daily.gameObject.activeSelf);
             Assert.False(Economy.Relaunch().uiGame.dailyReward.gameObject.activeSelf);
+
+            // The next day the slots read Day 1 to 8: the first collected, today's the gold Collect pays.
+            Economy.Server(p => p["dailyLast"] = DateTime.UtcNow.Date.AddDays(-1).ToString("yyyy-MM-dd'T'00:00:00'Z'"));
+            daily = Economy.Relaunch().uiGame.dailyReward;
+            string gold = Formater.FormatNumber(Play.map.cashSession * 0.123f, true);
+            Assert.Equal(new[] { "Day 1 Collected!", "Day 2 " + gold, "Day 3 x 1", "Day 4 Bonus!", "Day 5 Bonus!", "Day 6 x 2", "Day 7 Bonus!", "Day 8 10" },
+                daily.rewards.Select(slot => slot.labelDay.text + " " + slot.labelAmount.text).OrderBy(label => label));
         }
 
         [Fact]
