@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 using meldenex.control;
 using meldenex.data;
@@ -138,6 +139,22 @@ namespace Game.Tests
             try { Play.game.CloseLastOpenWindow(); }
             finally { System.Console.SetOut(stdout); }
             Assert.Contains("Minimize", output.ToString());
+        }
+
+        [Fact]
+        public void HelpOpensOnHowToPlayAloneAndEachTabTappedShowsItsPageAlone()
+        {
+            Play.NewInstall();
+            var help = Play.game.uiGame.help;
+            var pages = new[] { help.PageHowToPlay, help.PageHints, help.PageMainScreen, help.PageCreate, help.PageExtractor, help.PageFactory,
+                help.PageTransportation, help.PageCities, help.PageFabricator, help.PageProgress };
+            Play.game.uiGame.openHelp.onClick.Invoke();
+            Assert.Equal(new[] { help.PageHowToPlay }, pages.Where(page => page.activeSelf));
+
+            help.Hints.isOn = true;
+            help.Cities.isOn = true;
+            help.Hints.isOn = true;
+            Assert.Equal(new[] { help.PageHints }, pages.Where(page => page.activeSelf));
         }
 
         [Fact]
