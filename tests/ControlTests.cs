@@ -3,6 +3,7 @@ using Xunit;
 using meldenex.control;
 using meldenex.data;
 using meldenex.industry;
+using meldenex.industry.transport;
 using meldenex.serialize;
 using meldenex.tasks.quests;
 using meldenex.ui.components;
@@ -59,19 +60,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EditingTheNameRenamesTheSelectedBuilding()
+        public void EditingTheNameRenamesTheSelectedBuildingOrTheOpenTrain()
         {
             Play.NewInstall();
             ExtractorBuilding extractor = SaveTests.SkipAndBuild();
-            // The scene holds the edit dialog on the building panel's header.
-            UIEditName edit = Play.game.uiGame.controls.extractor.Header.GetComponent<UIEditName>();
-
-            edit.Edit.onClick.Invoke();
-            Assert.Equal(extractor.name, edit.NewName.text);
-            edit.NewName.text = "Mill";
-            edit.NewName.onEndEdit.Invoke(edit.NewName.text);
-
+            // The scene holds the edit dialog on the building panel's header and on the train panel.
+            var controls = Play.game.uiGame.controls;
+            Rename(Assert.Single(controls.extractor.Header.gameObject.GetComponentsInChildren<UIEditName>(true)), extractor.name, "Mill");
             Assert.Equal("Mill", extractor.name);
+
+            TransportTests.Build<TrainStation>(2, 1, controls.create.Station);
+            controls.station.Create.onClick.Invoke();
+            Train train = Play.map.trains.Last();
+            Rename(Assert.Single(controls.train.gameObject.GetComponentsInChildren<UIEditName>(true)), train.name, "Express");
+            Assert.Equal("Express", train.name);
+            Assert.Equal("Mill", extractor.name);
+        }
+
+        static void Rename(UIEditName edit, string name, string newName)
+        {
+            edit.Edit.onClick.Invoke();
+            Assert.Equal(name, edit.NewName.text);
+            edit.NewName.text = newName;
+            edit.NewName.onEndEdit.Invoke(edit.NewName.text);
             Assert.False(edit.EditName.activeSelf);
         }
 
