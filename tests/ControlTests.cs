@@ -100,6 +100,12 @@ namespace Game.Tests
             Assert.True(SoundManager.GetMusicMuted());
             Assert.False(Play.game.gameData.showIcons);
 
+            // The mute choices last to the next start, and Options shows them so.
+            Play.Restart();
+            options = Play.game.uiGame.options;
+            Play.game.uiGame.openOptions.onClick.Invoke();
+            Assert.True(options.toggleSFX.isOn && options.toggleMusic.isOn);
+            Assert.True(SoundManager.GetSoundMuted() && SoundManager.GetMusicMuted());
             options.toggleSFX.isOn = false;
             options.toggleMusic.isOn = false;
             Assert.False(SoundManager.GetSoundMuted() || SoundManager.GetMusicMuted());

@@ -1,18 +1,19 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using meldenex.data;
+
 namespace meldenex.control
 {
     /// <summary>
     /// Music and sound effects by clip name. There is no audio device, so it keeps what would be
-    /// heard: the music playing and its volume, the last effect played and both mute flags. A
-    /// muted effect is not played; muted music keeps playing unheard.
+    /// heard: the music playing and its volume and the last effect played. The two mute flags are
+    /// settings that last: they live in the game's prefs. A muted effect is not played; muted
+    /// music keeps playing unheard.
     /// </summary>
     public static class SoundManager
     {
         public static float musicVolume = 1f;
         public static string music;
         public static string lastSound;
-
-        private static bool _soundMuted;
-        private static bool _musicMuted;
 
         public static void SetMusicVolume(float volume)
         {
@@ -31,7 +32,7 @@ namespace meldenex.control
 
         public static void PlaySound(string name)
         {
-            if (!_soundMuted)
+            if (!GetSoundMuted())
             {
                 lastSound = name;
             }
@@ -39,22 +40,22 @@ namespace meldenex.control
 
         public static void SetSoundMuted(bool muted)
         {
-            _soundMuted = muted;
+            ObscuredPrefs.SetBool(Fields.SoundMuted, muted);
         }
 
         public static void SetMusicMuted(bool muted)
         {
-            _musicMuted = muted;
+            ObscuredPrefs.SetBool(Fields.MusicMuted, muted);
         }
 
         public static bool GetSoundMuted()
         {
-            return _soundMuted;
+            return ObscuredPrefs.GetBool(Fields.SoundMuted);
         }
 
         public static bool GetMusicMuted()
         {
-            return _musicMuted;
+            return ObscuredPrefs.GetBool(Fields.MusicMuted);
         }
     }
 }

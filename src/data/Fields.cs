@@ -42,6 +42,7 @@ namespace meldenex.data
         public const string MapType = "MapType";
         public const string Mars = "Mars";
         public const string MaxMapArea = "MaxMapArea";
+        public const string MusicMuted = "MusicMuted";
         public const string Metropolis = "Metropolis";
         public const string Name = "Name";
         public const string Path = "Path";
@@ -56,6 +57,7 @@ namespace meldenex.data
         public const string Seed = "Seed";
         public const string ShowIcons = "ShowIcons";
         public const string ShowNumbers = "ShowNumbers";
+        public const string SoundMuted = "SoundMuted";
         public const string Source = "Source";
         public const string StartTimeStamp = "StartTimeStamp";
         public const string Stats = "Stats";

@@ -77,6 +77,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		}
 
 		public static void SetBool(string key, bool value) { Set(key, value ? "1" : "0"); }
+		public static bool GetBool(string key) { return Get(key) == "1"; }
 
 		public static void SetByteArray(string key, byte[] value) { Set(key, Convert.ToBase64String(value)); }
 		public static byte[] GetByteArray(string key)
