@@ -98,6 +98,9 @@ namespace Game.Tests
             ExtractorBuilding extractor = Extractor(2, -1);
             Assert.Equal(cash - 1200 * System.Math.Pow(1.29f, 3), Play.map.cash, 3);
             Play.Ticks(5);
+            // Its panel shows no depleted marker while the deposit lasts.
+            Assert.True(ui.extractor.gameObject.activeSelf);
+            Assert.False(ui.extractor.DepletedGO.activeSelf);
             Assert.Equal(5, extractor.storage.stored);
             Assert.Equal(deposit - 5, T(2, -1).resource.remainingDeposits);
 
