@@ -32,6 +32,8 @@ namespace Game.Tests
             Assert.IsType<CityTutorial>(Play.game.taskControl.currentTask);
             Metropolis city = Assert.IsType<Metropolis>(Play.map.GetTile(0, 0).building);
             Assert.Equal(2, city.friendliness);
+            // Skip unlocks the three tiles beside the city.
+            Assert.True(Play.map.GetTile(2, 1).hasAccess && Play.map.GetTile(1, 1).hasAccess && Play.map.GetTile(0, 1).hasAccess);
         }
 
         [Fact]
@@ -57,6 +59,9 @@ namespace Game.Tests
             Assert.IsType<TrainTutorial>(Play.game.taskControl.currentTask);
             Assert.True(tutorial.gameObject.activeSelf);
             Assert.StartsWith("To create a route", tutorial.TutorialText.text);
+            // Skip ends the resumed tutorial and the next task starts.
+            tutorial.Skip.onClick.Invoke();
+            Assert.IsType<ExtractorTutorial>(Play.game.taskControl.currentTask);
         }
 
         [Fact]

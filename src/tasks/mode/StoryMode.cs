@@ -98,13 +98,13 @@ namespace meldenex.tasks.mode
             // friendliness, unlocking the three neighbouring tiles before the state is saved.
             area.metropolis.SetTask(true, map.GetTile(2, -1).resource.type, 100);
             area.metropolis.friendliness = 2;
-            area.FriendlinessChanged();
             GameControl.game.map.GetTile(2, 1).friendlinessLevel = 1;
             GameControl.game.map.GetTile(2, 1).OnTileUpdate();
             GameControl.game.map.GetTile(1, 1).friendlinessLevel = 1;
             GameControl.game.map.GetTile(1, 1).OnTileUpdate();
             GameControl.game.map.GetTile(0, 1).friendlinessLevel = 1;
             GameControl.game.map.GetTile(0, 1).OnTileUpdate();
+            area.FriendlinessChanged();
             GameControl.game.RefreshMap();
             GameControl.game.Save();
             // Index and current are reset before asking the game to load the current task, so that

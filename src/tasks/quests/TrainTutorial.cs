@@ -80,11 +80,13 @@ namespace meldenex.tasks.quests
 			else if (!GameControl.game.map.GetTile(0, 1).hasBuilding)
 			{
 				overlays.Show(TaskOverlayType.Tutorial);
+				overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
 				OnStep2();
 			}
 			else if (!GameControl.game.map.GetTile(1, 1).hasBuilding)
 			{
 				overlays.Show(TaskOverlayType.Tutorial);
+				overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
 				OnStep4();
 			}
 			else
