@@ -1,6 +1,5 @@
 // Stand-in for TouchKit: gesture recognizers and their registry. No touch device feeds them here.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class TKAbstractGestureRecognizer
@@ -34,15 +33,10 @@ public class TKPinchRecognizer : TKAbstractGestureRecognizer
 	public Action<TKPinchRecognizer> gestureCompleteEvent;
 }
 
-/// <summary>Holds the added recognizers until the engine resets.</summary>
+/// <summary>No touch device feeds a recognizer here, so an added one is not kept.</summary>
 public class TouchKit
 {
-	static readonly List<TKAbstractGestureRecognizer> recognizers = new List<TKAbstractGestureRecognizer>();
-
 	public static void addGestureRecognizer(TKAbstractGestureRecognizer recognizer)
 	{
-		EngineHost.Resetting -= recognizers.Clear;
-		EngineHost.Resetting += recognizers.Clear;
-		recognizers.Add(recognizer);
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store that lists the products it is given and answers every purchase unpaid.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -50,8 +49,8 @@ namespace UnityEngine.Purchasing
     {
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
-        /// <summary>Set only on a product bought through a purchase a test marked paid.</summary>
-        public string receipt { get; internal set; }
+        /// <summary>No purchase is paid here, so no product carries a receipt.</summary>
+        public string receipt { get { return null; } }
 
         internal Product(ProductDefinition definition)
         {
@@ -78,11 +77,6 @@ namespace UnityEngine.Purchasing
     public class PurchaseEventArgs
     {
         public Product purchasedProduct { get; private set; }
-
-        internal PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
     }
 
     public interface IExtensionProvider { }
@@ -127,27 +121,10 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>
-    /// Initialize answers at once with the products given. A purchase is paid only when a test
-    /// has called TestMarkPaid for that product first; any other purchase fails as declined.
+    /// Initialize answers at once with the products given; every purchase fails as declined.
     /// </summary>
     public static class UnityPurchasing
     {
-        private static readonly HashSet<string> paid = new HashSet<string>();
-
-        static UnityPurchasing()
-        {
-            EngineHost.Resetting += () => paid.Clear();
-        }
-
-        /// <summary>
-        /// Test-only hook, never called by the game: the next purchase of productId is paid and
-        /// reaches the listener's ProcessPurchase with a Google Play style receipt.
-        /// </summary>
-        public static void TestMarkPaid(string productId)
-        {
-            paid.Add(productId);
-        }
-
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             listener.OnInitialized(new StoreController(listener, builder.products), new ExtensionProvider());
@@ -172,14 +149,8 @@ namespace UnityEngine.Purchasing
                 Product product = products.WithID(productId);
                 if (product == null) {
                     listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
-                } else if (!paid.Remove(productId)) {
-                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 } else {
-                    string json = "{\"productId\":\"" + productId + "\",\"orderId\":\"" + Guid.NewGuid().ToString("N") + "\"}";
-                    product.receipt = System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, string> {
-                        { "Store", "GooglePlay" }, { "TransactionID", Guid.NewGuid().ToString("N") },
-                        { "Payload", System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, string> { { "json", json }, { "signature", string.Empty } }) } });
-                    listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 }
             }
 

@@ -1,4 +1,4 @@
-// Stands in for Unity's scene components and assets: Camera, SpriteRenderer, Sprite, Animator, ParticleSystem, BoxCollider2D, TextAsset (UnityEngine).
+// Stands in for Unity's scene components and assets: Camera, SpriteRenderer, Sprite, Animator, ParticleSystem, BoxCollider2D, TextAsset (UnityEngine), and for Unity Analytics (UnityEngine.Analytics).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -58,9 +58,8 @@ namespace UnityEngine
 
 	public sealed class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; } = true;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	/// <summary>An axis-aligned box of size times the lossy scale, centred on the position plus offset.</summary>

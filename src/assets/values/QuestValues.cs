@@ -83,7 +83,7 @@ namespace meldenex.assets.values
 
         public ResourceType GetRandomTypeBasedOnTechLevel(MapValues mapValues, int level, MetropolisQuestsType questsType, ResourceType previousTaskType = ResourceType.NULL)
         {
-            // Industrial quests take the fixed starting list while the level is still inside it.
+            // Starting quests take the fixed starting list while the level is still inside it.
             if(questsType == MetropolisQuestsType.Starting && mapValues.startingQuests.Count > level)
                 return mapValues.startingQuests[level];
 

@@ -83,16 +83,6 @@ namespace meldenex.control.platforms
                     game.uiGame.specialTech.gameObject.SetActive(false);
                     game.ResetGame();
                     break;
-                case AdRewardType.Colonists:
-                    game.map.specialCash += game.values.TechColonistsAmount;
-                    break;
-                case AdRewardType.LaunchPad:
-                    // The selected launch pad may launch again at once.
-                    LaunchPad launchPad = tile != null && tile.hasBuilding ? tile.building as LaunchPad : null;
-                    if (launchPad != null) {
-                        launchPad.ReduceLaunchTime(86400);
-                    }
-                    break;
                 case AdRewardType.TVBoost:
                     game.gameData.AddTVBoost(tvBoostSeconds);
                     game.uiGame.ShowBoost(true);
