@@ -119,6 +119,13 @@ namespace Game.Tests
             Assert.Equal(10, items.Length);
             items.First(i => i.TechType == ResourceType.RawWood).ClickArea.onClick.Invoke();
             Assert.Equal("Raw Wood", ui.techTree.tectItemInfo.title.text);
+            // A later tab tapped first shows its page's raw materials unlocked, though it was never shown before.
+            tabs[4].tabButton.onClick.Invoke();
+            Play.Frames(1);
+            UITechItem water = ShownPage(ResourceType.F1RocketEngine).GetComponentsInChildren<UITechItem>(true).First(i => i.TechType == ResourceType.Water);
+            Assert.True(water.ClickArea.gameObject.activeSelf);
+            Assert.False(water.LabelDisabled.gameObject.activeSelf);
+            Assert.Equal("Water", water.Label.text);
             tabs[1].tabButton.onClick.Invoke();
             ShownPage(ResourceType.BasicElectronicComponents);
 

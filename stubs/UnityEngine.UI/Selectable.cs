@@ -30,12 +30,16 @@ namespace UnityEngine.UI {
             }
         }
 
+        // The scene's reference is there before Awake, so an object not yet awoken has it too.
         public Graphic targetGraphic {
-            get { return m_TargetGraphic; }
+            get {
+                if (m_TargetGraphic == null) { m_TargetGraphic = GetComponent<Image>(); }
+                return m_TargetGraphic;
+            }
         }
 
         public Image image {
-            get { return m_TargetGraphic as Image; }
+            get { return targetGraphic as Image; }
         }
 
         public SpriteState spriteState {
