@@ -65,8 +65,9 @@ public static class LZF_Decompress
                 if (op + len + 2 > output_length)
                     return 0;
                 
+                // A reference before the output start is corrupt data; no larger buffer mends it.
                 if (reference < 0)
-                    return 0;
+                    throw new FormatException("LZF data refers before the start of the output");
                 
                 output[op++] = output[reference++];
                 output[op++] = output[reference++];

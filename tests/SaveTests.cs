@@ -248,6 +248,13 @@ namespace Game.Tests
             Assert.Empty(Assert.Single(Play.game.maps[MapAreaType.Earth].trains).cargo);
         }
 
+        [Fact]
+        public void ASaveWhoseDataRefersBeforeItsStartIsRefusedAtOnce()
+        {
+            // No larger output buffer decodes a back reference before the start of the output.
+            Assert.Throws<System.FormatException>(() => LZF_Decompress.Decompress(new byte[] { 0x20, 0x00 }));
+        }
+
         static string Int(int v) { return "{\"$type\":\"System.Int32\",\"$content\":" + v + "}"; }
 
         [Fact]
