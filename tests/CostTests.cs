@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 using meldenex.assets;
 using meldenex.data;
@@ -97,6 +98,22 @@ namespace Game.Tests
             ui.extractor.buttonUpdate.onClick.Invoke();
             Assert.Equal(2, extractor.level);
             Assert.Equal(9, Play.map.specialCash);
+        }
+
+        [Fact]
+        public void ADeviceWithADecimalCommaReadsTheResourceTableAlike()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Start();
+                Near(Sum(1200, 1.07f, 1, 1), Extractor(2, -1).updateCost);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

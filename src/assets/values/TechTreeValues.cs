@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using fgCSV = fgCSVReader;
 using Resource = meldenex.resources.Resource;
@@ -33,15 +34,14 @@ namespace meldenex.assets.values
                 ResourceType resource = resourceType.Value;
                 if (line[5] == string.Empty)
                 {
-                    // Parses use the current culture, so decimal separators in the CSV must match
-                    // it.
-                    this.resources[resource] = new Resource(resource, double.Parse(line[1]), int.Parse(line[2]), 
-                        float.Parse(line[3]), double.Parse(line[4]));
+                    // The CSV's decimals use a point whatever the device's culture.
+                    this.resources[resource] = new Resource(resource, double.Parse(line[1], CultureInfo.InvariantCulture), int.Parse(line[2]), 
+                        float.Parse(line[3], CultureInfo.InvariantCulture), double.Parse(line[4], CultureInfo.InvariantCulture));
                 }
                 else if (line[5] != string.Empty)
                 {
-                    FactoryResource factoryResource = new FactoryResource(resource, double.Parse(line[1]), int.Parse(line[2]), 
-						float.Parse(line[3]), double.Parse(line[4]));
+                    FactoryResource factoryResource = new FactoryResource(resource, double.Parse(line[1], CultureInfo.InvariantCulture), int.Parse(line[2]), 
+						float.Parse(line[3], CultureInfo.InvariantCulture), double.Parse(line[4], CultureInfo.InvariantCulture));
                     if (line[7] != string.Empty)
                     {
                         factoryResource.SetIngredients((ResourceType)System.Enum.Parse(enumType, line[5]), int.Parse(line[6]), (ResourceType)System.Enum.Parse(enumType, line[7]), int.Parse(line[8]));
