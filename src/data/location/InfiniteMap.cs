@@ -29,6 +29,7 @@ namespace meldenex.data.location
         /// </summary>
         public InfiniteMap(int seed, MapAreaType mapArea) : base(seed, mapArea)
         {
+            mapValues = mapArea == MapAreaType.Mars ? GameControl.game.values.marsValues : GameControl.game.values.earthValues;
             infiniteArea = new Area(AreaType.InfiniteArea, 1, new Coords(0, 0));
             infiniteArea.map = this;
             infiniteArea.explored = true;
@@ -38,7 +39,7 @@ namespace meldenex.data.location
         {
             SetTile(CreateTile(TileType.ForestPlants, new Coords(2, 0),
                 new TileResource(ResourceType.RawWood, -1)));
-            ExpandTile(GetTile(0, 0));
+            ExpandTile(GetTile(2, 0));
         }
 
         /// <summary>
@@ -58,9 +59,8 @@ namespace meldenex.data.location
         {
             base.AddBuilding(tile, building, informNeighboors);
 
-            // Expansion is skipped while loading, so restored buildings do not generate new tiles;
-            // it also depends on the tile not reporting a building after the base call.
-            if (!tile.hasBuilding && !loading)
+            // Expansion is skipped while loading, so restored buildings do not generate new tiles.
+            if (tile.hasBuilding && !loading)
             {
                 ExpandTile(tile);
             }
