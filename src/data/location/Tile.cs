@@ -108,12 +108,12 @@ namespace meldenex.data.location {
         }
 
         /// <summary>
-        /// Acts on resource, which is the crafting resource while a factory is present. The tile
-        /// must belong to an area linked to a map.
+        /// Acts on the tile's own deposit, even while a factory's crafting resource is in use. The
+        /// tile must belong to an area linked to a map.
         /// </summary>
         public void ReplenishDepletedResource() {
-            this.area.map.mapValues.SetBaseResource(this, this.resource.type);
-            this.resource.depleted = false;
+            this.area.map.mapValues.SetBaseResource(this, this.baseResource.type);
+            this.baseResource.depleted = false;
         }
 
         /// <summary>
