@@ -31,6 +31,8 @@ namespace meldenex.resources
         public void SetUnlimited()
         {
             unlimited = true;
+            // Saved as -1 remaining, which Deserialize reads back as unlimited.
+            remainingDeposits = -1;
         }
 
 
