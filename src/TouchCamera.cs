@@ -206,9 +206,9 @@ public class TouchCamera : MonoBehaviour
         }
         else
         {
-            // Without snap the move tweens over 0.6s, while the rect below is computed from the
-            // position before the tween.
-            cameraTrans.DOMove(newPosition, 0.6f);
+            // Without snap the move tweens over 0.6s; the rect below is computed from the
+            // position before the tween and again once it ends.
+            cameraTrans.DOMove(newPosition, 0.6f).OnComplete(UpdateCameraRectSize);
         }
         UpdateCameraRectSize();
     }

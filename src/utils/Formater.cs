@@ -86,12 +86,12 @@ namespace meldenex.utils
             "SpV",
             "OcV",
             "NoV",
-            "TV",
+            "Tg",
             "UT",
             "DT",
             "TT",
-            "QT",
-            "QT",
+            "QuT",
+            "QiT",
             "SxT"
         };
 

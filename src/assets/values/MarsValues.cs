@@ -213,7 +213,7 @@ namespace meldenex.assets.values {
 				},
 				new List<ResourceType> {
 					// Level 1
-					ResourceType.Cyanobacteria, ResourceType.ChlorineGas, ResourceType.Chloride, ResourceType.Hydrogen, ResourceType.GoldFoil,
+					ResourceType.Water, ResourceType.Cyanobacteria, ResourceType.ChlorineGas, ResourceType.Chloride, ResourceType.Hydrogen, ResourceType.GoldFoil,
 					ResourceType.CarbonMonoxide, ResourceType.LeadPlates, ResourceType.SulfuricAcid, ResourceType.LithiumPlates, ResourceType.Methanol
 				},
 				new List<ResourceType> {
