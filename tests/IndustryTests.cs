@@ -256,6 +256,18 @@ namespace Game.Tests
             Play.Ticks(1);
             Assert.Equal(3, extractor.storage.stored);
 
+            // A ready order given up and picked again starts from nothing.
+            Select(-2, -2);
+            ui.fabricator.slots.First(s => s.type == ResourceType.RawWood).Select.onClick.Invoke();
+            fabricator.AddResource(ResourceType.Engineer, 10);
+            fabricator.AddResource(ResourceType.SteelPlates, 10000);
+            fabricator.AddResource(ResourceType.BasicElectronicBoard, 1000);
+            ui.fabricator.Back.onClick.Invoke();
+            ui.fabricator.slots.First(s => s.type == ResourceType.RawWood).Select.onClick.Invoke();
+            Assert.False(ui.fabricator.Create.gameObject.activeSelf);
+            ui.fabricator.Create.onClick.Invoke();
+            Assert.Equal(0, G.gameData.GetDrills(ResourceType.RawWood));
+
             // The panel's slots are the same on both maps, and each has a drill on both.
             foreach (UIFabricatorSlot slot in ui.fabricator.slots)
                 foreach (var values in new meldenex.assets.values.MapValues[] { G.values.earthValues, G.values.marsValues })

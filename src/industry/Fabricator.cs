@@ -41,8 +41,8 @@ namespace meldenex.industry
         
         #region Action methods
         /// <summary>
-        /// Counters are zeroed after SetDrillType so a new order never inherits progress from an
-        /// earlier one.
+        /// Counters and the ready flag are reset after SetDrillType so a new order never inherits
+        /// progress from an earlier one.
         /// </summary>
         public void StartCreate(ResourceType type)
         {
@@ -51,11 +51,13 @@ namespace meldenex.industry
             engineers = 0;
             requirement1 = 0;
             requirement2 = 0;
+            isReady = false;
         }
         
         public void CancelCreate()
         {
             isGathering = false;
+            isReady = false;
             ClearTransfers();
             drillType = ResourceType.NULL;
             resource = null;
