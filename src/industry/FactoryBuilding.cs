@@ -57,7 +57,7 @@ namespace meldenex.industry
         /// </summary>
         public override void Produce()
         {
-            if (depleted || mode == BuildingMode.Off)
+            if (depleted || mode == BuildingMode.Off || factoryResource.ingredient1 == null)
             {
                 return;
             }
