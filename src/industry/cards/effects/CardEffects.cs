@@ -5,10 +5,7 @@ namespace meldenex.industry.cards.effects {
 
         public float productionBoost;
 
-        /// <summary>
-        /// Tagged with the SellPrice effect type even though it changes production.
-        /// </summary>
-        public Production(float productionBoost) : base(CardEffectType.SellPrice) {
+        public Production(float productionBoost) : base(CardEffectType.Production) {
             this.productionBoost = productionBoost;
         }
 
