@@ -5,6 +5,7 @@ using meldenex.assets.values;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.industry;
+using meldenex.map;
 using meldenex.ui.components;
 using static Game.Tests.TransportTests;
 
@@ -86,6 +87,11 @@ namespace Game.Tests
             Assert.Equal(2, east.level);
             Assert.Equal(3, Play.map.GetArea(0, -1).level);
             Assert.IsType<UnlockBuilding>(Play.map.GetTile(0, 20).building);
+            // The redrawn map keeps the camera to its tiles and one tile around them.
+            var at = Play.map.idTiles.Values.Select(t => HexMap.GetPosition(t.coords.row, t.coords.col)).ToList();
+            UnityEngine.Rect bounds = Play.game.gameData.mapBounds;
+            Assert.Equal(at.Min(p => p.x) - HexMap.TileWidth, bounds.xMin, 3);
+            Assert.Equal(at.Max(p => p.y) + HexMap.TileHeight, bounds.yMax, 3);
         }
 
         [Fact]

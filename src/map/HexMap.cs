@@ -156,19 +156,19 @@ namespace meldenex.map {
 
 		public void UpdateMap (Map map)
 		{
-			bounds = GameControl.game.gameData.mapBounds;
-
 			foreach (KeyValuePair<int, Tile> kvp in map.idTiles)
 			{
 				AddTile(kvp.Value);
 			}
 
-			// Pads the bounds by one tile each way so edge tiles are not cut off.
-			bounds.xMin -= TileWidth;
-			bounds.xMax += TileWidth;
-			bounds.yMin -= TileHeight;
-			bounds.yMax += TileHeight;
-			GameControl.game.gameData.mapBounds = bounds;
+			// Pads a copy of the bounds by one tile each way so edge tiles are not cut off; bounds
+			// itself stays around the tiles, so a later call does not pad it again.
+			Rect padded = bounds;
+			padded.xMin -= TileWidth;
+			padded.xMax += TileWidth;
+			padded.yMin -= TileHeight;
+			padded.yMax += TileHeight;
+			GameControl.game.gameData.mapBounds = padded;
 
 			hexArea.UpdateMap(map);
 		}
