@@ -55,9 +55,10 @@ namespace meldenex.map {
 			{
 				foreach(Area area in map.idAreas.Values)
 				{
-					// Assumes every area in the map has an entry in _areas, which AddArea only
-					// creates on story maps.
-					List<HexBorder> borders = _areas[area.id];
+					area.areaUpdate -= OnAreaUpdate;
+					// Only story-map areas have an entry in _areas (AddArea makes them).
+					List<HexBorder> borders;
+					if(!_areas.TryGetValue(area.id, out borders)) continue;
 					for(int i = borders.Count - 1; i >= 0; i--)
 					{
 						StoreBorder(borders[i]);
@@ -275,15 +276,17 @@ namespace meldenex.map {
 			}
 
 			// Placed once per area; the _placedAreas check above keeps this handler from being
-			// added twice.
+			// added twice, and Clear removes it.
 			area.areaUpdate += OnAreaUpdate;
 			_placedAreas[area] = true;
 		}
 
 		private void OnAreaUpdate (Area area)
 		{
-			// Edge tiles keep their lines but lose overlays; inner tiles go back to the pool.
-			List<HexBorder> borders = _areas[area.id];
+			// Edge tiles keep their lines but lose overlays; inner tiles go back to the pool. Areas
+			// off story maps have no borders.
+			List<HexBorder> borders;
+			if(!_areas.TryGetValue(area.id, out borders)) return;
 			HexBorder border;
 			for(int i = borders.Count - 1; i >= 0; i--)
 			{

@@ -44,8 +44,8 @@ namespace meldenex.map {
 
 			this.unlock.gameObject.SetActive(false);
 			// The unlock animation is stopped as well as hidden so inactive borders do not keep
-			// animating.
-			this.unlock.GetComponentInChildren<Animator>().enabled = false;
+			// animating; the lookup includes inactive objects, as unlock has just been hidden.
+			this.unlock.gameObject.GetComponentInChildren<Animator>(true).enabled = false;
 		
 		}
 
