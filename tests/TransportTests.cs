@@ -155,6 +155,65 @@ namespace Game.Tests
             Assert.True(home.HasPassenger(east.tile.area.level));
         }
 
+        [Fact]
+        public void ACargoItsTargetNoLongerNeedsGoesBackAndFreesItsRoom()
+        {
+            Train train = CityLine(out Metropolis home, out Metropolis east, out Fabricator fabricator);
+            Play.Ticks(15);
+            Assert.Equal(4, train.weight);
+            // The fabricator gets its engineers from elsewhere while these are on the way.
+            fabricator.AddResource(ResourceType.Engineer, fabricator.resource.GetEngineers());
+            for (int i = 0; i < 30 && train.cargo.Count == 2; i++)
+                Play.Ticks(1);
+            Assert.Equal(3, home.engineers);
+            Assert.Equal(train.cargo.Sum(c => c.amount), train.weight);
+        }
+
+        [Fact]
+        public void ATrainTakesAWarehousesStockByTypeToACityAndTheLaunchPad()
+        {
+            NewGameWithoutTutorial();
+            Play.map.cash = 1e17;
+            Build<TrainStation>(2, 1, create.Station);
+            Build<TrainTracks>(1, 1, create.Track);
+            Build<TrainStation>(0, 1, create.Station);
+            Tap(0, 2);
+            create.Special.onClick.Invoke();
+            ui.createBuilding.CreateLauncher.clickArea.onClick.Invoke();
+            LaunchPad pad = Assert.IsType<LaunchPad>(Play.map.GetTile(0, 2).building);
+            Tap(2, 0);
+            create.Special.onClick.Invoke();
+            ui.createBuilding.CreateWarehouse.clickArea.onClick.Invoke();
+            Warehouse warehouse = Assert.IsType<Warehouse>(Play.map.GetTile(2, 0).building);
+            Metropolis city = Play.map.metropolisBuildings[0];
+            ResourceType asked = city.factoryResource.ingredient1.type;
+            long need = city.factoryResource.ingredient1.quantity;
+            foreach (ResourceType type in new[] { asked, ResourceType.Rocket })
+            {
+                warehouse.AddSlot(type);
+                warehouse.AddAmount(type, 5);
+            }
+
+            // Each slot loads its own stock, and a train deleted on the way gives it back to it.
+            Train train = BuyTrain(2, 1);
+            Tap(0, 1);
+            for (int i = 0; i < 10 && train.cargo.Count == 0; i++)
+                Play.Ticks(1);
+            Assert.Equal(10, train.weight);
+            Assert.Equal(0, warehouse.storages[ResourceType.Rocket].stored + warehouse.storages[asked].stored);
+            ui.controls.train.deleteTrain.onClick.Invoke();
+            ui.deleteTrain.confirm.onClick.Invoke();
+            Assert.Equal(5, warehouse.storages[ResourceType.Rocket].stored);
+            Assert.Equal(5, warehouse.storages[asked].stored);
+
+            BuyTrain(2, 1);
+            Tap(0, 1);
+            Play.Ticks(10);
+            Assert.Equal(5, pad.rockets);
+            Assert.Equal(need - 5, city.factoryResource.ingredient1.quantity);
+            Assert.Equal(0, warehouse.storages[asked].stored);
+        }
+
         static bool Warned(TrainStation station)
         {
             return ui.controls.train.HListStops.GetComponentsInChildren<UITrainStop>().Any(s => s.station == station && s.warning.gameObject.activeSelf);

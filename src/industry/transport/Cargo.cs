@@ -54,9 +54,7 @@ namespace meldenex.industry.transport
             Dictionary<string, object> data = new Dictionary<string, object>();
 
             data.Add(Fields.Type, (int) type);
-            // Amount is cast to int on save, so values above int range would not load back as
-            // saved.
-            data.Add(Fields.Value, (int) amount);
+            data.Add(Fields.Value, amount);
             data.Add(Fields.Loading, loading);
             // Only ids are saved for the tile and buildings; Deserialize restores type, amount and
             // loading, and the references must be set elsewhere.
@@ -71,7 +69,7 @@ namespace meldenex.industry.transport
         {
             object value = null;
             if (data.TryGetValue(Fields.Type, out value)) type = (ResourceType)Convert.ToInt32(value);
-            if (data.TryGetValue(Fields.Value, out value)) amount = Convert.ToInt32(value);
+            if (data.TryGetValue(Fields.Value, out value)) amount = Convert.ToInt64(value);
             if (data.TryGetValue(Fields.Loading, out value)) loading = Convert.ToBoolean(value);
         }
         #endregion

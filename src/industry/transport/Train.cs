@@ -131,8 +131,8 @@ namespace meldenex.industry.transport
         }
 
         /// <summary>
-        /// Puts cargo back where it came from by type, then returns the Cargo object to the pool;
-        /// crg must not be used afterwards.
+        /// Puts cargo back where it came from by type, into a warehouse's slot of that type, then
+        /// returns the Cargo object to the pool; crg must not be used afterwards.
         /// </summary>
         public void ReturnCargo(Cargo crg)
         {
@@ -145,7 +145,14 @@ namespace meldenex.industry.transport
                     (crg.source as Metropolis).engineers += (int)crg.amount;
                     break;
                 default:
-                    (crg.source as ExtractorBuilding).storage.StoreAmount(crg.amount);
+                    if(crg.source.type == BuildingType.Warehouse)
+                    {
+                        (crg.source as Warehouse).AddAmount(crg.type, crg.amount);
+                    }
+                    else
+                    {
+                        (crg.source as ExtractorBuilding).storage.StoreAmount(crg.amount);
+                    }
                     break;
             }
 
@@ -212,6 +219,7 @@ namespace meldenex.industry.transport
                 if(station != null)
                 {
                     station.RemoveTrain(this);
+                    _station = null;
                 }
 
                 this.route.Clear();
@@ -310,12 +318,14 @@ namespace meldenex.industry.transport
                     {
                         cargo.RemoveAt(i);
 
-                        // If the target needs none of this type, the cargo goes back to its source
-                        // and the loop ends, so other cargo for this tile waits for a later check.
-                        // A city asks for no passengers, yet always takes them.
+                        // If the target needs none of this type, the cargo goes back to its source,
+                        // freeing its room, and the loop ends, so other cargo for this tile waits
+                        // for a later check. A city asks for no passengers, yet always takes them.
                         if(crg.type != ResourceType.Passenger && crg.target.CraftingRequiredAmount(crg.type) == 0)
                         {
                             ReturnCargo(crg);
+                            weight -= crg.amount;
+                            isFull = false;
                             break;
                         }
 
@@ -430,6 +440,10 @@ namespace meldenex.industry.transport
                                     {
                                         (stop.source as Metropolis).RemovePassenger(stop.target.tile.area.level);
                                     }
+                                    else if(stop.source.type == BuildingType.Warehouse)
+                                    {
+                                        (stop.source as Warehouse).RemoveAmount(stop.type, amount);
+                                    }
                                     else
                                     {
                                         stop.source.storage.RemoveAmount(amount);
@@ -439,6 +453,10 @@ namespace meldenex.industry.transport
                                     if(stop.source is Metropolis)
                                     {
                                         (stop.source as Metropolis).RemoveEngineers((int)amount);
+                                    }
+                                    else if(stop.source.type == BuildingType.Warehouse)
+                                    {
+                                        (stop.source as Warehouse).RemoveAmount(stop.type, amount);
                                     }
                                     else
                                     {
@@ -558,12 +576,16 @@ namespace meldenex.industry.transport
                             {
                                 ReturnCargo(crg);
                                 cargo.RemoveAt(ct);
+                                weight -= crg.amount;
+                                isFull = false;
                             }
                         }
                         catch(Exception)
                         {
                             ReturnCargo(crg);
                             cargo.RemoveAt(ct);
+                            weight -= crg.amount;
+                            isFull = false;
                         }
                     }
                 }

@@ -247,9 +247,9 @@ namespace meldenex.industry.transport
             switch(stop.target.type)
             {
                 case BuildingType.LaunchPad:
-                    // A launch pad takes everything the source holds, with no limit from the
-                    // target side.
-                    return stop.source.storage.stored;
+                    // A launch pad takes everything the source holds of the stop's type, with no
+                    // limit from the target side.
+                    return GetStored(stop);
 
                 case BuildingType.Metropolis:
                     if(stop.source is Metropolis && (stop.source as Metropolis).HasPassenger(stop.target.tile.area.level))
