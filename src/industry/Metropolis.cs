@@ -322,7 +322,7 @@ namespace meldenex.industry
                     {
                         areaId = Random.Range(1, max);
                     } while (areaId == tile.area.level);
-                    AddItem(new BuildingResource(ResourceType.Passenger, 1, areaId));
+                    AddPassenger(areaId);
                 }
             }
 

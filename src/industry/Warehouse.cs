@@ -296,7 +296,7 @@ namespace meldenex.industry {
 
 				if((targetStorage.stored + amount) > targetStorage.limit)
 				{
-					amount = (int) (targetStorage.limit - targetStorage.stored);
+					amount = targetStorage.limit - targetStorage.stored;
 				}
 				SendDirectTransferStorage(target, storage, amount);
 			}
