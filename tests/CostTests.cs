@@ -62,6 +62,8 @@ namespace Game.Tests
 
             U.buyAmount.ChangeMode.onClick.Invoke();
             Assert.Equal("2x", U.buyAmount.ChoicesLabels[1].text);
+            BuyAmount(1);
+            Assert.Equal(22, G.GetBuyAmount(11));
             BuyAmount(2);
             Assert.Equal(44, G.GetBuyAmount(11));
             Near(Sum(1200, 1.07f, 44, 11), extractor.updateCost);
@@ -86,17 +88,17 @@ namespace Game.Tests
             U.buyAmount.ChangeMode.onClick.Invoke();
             BuyAmount(1);
             ui.extractor.buttonUpdate.onClick.Invoke();
-            Assert.Equal(2, extractor.level);
-            Assert.Equal(9, Play.map.specialCash);
+            Assert.Equal(3, extractor.level);
+            Assert.Equal(8, Play.map.specialCash);
 
-            // Cash covers it; the nine colonists left do not.
+            // Cash covers it; the eight colonists left do not.
             Play.map.cash = 1e15;
             BuyAmount(3);
             Play.Ticks(1);
             Assert.False(ui.extractor.buttonUpdate.interactable);
             ui.extractor.buttonUpdate.onClick.Invoke();
-            Assert.Equal(2, extractor.level);
-            Assert.Equal(9, Play.map.specialCash);
+            Assert.Equal(3, extractor.level);
+            Assert.Equal(8, Play.map.specialCash);
         }
 
         [Fact]

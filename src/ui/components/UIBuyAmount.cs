@@ -27,7 +27,7 @@ namespace meldenex.ui.components
         /// Alternate values pair with the "1", "2x", "4x", "10x", "100x" labels; the game reads the
         /// negative values.
         /// </summary>
-        private static int[] AmountsAlt = new int[5] { 1, -1, -4, -10, -100 };
+        private static int[] AmountsAlt = new int[5] { 1, -2, -4, -10, -100 };
 
         private bool altMode;
 
