@@ -59,9 +59,46 @@ namespace Game.Tests
             Assert.IsType<TrainTutorial>(Play.game.taskControl.currentTask);
             Assert.True(tutorial.gameObject.activeSelf);
             Assert.StartsWith("To create a route", tutorial.TutorialText.text);
-            // Skip ends the resumed tutorial and the next task starts.
+            // Skip, while it waits for the second station, ends the resumed tutorial and the next
+            // task starts; building that station later brings back none of its hints.
+            TransportTests.Tap(0, 1);
             tutorial.Skip.onClick.Invoke();
             Assert.IsType<ExtractorTutorial>(Play.game.taskControl.currentTask);
+            TransportTests.Build<TrainStation>(0, 1, Play.game.uiGame.controls.create.Station);
+            Assert.False(tutorial.TrainTutorial_TracksTileSelect.activeSelf);
+        }
+
+        [Fact]
+        public void SkippingTheTrainAndTechTutorialsMidwayLeavesNoneOfTheirHints()
+        {
+            Play.NewInstall();
+            SaveTests.SkipAndBuild();
+            TransportTests.Factory(2, 0, ResourceType.Wood);
+            TransportTests.Tap(0, 0);
+            UITutorial tutorial = Play.game.uiGame.taskOverlays.Tutorial;
+            tutorial.Skip.onClick.Invoke();
+            var ui = Play.game.uiGame;
+            TransportTests.Tap(2, 0);
+            TransportTests.Build<TrainStation>(2, 1, ui.controls.create.Station);
+            TransportTests.Build<TrainStation>(0, 1, ui.controls.create.Station);
+            TransportTests.Build<TrainTracks>(1, 1, ui.controls.create.Track);
+            TransportTests.Tap(2, 1);
+            ui.controls.station.Create.onClick.Invoke();
+            // The new train waits for its destination; skipped there, its selection frame is back.
+            Assert.StartsWith("Your Train needs", tutorial.TutorialText.text);
+            tutorial.Skip.onClick.Invoke();
+            Assert.True(ui.controls.train.SelectFrame.activeSelf);
+
+            TransportTests.Tap(2, -1);
+            tutorial.Skip.onClick.Invoke();
+            TransportTests.Tap(2, 0);
+            tutorial.Skip.onClick.Invoke();
+            Assert.IsType<TechTutorial>(Play.game.taskControl.currentTask);
+            ui.openTech.onClick.Invoke();
+            tutorial.TapClick.onClick.Invoke();
+            Assert.True(tutorial.Tech_Unlocked.activeSelf);
+            tutorial.Skip.onClick.Invoke();
+            Assert.False(tutorial.Tech_Unlocked.activeSelf);
         }
 
         [Fact]

@@ -72,6 +72,7 @@ namespace meldenex.tasks.quests
 			overlays.Tutorial.Tech_CoalWater.SetActive(false);
 			overlays.Tutorial.Tech_New.SetActive(false);
 			overlays.Tutorial.Tech_Start.SetActive(false);
+			overlays.Tutorial.Tech_Unlocked.SetActive(false);
 			overlays.Tutorial.Tech_Wood.SetActive(false);
 
 

@@ -97,8 +97,9 @@ namespace meldenex.tasks.quests
 		}
 
 		/// <summary>
-		/// Shows again every create button the steps hid, and unhooks every tile-selection handler
-		/// and the station Create listener, so skipping at any step leaves the normal build menu.
+		/// Shows again every create button the steps hid, and unhooks every tile-selection and
+		/// tile-update handler and the station Create listener, so skipping at any step leaves the
+		/// normal build menu.
 		/// </summary>
 		public override void Deactivate()
 		{
@@ -118,6 +119,12 @@ namespace meldenex.tasks.quests
 			control.uiControl.controls.create.Track.gameObject.SetActive(true);
 			control.uiControl.controls.create.Station.gameObject.SetActive(true);
 			control.uiControl.controls.create.Access.gameObject.SetActive(true);
+			// The train selection frame OnStep8 hid comes back while the train panel still waits
+			// for a station.
+			if (GameControl.game.uiGame.controls.train.cancelSelectPanel.gameObject.activeSelf)
+			{
+				GameControl.game.uiGame.controls.train.SelectFrame.gameObject.SetActive(true);
+			}
 
 			GameControl.game.touchCamera.tileSelected -= OnStep0;
 			GameControl.game.touchCamera.tileSelected -= OnStep1;
@@ -125,6 +132,9 @@ namespace meldenex.tasks.quests
 			GameControl.game.touchCamera.tileSelected -= OnStep5;
 			GameControl.game.touchCamera.tileSelected -= OnStep7;
 			GameControl.game.touchCamera.tileSelected -= OnStep9;
+			GameControl.game.map.GetTile(2, 1).tileUpdated -= OnStep2;
+			GameControl.game.map.GetTile(0, 1).tileUpdated -= OnStep4;
+			GameControl.game.map.GetTile(1, 1).tileUpdated -= OnStep6;
 			control.uiControl.controls.station.Create.onClick.RemoveListener(OnStep8);
 
 			overlays.Tutorial.Skip.onClick.RemoveAllListeners();
