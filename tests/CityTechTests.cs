@@ -225,6 +225,12 @@ namespace Game.Tests
             pad.AddResource(ResourceType.Rocket, 2);
             Play.game.LaunchRockets(pad);
             Assert.Equal(2, pad.rockets);
+            Play.Ticks(1);
+            Assert.False(ui.controls.launchPad.Reset.gameObject.activeSelf);
+            // Once the day has passed, the waiting rockets can be launched.
+            pad.ReduceLaunchTime(86400);
+            Play.Ticks(1);
+            Assert.True(ui.controls.launchPad.Reset.gameObject.activeSelf);
 
             // A new train's panel, still waiting for a stop, closes with the map it belongs to.
             Build<TrainStation>(2, 1, create.Station);

@@ -86,7 +86,11 @@ namespace meldenex.ui
         {
             try
             {
-                if (launchPad != null && launchPad.rockets != rockets)
+                if (launchPad == null)
+                {
+                    return;
+                }
+                if (launchPad.rockets != rockets)
                 { 
                     if (launchPad.rockets > 0)
                     {
@@ -133,6 +137,9 @@ namespace meldenex.ui
                 else
                 {
                     display.text = "Press to Launch Rockets!";
+                    // Once the lock has passed, the button follows the rocket count again.
+                    this.Reset.gameObject.SetActive(launchPad.rockets > 0);
+                    this.Pressed.gameObject.SetActive(launchPad.rockets <= 0);
                 }
             }
             catch (Exception e)
