@@ -184,6 +184,11 @@ namespace Game.Tests
             Assert.Equal("5/5", panel.Stations.text);
             Assert.False(panel.addPanel.activeSelf);
 
+            // A change works on the slot tapped, the last b here, not on the first b.
+            panel.HListStops.GetComponentsInChildren<UITrainStop>()[4].changeStation.onClick.Invoke();
+            Tap(3, 3);
+            Assert.Equal(new[] { a, lone, b, a, lone }, train.route);
+
             // A replacement given up on does not carry over to the next train's first pick.
             panel.HListStops.GetComponentsInChildren<UITrainStop>().First().changeStation.onClick.Invoke();
             panel.cancelSelect.onClick.Invoke();

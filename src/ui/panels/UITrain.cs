@@ -87,6 +87,7 @@ namespace meldenex.ui.panels
         List<TrainStation> route;
 
         private TrainStation replaceStation;
+        private int replaceIndex;
         private bool stationSelect;
 
         void Awake()
@@ -217,12 +218,11 @@ namespace meldenex.ui.panels
             bool update = false;
             if (replaceStation != null)
             {
-                int index = route.IndexOf(replaceStation);
-                int next = route.IndexOf(trainStation);
+                int index = replaceIndex;
 
                 // A replacement is refused when the new station is already next to, or at, the
                 // replaced slot, so no station follows itself.
-                if(next == -1 || Mathf.Abs(index - next) > 1) {
+                if(route[index] != trainStation && (index == 0 || route[index - 1] != trainStation) && (index == route.Count - 1 || route[index + 1] != trainStation)) {
                     if (_allStops[index].station == replaceStation)
                     {
                         _allStops[index].Setup(trainStation);
@@ -237,16 +237,15 @@ namespace meldenex.ui.panels
             }
             else
             {
-                int index = route.IndexOf(trainStation);
-
                 // Appending is refused only when the station is already last, so the same station
                 // never appears twice in a row; earlier repeats are allowed.
-                if (index == -1 || index != route.Count - 1)
+                if (route.Count == 0 || route[route.Count - 1] != trainStation)
                 {
-                    // This cell never joins _allStops or the pool; UpdateStations then builds
-                    // fresh cells for the whole route.
+                    // This cell joins _allStops, so UpdateStations returns it to the pool before it
+                    // builds fresh cells for the whole route.
                     UITrainStop stop = GetSlot();
                     stop.Setup(trainStation);
+                    _allStops.Add(stop);
                     route.Add(trainStation);
 
                     update = true;
@@ -302,6 +301,7 @@ namespace meldenex.ui.panels
             {
                 case TrainEventType.Change:
                     replaceStation = stop.station;
+                    replaceIndex = _allStops.IndexOf(stop);
                     OnSelectStation();
                     break;
 
