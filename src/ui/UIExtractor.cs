@@ -141,8 +141,9 @@ namespace meldenex.ui
 				if (isMars)
 				{
 					// On Mars an upgrade also costs one special cash per level bought.
-					interactable = (interactable && GameControl.game.GetBuyAmount(this.buildingData.level) <= GameControl.game.map.specialCash);
-					if (!interactable)
+					bool enoughSpecialCash = GameControl.game.GetBuyAmount(this.buildingData.level) <= GameControl.game.map.specialCash;
+					interactable = (interactable && enoughSpecialCash);
+					if (!enoughSpecialCash)
 					{
 						// Once shown, the overlay is only hidden in Clear, not when the player can
 						// afford the upgrade again.
@@ -157,6 +158,7 @@ namespace meldenex.ui
 				{
 					this.Deposits.text = "UNLIMITED!";
 					this.RedWarning.SetActive(false);
+					this.DepletedGO.SetActive(false);
 				}
 				else if (!this.buildingData.tile.resource.depleted)
 				{
@@ -257,6 +259,10 @@ namespace meldenex.ui
 				// activated.
 				GameControl.game.gameData.UseDrill(this.buildingData.resource.type);
 				GameControl.game.ActivateBooster(BoosterType.InstaReplenish);
+				// The last drill used switches the panel to the no-drill view.
+				hasDrill = GameControl.game.gameData.GetDrills(this.buildingData.resource.type) > 0;
+				this.Drill.SetActive(hasDrill);
+				this.NoDrill.SetActive(!hasDrill);
 			}
 			else
 			{

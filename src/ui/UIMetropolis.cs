@@ -260,7 +260,7 @@ namespace meldenex.ui
         {
             if (_inventoryItems != null)
             {
-                for (int i = _inventoryItems.Count - 1; i >= 0; i--)
+                for (int i = 0; i < _inventoryItems.Count; i++)
                 {
                     ReturnSlot(_inventoryItems[i]);
                 }

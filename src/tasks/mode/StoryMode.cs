@@ -106,11 +106,11 @@ namespace meldenex.tasks.mode
             GameControl.game.map.GetTile(0, 1).OnTileUpdate();
             area.FriendlinessChanged();
             GameControl.game.RefreshMap();
-            GameControl.game.Save();
-            // Index and current are reset before asking the game to load the current task, so that
-            // call rebuilds from step 2.
+            // Index and current are reset before the save and before asking the game to load the
+            // current task, so the save holds step 2 and that call rebuilds from it.
             index = 2;
             current = null;
+            GameControl.game.Save();
 
             GameControl.game.LoadCurrentTask();
         }

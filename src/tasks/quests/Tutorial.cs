@@ -341,8 +341,11 @@ namespace meldenex.tasks.quests
 
 		void OnStep6()
 		{
-			// Assumes the tile update means the factory was built; unlike OnStep3 there is no
-			// hasBuilding check.
+			// tileUpdated can fire for changes other than a new building; wait until the factory
+			// actually exists, as OnStep3 does.
+			if (!GameControl.game.currentTile.hasBuilding)
+				return;
+
 			overlays.Tutorial.MapBlock.gameObject.SetActive(false);
 
 			control.uiControl.controls.create.Extractor.gameObject.SetActive(true);

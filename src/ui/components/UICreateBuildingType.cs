@@ -61,9 +61,8 @@ namespace meldenex.ui.components {
             baseCost    = value.baseCost;
             title.text  = TypeUtil.GetTypeString(value.type.ToString());
             cost.text = Formater.FormatNumber(baseCost, true);
-            // Affordability here is judged against baseValue, while TickUpdate and the cost label
-            // use baseCost, so the two can disagree until the next tick.
-            canAfford = GameControl.game.map.cash >= value.baseValue;
+            // Affordability is judged against baseCost, as in TickUpdate and the cost label.
+            canAfford = GameControl.game.map.cash >= baseCost;
             clickArea.interactable = canAfford;
             // Only turns the label red; it is reset to white by the next TickUpdate.
             if (!canAfford) {

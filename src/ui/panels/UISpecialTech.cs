@@ -157,7 +157,7 @@ namespace meldenex.ui.panels
                 this.techPointsOld = techPointsValue;
                 this.techPoints.text = Formater.FormatNumber(techPointsValue,true);
 
-                this.boost.interactable = this.techPointsOld >= GameControl.game.values.TechBoostCost * buyAmount;
+                this.boost.interactable = this.techPointsOld >= boostCostValue;
                 this.gold.interactable = this.techPointsOld >= GameControl.game.values.TechGoldCost * buyAmount;
                 this.key.interactable = this.techPointsOld >= keyCostValue;
                 // Colonists can never be bought on Earth, whatever the points.
