@@ -416,8 +416,9 @@ namespace meldenex.ui
         // EVENTS
         private void OnBuildingCreate(BuildingType type)
         {
-            // Extractors, stations and tracks are created at once; factories and warehouses first
-            // open a resource picker, which is handled by OnResourceSelected.
+            // Extractors, stations and tracks are created at once; factories first open a resource
+            // picker, which is handled by OnResourceSelected, and warehouses the special panel,
+            // whose own buttons create the warehouse, fabricator or launch pad.
             switch (type)
             {
                 case BuildingType.Extractor:
