@@ -158,7 +158,7 @@ namespace meldenex.control
 			// JSON; Deserialize parses it back with ToInt64.
 			data[Fields.StartTimeStamp] = startTimeStamp.Ticks.ToString();
 			data[Fields.Crystals] = (int)crystals;
-			data[Fields.BoostTime] = (double)boostTVTime;
+			data[Fields.BoostTime] = boostTVTime;
 			data[Fields.BoostMultiplier] = boostMultiplier;
 			data[Fields.MapType] = (int)mapType;
 			data[Fields.MapArea] = (int)mapArea;
@@ -222,7 +222,7 @@ namespace meldenex.control
 			}
 			
 			if (data.TryGetValue (Fields.Crystals, out obj)) {
-				crystals = (int)Convert.ToInt32(obj);
+				crystals = Convert.ToInt32(obj);
 			}
 			
 			if (data.TryGetValue (Fields.BoostTime, out obj)) {
@@ -250,7 +250,7 @@ namespace meldenex.control
 			}
 			
 			if (data.TryGetValue (Fields.TechPoints, out obj)) {
-				techPoints = (double)Convert.ToDouble(obj);
+				techPoints = Convert.ToDouble(obj);
 			}
 			
 			if (data.TryGetValue (Fields.ShowIcons, out obj)) {

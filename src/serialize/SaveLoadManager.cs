@@ -66,7 +66,7 @@ namespace meldenex.serialize
             ObscuredPrefs.SetFloat(Fields.Version, 0.59f);
             // Cash and play seconds are stored as separate keys beside the main save, readable
             // without decoding the blob.
-            ObscuredPrefs.SetString(Fields.Cash, Formater.FormatNumber((double)game.maps[MapAreaType.Earth].cash, true));
+            ObscuredPrefs.SetString(Fields.Cash, Formater.FormatNumber(game.maps[MapAreaType.Earth].cash, true));
             ObscuredPrefs.SetLong(Fields.StartTimeStamp, game.gameData.PlaySeconds());
         }
         public static void Load() { LoadData(ObscuredPrefs.GetByteArray(Fields.Map)); }
