@@ -261,11 +261,11 @@ namespace meldenex.serialize
                                 m.Deserialize(d2);
                                 area.AddMetropolis(m);
                                 m.LoadTask(false);
-                                map.AddBuilding(tile, (Building)m);
+                                map.AddBuilding(tile, m);
                                 area.UpdateBoost();
                                 // Registered so that cargo and stops can refer to this building by
                                 // id.
-                                LoadManager055.idBuildings[m.id] = m as Building;
+                                LoadManager055.idBuildings[m.id] = m;
                             }
 
                             if (d.TryGetValue(Fields.LaunchPad, out obj))
@@ -274,8 +274,8 @@ namespace meldenex.serialize
                                 tile = LoadManager055.idTiles[(int)d2[Fields.TileId]];
                                 LaunchPad lp = new LaunchPad(tile);
                                 lp.Deserialize(d2);
-                                map.AddBuilding(tile, (Building)lp);
-                                LoadManager055.idBuildings[lp.id] = lp as Building;
+                                map.AddBuilding(tile, lp);
+                                LoadManager055.idBuildings[lp.id] = lp;
                             }
                             area.FriendlinessChanged();
                         }
@@ -459,7 +459,7 @@ namespace meldenex.serialize
                     building = new ExtractorBuilding(tile, map.mapValues.techValues.resources[tile.resource.type]);
                     building.Deserialize(d);
                     map.AddBuilding(tile, building, false);
-                    LoadManager055.idBuildings[building.id] = (Building)building;
+                    LoadManager055.idBuildings[building.id] = building;
                 }
             }
             catch (Exception e)
