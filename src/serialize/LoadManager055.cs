@@ -552,10 +552,9 @@ namespace meldenex.serialize
                         List<Dictionary<string, object>> obTrains = obj as List<Dictionary<string, object>>;
                         Dictionary<string, object> dTrain;
                         Train train;
-                        // i2 holds the count and le2 holds the index, so these names are swapped.
-                        for (i2 = obTrains.Count, le2 = 0; le2 < i2; le2++)
+                        for (le2 = obTrains.Count, i2 = 0; i2 < le2; i2++)
                         {
-                            dTrain = obTrains[le2];
+                            dTrain = obTrains[i2];
                             train = new Train();
                             station.AddTrain(train);
                             map.AddTrain(train);
@@ -599,9 +598,9 @@ namespace meldenex.serialize
                                     cargos.Clear();
                                     objDList = obj as List<Dictionary<string, object>>;
                                     Cargo cargo;
-                                    for (i3 = objDList.Count, le3 = 0; le3 < i3; le3++)
+                                    for (le3 = objDList.Count, i3 = 0; i3 < le3; i3++)
                                     {
-                                        d = objDList[le3];
+                                        d = objDList[i3];
                                         cargo = new Cargo();
                                         cargo.Deserialize(d);
                                         cargo.targetTracks = LoadManager055.idTiles[(int)d[Fields.TargetTracks]];
