@@ -567,10 +567,10 @@ namespace meldenex.serialize
                             trainStations.Clear();
                                 if (dTrain.TryGetValue(Fields.Route, out obj))
                                 {
-                                    int[] a = obj as int[];
-                                    for (i3 = 0, le3 = a.Length; i3 < le3; i3++)
+                                    int[] tileIds = obj as int[];
+                                    for (i3 = 0, le3 = tileIds.Length; i3 < le3; i3++)
                                     {
-                                        tile = LoadManager055.idTiles[a[i3]];
+                                        tile = LoadManager055.idTiles[tileIds[i3]];
                                         if (tile.hasBuilding && tile.building is TrainStation)
                                         {
                                             trainStations.Add(tile.building as TrainStation);
@@ -580,10 +580,10 @@ namespace meldenex.serialize
                                 pathT.Clear();
                                 if (dTrain.TryGetValue(Fields.Path, out obj))
                                 {
-                                    int[] a = obj as int[];
-                                    for (i3 = 0, le3 = a.Length; i3 < le3; i3++)
+                                    int[] tileIds = obj as int[];
+                                    for (i3 = 0, le3 = tileIds.Length; i3 < le3; i3++)
                                     {
-                                        pathT.Add(LoadManager055.idTiles[a[i3]]);
+                                        pathT.Add(LoadManager055.idTiles[tileIds[i3]]);
                                     }
                                 }
                                 if (pathT.Count >= 1 && trainStations.Count >= 1)
