@@ -1402,7 +1402,7 @@ namespace meldenex.control {
         {            
             // Grid coordinates are converted to world units using hex spacing of 2.22 per column
             // and 1.92 per row before the camera-rect test.
-            _coordsToScreen.Set(coords.col * 2.22f, coords.row * 1.92f);
+            _coordsToScreen.Set(coords.col * HexMap.TileWidth, coords.row * HexMap.TileH75);
             return touchCamera.CameraRect.Contains(_coordsToScreen);
         }
 
