@@ -718,8 +718,7 @@ namespace meldenex.control {
             // Reward is 8% of session cash. For example, 1,000,000 session cash gives 80,000.
             double cash = map.cashSession * 0.08f;
             map.AddCash(cash);
-            string cashFormated = Formater.FormatNumber(cash, true);
-            uiGame.zeppelinReward.Open(cashFormated);
+            uiGame.zeppelinReward.Open(Formater.FormatNumber(cash, true));
         }
 
 

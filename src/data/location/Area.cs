@@ -59,8 +59,7 @@ namespace meldenex.data.location
         /// </summary>
         public void FriendlinessChanged()
         {
-            var c = tiles.Count;
-            for (int i = c - 1; i >= 0; i--)
+            for (int i = tiles.Count - 1; i >= 0; i--)
             {
                 var t = tiles[i];
                 if (hasMetropolis)
