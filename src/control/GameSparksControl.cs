@@ -60,11 +60,11 @@ namespace meldenex.control
             _isOnline = GameSparks.Core.GS.Available;
         }
 
-        private void AvailableChange(bool obj)
+        private void AvailableChange(bool available)
         {
-            Debug.Log("AvailableChange " + obj);
+            Debug.Log("AvailableChange " + available);
 
-            _isOnline = obj;
+            _isOnline = available;
             // Reconnecting while logged out starts login again, beginning with the device login.
             if (_isOnline && !isClientLoggedIn) {
                 LoginAndroid();
