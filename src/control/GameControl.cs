@@ -718,8 +718,7 @@ namespace meldenex.control {
             // Reward is 8% of session cash. For example, 1,000,000 session cash gives 80,000.
             double cash = map.cashSession * 0.08f;
             map.AddCash(cash);
-            string cashFormated = Formater.FormatNumber(cash, true);
-            uiGame.zeppelinReward.Open(cashFormated);
+            uiGame.zeppelinReward.Open(Formater.FormatNumber(cash, true));
         }
 
 
@@ -1402,7 +1401,7 @@ namespace meldenex.control {
         {            
             // Grid coordinates are converted to world units using hex spacing of 2.22 per column
             // and 1.92 per row before the camera-rect test.
-            _coordsToScreen.Set(coords.col * 2.22f, coords.row * 1.92f);
+            _coordsToScreen.Set(coords.col * HexMap.TileWidth, coords.row * HexMap.TileH75);
             return touchCamera.CameraRect.Contains(_coordsToScreen);
         }
 

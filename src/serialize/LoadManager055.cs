@@ -261,11 +261,11 @@ namespace meldenex.serialize
                                 m.Deserialize(d2);
                                 area.AddMetropolis(m);
                                 m.LoadTask(false);
-                                map.AddBuilding(tile, (Building)m);
+                                map.AddBuilding(tile, m);
                                 area.UpdateBoost();
                                 // Registered so that cargo and stops can refer to this building by
                                 // id.
-                                LoadManager055.idBuildings[m.id] = m as Building;
+                                LoadManager055.idBuildings[m.id] = m;
                             }
 
                             if (d.TryGetValue(Fields.LaunchPad, out obj))
@@ -274,8 +274,8 @@ namespace meldenex.serialize
                                 tile = LoadManager055.idTiles[(int)d2[Fields.TileId]];
                                 LaunchPad lp = new LaunchPad(tile);
                                 lp.Deserialize(d2);
-                                map.AddBuilding(tile, (Building)lp);
-                                LoadManager055.idBuildings[lp.id] = lp as Building;
+                                map.AddBuilding(tile, lp);
+                                LoadManager055.idBuildings[lp.id] = lp;
                             }
                             area.FriendlinessChanged();
                         }
@@ -459,7 +459,7 @@ namespace meldenex.serialize
                     building = new ExtractorBuilding(tile, map.mapValues.techValues.resources[tile.resource.type]);
                     building.Deserialize(d);
                     map.AddBuilding(tile, building, false);
-                    LoadManager055.idBuildings[building.id] = (Building)building;
+                    LoadManager055.idBuildings[building.id] = building;
                 }
             }
             catch (Exception e)
@@ -552,10 +552,9 @@ namespace meldenex.serialize
                         List<Dictionary<string, object>> obTrains = obj as List<Dictionary<string, object>>;
                         Dictionary<string, object> dTrain;
                         Train train;
-                        // i2 holds the count and le2 holds the index, so these names are swapped.
-                        for (i2 = obTrains.Count, le2 = 0; le2 < i2; le2++)
+                        for (le2 = obTrains.Count, i2 = 0; i2 < le2; i2++)
                         {
-                            dTrain = obTrains[le2];
+                            dTrain = obTrains[i2];
                             train = new Train();
                             station.AddTrain(train);
                             map.AddTrain(train);
@@ -568,10 +567,10 @@ namespace meldenex.serialize
                             trainStations.Clear();
                                 if (dTrain.TryGetValue(Fields.Route, out obj))
                                 {
-                                    int[] a = obj as int[];
-                                    for (i3 = 0, le3 = a.Length; i3 < le3; i3++)
+                                    int[] tileIds = obj as int[];
+                                    for (i3 = 0, le3 = tileIds.Length; i3 < le3; i3++)
                                     {
-                                        tile = LoadManager055.idTiles[a[i3]];
+                                        tile = LoadManager055.idTiles[tileIds[i3]];
                                         if (tile.hasBuilding && tile.building is TrainStation)
                                         {
                                             trainStations.Add(tile.building as TrainStation);
@@ -581,10 +580,10 @@ namespace meldenex.serialize
                                 pathT.Clear();
                                 if (dTrain.TryGetValue(Fields.Path, out obj))
                                 {
-                                    int[] a = obj as int[];
-                                    for (i3 = 0, le3 = a.Length; i3 < le3; i3++)
+                                    int[] tileIds = obj as int[];
+                                    for (i3 = 0, le3 = tileIds.Length; i3 < le3; i3++)
                                     {
-                                        pathT.Add(LoadManager055.idTiles[a[i3]]);
+                                        pathT.Add(LoadManager055.idTiles[tileIds[i3]]);
                                     }
                                 }
                                 if (pathT.Count >= 1 && trainStations.Count >= 1)
@@ -599,9 +598,9 @@ namespace meldenex.serialize
                                     cargos.Clear();
                                     objDList = obj as List<Dictionary<string, object>>;
                                     Cargo cargo;
-                                    for (i3 = objDList.Count, le3 = 0; le3 < i3; le3++)
+                                    for (le3 = objDList.Count, i3 = 0; i3 < le3; i3++)
                                     {
-                                        d = objDList[le3];
+                                        d = objDList[i3];
                                         cargo = new Cargo();
                                         cargo.Deserialize(d);
                                         cargo.targetTracks = LoadManager055.idTiles[(int)d[Fields.TargetTracks]];
