@@ -141,7 +141,7 @@ public class TouchCamera : MonoBehaviour
         cameraMain.orthographicSize = Mathf.Min(maxZoom, Mathf.Max(minZoom, cameraMain.orthographicSize + (pinchRecognizer.deltaScale * -1.5f)));
     }
 
-	void OnZoomEnd(TKPinchRecognizer obj)
+	void OnZoomEnd(TKPinchRecognizer pinchRecognizer)
 	{
 		if (!mapMode) return;
 		// The view rect is rebuilt only when the pinch ends.
@@ -156,10 +156,10 @@ public class TouchCamera : MonoBehaviour
         // Subtracting 1 for negatives makes truncation act as floor.
         row = (int)(y / 1.92f) - ((y < 0) ? 1 : 0);
 
-        // The flag is true on even rows, which are offset by half a tile (1.11).
-        bool odd = (row % 2 == 0);
+        // Even rows are offset by half a tile (1.11).
+        bool evenRow = (row % 2 == 0);
 
-        x += (odd) ? 1.11f : 0;
+        x += (evenRow) ? 1.11f : 0;
 
         column = (int)(x / 2.22f) - ((x < 0) ? 1 : 0);
 
@@ -172,7 +172,7 @@ public class TouchCamera : MonoBehaviour
         if (subtileY > 0.5765766f * subtileX + 1.28f)
         {
             row = row + 1;
-            if (odd)
+            if (evenRow)
             {
                 column = column - 1;
             }
@@ -180,7 +180,7 @@ public class TouchCamera : MonoBehaviour
         else if (subtileY > -0.5765766f * (subtileX - 2.22f) + 1.28f)
         {
             row = row + 1;
-            if (!odd)
+            if (!evenRow)
             {
                 column = column + 1;
             }
