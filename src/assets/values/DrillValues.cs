@@ -36,7 +36,7 @@ namespace meldenex.assets.values
 		/// </summary>
 		private void ParseResource(int line_index, List<string> line)
 		{
-			var g = new FabricatorResource(
+			var fabricatorResource = new FabricatorResource(
 				(ResourceType) ResourceType.Parse(enumType, line[0]),
 
 				new ResourceQuantity(
@@ -56,7 +56,7 @@ namespace meldenex.assets.values
 
 			);
 
-			fabricatorResources[(ResourceType) ResourceType.Parse(enumType, line[0])] = g;
+			fabricatorResources[(ResourceType) ResourceType.Parse(enumType, line[0])] = fabricatorResource;
 		}
 	}
 }

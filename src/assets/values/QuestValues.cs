@@ -103,17 +103,17 @@ namespace meldenex.assets.values
             // previous task and costs under ten times the session cash.
             if (levelList.Count > 1)
             {
-                bool boo = true;
+                bool suitable = true;
                 do
                 {
                     type = levelList[UnityEngine.Random.Range(0, levelList.Count)];
                     iterations--;
 
-                    boo = (mapValues.rawMaterials.Contains(type) || mapValues.IsUnlocked(type)) &&
+                    suitable = (mapValues.rawMaterials.Contains(type) || mapValues.IsUnlocked(type)) &&
                             type != previousTaskType &&
                             mapValues.techValues.resources[type].baseCost < GameControl.game.map.cashSession * 10d;
                 }
-                while (!boo && iterations > 0);
+                while (!suitable && iterations > 0);
             }
             else
             {
