@@ -8,9 +8,9 @@ namespace meldenex.utils
         static string Space = " ";
         static string FormatE2 = "E2";
         /// <summary>
-        /// The name says E4 but the format is E3, giving three decimals in the mantissa.
+        /// Three decimals in the mantissa.
         /// </summary>
-        static string FormatE4 = "E3";
+        static string FormatE3 = "E3";
 
         static string[] Separator = new string[] { "e+" };
 
@@ -128,7 +128,7 @@ namespace meldenex.utils
             {
                 //  mil 
 
-                string exp = value.ToString(FormatE4);
+                string exp = value.ToString(FormatE3);
                 // "E3" formatting gives e.g. "1.234E+013"; lowercasing lets the "e+" separator
                 // split it into mantissa and exponent.
                 string[] splited = exp.ToLower().Split(Separator, StringSplitOptions.None);
