@@ -132,12 +132,12 @@ namespace meldenex.utils
                 // "E3" formatting gives e.g. "1.234E+013"; lowercasing lets the "e+" separator
                 // split it into mantissa and exponent.
                 string[] splited = exp.ToLower().Split(Separator, StringSplitOptions.None);
-                double b1 = Convert.ToDouble(splited[0]);
-                int exp1 = Convert.ToInt32(splited[1]);
+                double mantissa = Convert.ToDouble(splited[0]);
+                int exponent = Convert.ToInt32(splited[1]);
 
                 // The exponent picks the suffix and its remainder scales the mantissa: 6e13 gives
                 // exp 13, index 4 for Trillion, and 6 times 10 gives "60 T".
-                int selectIndex = exp1 / 3;
+                int selectIndex = exponent / 3;
 
                 // the string will be 6e+13
                 // this means 10 elevato 13
@@ -153,10 +153,10 @@ namespace meldenex.utils
 
 
                 // trillion for example
-                int mod = exp1 % 3;
+                int mod = exponent % 3;
                 // Convert and ToString use the current culture, which must match the format
                 // output. G15 rounds off the product's binary tail, so 2.001 * 10 shows 20.01.
-                part1 = (b1 * Math.Pow(10, mod)).ToString("G15");
+                part1 = (mantissa * Math.Pow(10, mod)).ToString("G15");
             }
             else
             {
@@ -166,11 +166,11 @@ namespace meldenex.utils
                 string[] splited = exp.ToLower().Split(Separator, StringSplitOptions.None);
                 if (splited.Length == 2)
                 {
-                    double b1 = Convert.ToDouble(splited[0]);
-                    int exp1 = Convert.ToInt32(splited[1]);
+                    double mantissa = Convert.ToDouble(splited[0]);
+                    int exponent = Convert.ToInt32(splited[1]);
 
-                    part1 = b1.ToString();
-                    part2 = "E+" + exp1;
+                    part1 = mantissa.ToString();
+                    part2 = "E+" + exponent;
                 }
            
                 else{
