@@ -255,8 +255,7 @@ namespace meldenex.utils
                     // add only if it's a railroad
                     if (tile.hasBuilding && tile.building is TrainTracks)
                     {
-                        Node newn = PrepareNewNodeFrom(node, tile);
-                        neighboursList.Add(newn);
+                        neighboursList.Add(PrepareNewNodeFrom(node, tile));
                         neighboors++;
                     }
                 }

@@ -104,9 +104,8 @@ namespace meldenex.utils
             } else
             {
                 //  mil 
-                double v = value / 1000d;
                 // No rounding, so 1234 gives "1.234k".
-                return v + "k";
+                return value / 1000d + "k";
             }
         }
 
