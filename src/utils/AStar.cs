@@ -286,14 +286,14 @@ namespace meldenex.utils
         Node FindInCloseList(Node node)
         {
 
-            Node ton;
+            Node candidate;
             int i;
             for (i = 0; i < closed; i++)
             {
-                ton = closedList[i];
-                if (ton.row == node.row && ton.col == node.col)
+                candidate = closedList[i];
+                if (candidate.row == node.row && candidate.col == node.col)
                 {
-                    return ton;
+                    return candidate;
                 }
             }
 
@@ -303,14 +303,14 @@ namespace meldenex.utils
         Node FindInOpenList(Node node)
         {
 
-            Node ton;
+            Node candidate;
             int i;
             for (i = 0; i < open; i++)
             {
-                ton = openList[i];
-                if (ton.row == node.row && ton.col == node.col)
+                candidate = openList[i];
+                if (candidate.row == node.row && candidate.col == node.col)
                 {
-                    return ton;
+                    return candidate;
                 }
             }
 
