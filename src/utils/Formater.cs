@@ -8,9 +8,9 @@ namespace meldenex.utils
         static string Space = " ";
         static string FormatE2 = "E2";
         /// <summary>
-        /// The name says E4 but the format is E3, giving three decimals in the mantissa.
+        /// Three decimals in the mantissa.
         /// </summary>
-        static string FormatE4 = "E3";
+        static string FormatE3 = "E3";
 
         static string[] Separator = new string[] { "e+" };
 
@@ -104,9 +104,8 @@ namespace meldenex.utils
             } else
             {
                 //  mil 
-                double v = value / 1000d;
                 // No rounding, so 1234 gives "1.234k".
-                return v + "k";
+                return value / 1000d + "k";
             }
         }
 
@@ -128,16 +127,16 @@ namespace meldenex.utils
             {
                 //  mil 
 
-                string exp = value.ToString(FormatE4);
+                string exp = value.ToString(FormatE3);
                 // "E3" formatting gives e.g. "1.234E+013"; lowercasing lets the "e+" separator
                 // split it into mantissa and exponent.
                 string[] splited = exp.ToLower().Split(Separator, StringSplitOptions.None);
-                double b1 = Convert.ToDouble(splited[0]);
-                int exp1 = Convert.ToInt32(splited[1]);
+                double mantissa = Convert.ToDouble(splited[0]);
+                int exponent = Convert.ToInt32(splited[1]);
 
                 // The exponent picks the suffix and its remainder scales the mantissa: 6e13 gives
                 // exp 13, index 4 for Trillion, and 6 times 10 gives "60 T".
-                int selectIndex = exp1 / 3;
+                int selectIndex = exponent / 3;
 
                 // the string will be 6e+13
                 // this means 10 elevato 13
@@ -153,10 +152,10 @@ namespace meldenex.utils
 
 
                 // trillion for example
-                int mod = exp1 % 3;
+                int mod = exponent % 3;
                 // Convert and ToString use the current culture, which must match the format
                 // output. G15 rounds off the product's binary tail, so 2.001 * 10 shows 20.01.
-                part1 = (b1 * Math.Pow(10, mod)).ToString("G15");
+                part1 = (mantissa * Math.Pow(10, mod)).ToString("G15");
             }
             else
             {
@@ -166,11 +165,11 @@ namespace meldenex.utils
                 string[] splited = exp.ToLower().Split(Separator, StringSplitOptions.None);
                 if (splited.Length == 2)
                 {
-                    double b1 = Convert.ToDouble(splited[0]);
-                    int exp1 = Convert.ToInt32(splited[1]);
+                    double mantissa = Convert.ToDouble(splited[0]);
+                    int exponent = Convert.ToInt32(splited[1]);
 
-                    part1 = b1.ToString();
-                    part2 = "E+" + exp1;
+                    part1 = mantissa.ToString();
+                    part2 = "E+" + exponent;
                 }
            
                 else{
