@@ -77,8 +77,8 @@ namespace meldenex.map {
 			if(map as StoryMap != null)
 			{
 				// Areas sit on a 13-tile grid; area (1,2) is centred on tile row 13, column 26.
-				int row = area.coords.row * 13;
-				int col = area.coords.col * 13;
+				int row = area.coords.row * StoryMap.AREA_WIDTH;
+				int col = area.coords.col * StoryMap.AREA_HEIGHT;
 
 				int rowMin = row - StoryMap.AREA_HWIDTH;
 				int rowMax = row + StoryMap.AREA_HWIDTH + 1;
