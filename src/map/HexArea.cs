@@ -316,7 +316,7 @@ namespace meldenex.map {
 			}
 			else
 			{
-				source = GameObject.Instantiate(BorderSource) as GameObject;
+				source = GameObject.Instantiate(BorderSource);
 				hexBorder = source.GetComponent<HexBorder>();
 			}
 			

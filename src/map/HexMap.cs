@@ -301,7 +301,7 @@ namespace meldenex.map {
 			}
 			else
 			{
-				source = GameObject.Instantiate(TileSource) as GameObject;
+				source = GameObject.Instantiate(TileSource);
 				hexTile = source.GetComponent<HexTile>();
 			}
 
@@ -337,7 +337,7 @@ namespace meldenex.map {
 			}
 			else
 			{
-				source = GameObject.Instantiate(MovingSource) as GameObject;
+				source = GameObject.Instantiate(MovingSource);
 				moving = source.GetComponent<Moving>();
 			}
 			
@@ -371,7 +371,7 @@ namespace meldenex.map {
 			}
 			else
 			{
-				source = GameObject.Instantiate(CloudSource) as GameObject;
+				source = GameObject.Instantiate(CloudSource);
 				moving = source.GetComponent<Cloud>();
 			}
 			
