@@ -360,34 +360,34 @@ namespace meldenex.map {
 		private Cloud GetCloud ()
 		{
 			GameObject source;
-			Cloud moving;
+			Cloud cloud;
 			if(_poolCloud.Count > 0)
 			{
-				moving = _poolCloud[0];
-				moving.gameObject.SetActive(true);
+				cloud = _poolCloud[0];
+				cloud.gameObject.SetActive(true);
 				
 				_poolCloud.RemoveAt(0);
-				source = moving.gameObject;
+				source = cloud.gameObject;
 			}
 			else
 			{
 				source = GameObject.Instantiate(CloudSource);
-				moving = source.GetComponent<Cloud>();
+				cloud = source.GetComponent<Cloud>();
 			}
 			
 			source.transform.SetParent(MovingParent, false);
-			return moving;
+			return cloud;
 		}
 		
-		private void StoreCloud (Cloud moving)
+		private void StoreCloud (Cloud cloud)
 		{
-			moving.gameObject.SetActive(false);
-			DOTween.Kill(moving, false);
+			cloud.gameObject.SetActive(false);
+			DOTween.Kill(cloud, false);
 
 			// Guards against storing the same cloud twice.
-			if(!_poolCloud.Contains(moving))
+			if(!_poolCloud.Contains(cloud))
 			{
-				_poolCloud.Add(moving);
+				_poolCloud.Add(cloud);
 			}
 		}
 	}
