@@ -29,7 +29,7 @@ namespace meldenex.industry.transport
                 {
                     // Marks the start of this pass so the loop can stop after about one second of
                     // path building.
-                    var _accumulatedDelta = Time.realtimeSinceStartup;
+                    var passStart = Time.realtimeSinceStartup;
                     int i, l;
                     
                     l = GameControl.game.map.trains.Count;
@@ -43,7 +43,7 @@ namespace meldenex.industry.transport
                             // Checks the time only after a path is built, so one pass may run past
                             // a second by the cost of a single CreatePath call. Trains after the
                             // break wait for a later pass.
-                            if(Time.realtimeSinceStartup - _accumulatedDelta >= 1f)
+                            if(Time.realtimeSinceStartup - passStart >= 1f)
                             {
                                 break;
                             }
@@ -315,23 +315,23 @@ namespace meldenex.industry.transport
                     // warehouse deliveries from other sources.
                     if(stop.source.type == BuildingType.Warehouse)
                     {
-                        long qntd2 = 0;
+                        long amount = 0;
 
-                        Storage storage2 = (stop.target as Warehouse).GetStorage(stop.type);
-                        if(storage2 == null || storage2.isFull)
+                        Storage targetStorage = (stop.target as Warehouse).GetStorage(stop.type);
+                        if(targetStorage == null || targetStorage.isFull)
                         {
                             stop.warning = TrainWarningType.TargetFull;
-                            return qntd2;
+                            return amount;
                         }
 
-                        Storage storage3 = (stop.source as Warehouse).GetStorage(stop.type);
-                        if(storage3 != null && storage3.stored > 0)
+                        Storage sourceStorage = (stop.source as Warehouse).GetStorage(stop.type);
+                        if(sourceStorage != null && sourceStorage.stored > 0)
                         {
-                            qntd2 = (long)Mathf.Min(storage3.stored, (stop.target as Warehouse).CraftingRequiredAmount(stop.type));
-                            if(storage2.stored + qntd2 > storage2.limit)
+                            amount = (long)Mathf.Min(sourceStorage.stored, (stop.target as Warehouse).CraftingRequiredAmount(stop.type));
+                            if(targetStorage.stored + amount > targetStorage.limit)
                             {
                                 stop.warning = TrainWarningType.TargetAlmostFull;
-                                qntd2 = storage2.limit - storage2.stored;
+                                amount = targetStorage.limit - targetStorage.stored;
                             }
                         }
                         else
@@ -339,26 +339,26 @@ namespace meldenex.industry.transport
                             stop.warning = TrainWarningType.NoMaterialsAvailable;
                         }
 
-                        return qntd2;
+                        return amount;
                     }
                     else if(stop.target.HasCraftingRequirement(stop.type))
                     {
-                        long qntd3 = 0;
+                        long amount = 0;
 
-                        Storage storage4 = (stop.target as Warehouse).GetStorage(stop.type);
-                        if(storage4 == null || storage4.isFull)
+                        Storage targetStorage = (stop.target as Warehouse).GetStorage(stop.type);
+                        if(targetStorage == null || targetStorage.isFull)
                         {
                             stop.warning = TrainWarningType.TargetFull;
-                            return qntd3;
+                            return amount;
                         }
 
                         if(stop.source.storage.stored > 0)
                         {
-                            qntd3 = (long)Mathf.Min(stop.source.storage.stored, stop.target.CraftingRequiredAmount(stop.type) * multiplier);
-                            if(storage4.stored + qntd3 > storage4.limit)
+                            amount = (long)Mathf.Min(stop.source.storage.stored, stop.target.CraftingRequiredAmount(stop.type) * multiplier);
+                            if(targetStorage.stored + amount > targetStorage.limit)
                             {
                                 stop.warning = TrainWarningType.TargetAlmostFull;
-                                qntd3 = storage4.limit - storage4.stored;
+                                amount = targetStorage.limit - targetStorage.stored;
                             }
                         }
                         else
@@ -366,7 +366,7 @@ namespace meldenex.industry.transport
                             stop.warning = TrainWarningType.NoMaterialsAvailable;
                         }
 
-                        return qntd3;
+                        return amount;
                     }
                     break;
             }
