@@ -535,8 +535,8 @@ namespace meldenex.industry
                 List<object> inventoryData = value as List<object>;
                 for (int i = 0, count = inventoryData.Count; i < count; i++)
                 {
-                    Dictionary<string, object> inventoryData2 = inventoryData[i] as Dictionary<string, object>;
-                    int type = Convert.ToInt32(inventoryData2[Fields.Type]);
+                    Dictionary<string, object> itemData = inventoryData[i] as Dictionary<string, object>;
+                    int type = Convert.ToInt32(itemData[Fields.Type]);
 
                     // Entries with a positive type other than passengers become map keys instead of
                     // city inventory; only the others are loaded back into the inventory.
@@ -548,7 +548,7 @@ namespace meldenex.industry
 
                     ResourceType keyType = (ResourceType)type;
                     BuildingResource resource = new BuildingResource(keyType, -1, -1);
-                    resource.Deserialize(inventoryData2);
+                    resource.Deserialize(itemData);
                     inventory.Add(resource);
                 }
             }

@@ -47,12 +47,12 @@ namespace meldenex.industry {
 		/// </summary>
 		public double SellAmount (Storage storage)
 		{
-			long power = storage.stored;
-			storage.RemoveAmount(power);
+			long stored = storage.stored;
+			storage.RemoveAmount(stored);
 
 			Resource resource = tile.area.map.mapValues.techValues.resources[storage.type];
 
-            double amount = power * resource.baseValue * tile.area.boost;
+            double amount = stored * resource.baseValue * tile.area.boost;
 			return amount;
         }
 
@@ -421,11 +421,11 @@ namespace meldenex.industry {
 
 			try
 			{
-				ResourceType resource;
+				ResourceType requestType;
 				for(int i = objs.Count - 1; i >= 0; i--)
 				{
-					resource = (ResourceType) Convert.ToInt32(objs[i]);
-					storagesRequest[resource] = true;
+					requestType = (ResourceType) Convert.ToInt32(objs[i]);
+					storagesRequest[requestType] = true;
 				}
 			}
 			catch(Exception exception)
