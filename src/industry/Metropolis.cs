@@ -408,9 +408,7 @@ namespace meldenex.industry
 
             if (tile.area.level > 3)
             {
-                int result = Random.Range(0, 6);
-
-                if (result == 0) return MetropolisQuestsType.OnlySecondary;
+                if (Random.Range(0, 6) == 0) return MetropolisQuestsType.OnlySecondary;
             }
 			
             return MetropolisQuestsType.Normal;
@@ -546,8 +544,7 @@ namespace meldenex.industry
                         continue;
                     }
 
-                    ResourceType keyType = (ResourceType)type;
-                    BuildingResource resource = new BuildingResource(keyType, -1, -1);
+                    BuildingResource resource = new BuildingResource((ResourceType)type, -1, -1);
                     resource.Deserialize(itemData);
                     inventory.Add(resource);
                 }

@@ -36,9 +36,7 @@ namespace meldenex.industry
 		#region Crafting methods
 		private void CheckComplete()
 		{
-			bool ready = factoryResource.ingredient1.quantity <= 0;
-
-			if (ready)
+			if (factoryResource.ingredient1.quantity <= 0)
 			{
 				Complete();
 			}

@@ -52,8 +52,7 @@ namespace meldenex.industry {
 
 			Resource resource = tile.area.map.mapValues.techValues.resources[storage.type];
 
-            double amount = stored * resource.baseValue * tile.area.boost;
-			return amount;
+			return stored * resource.baseValue * tile.area.boost;
         }
 
 		public void AddSlot (ResourceType type)

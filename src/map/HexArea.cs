@@ -321,8 +321,7 @@ namespace meldenex.map {
 			}
 			
 			source.transform.SetParent(transform, false);
-			Vector3 position = HexMap.GetPosition(row, col);
-			source.transform.localPosition = position;
+			source.transform.localPosition = HexMap.GetPosition(row, col);
 			
 			return hexBorder;
 		}

@@ -196,14 +196,12 @@ namespace meldenex.map {
 		
 		public void AddCargo (bool loading, Train train, Cargo cargo, int index)
 		{
-			Moving moving = GetMoving();
-			moving.SetupCargo(this, loading, train, cargo, index);
+			GetMoving().SetupCargo(this, loading, train, cargo, index);
 		}
 
 		public void AddDirectCargo (Building building, Building target, ResourceType type, long amount)
 		{
-			Moving moving = GetMoving();
-			moving.DirectCargo(this, building, target, type, amount);
+			GetMoving().DirectCargo(this, building, target, type, amount);
 		}
 		
 		public void AddTrain (Train train)
