@@ -77,8 +77,8 @@ namespace meldenex.map {
 			if(map as StoryMap != null)
 			{
 				// Areas sit on a 13-tile grid; area (1,2) is centred on tile row 13, column 26.
-				int row = area.coords.row * 13;
-				int col = area.coords.col * 13;
+				int row = area.coords.row * StoryMap.AREA_WIDTH;
+				int col = area.coords.col * StoryMap.AREA_HEIGHT;
 
 				int rowMin = row - StoryMap.AREA_HWIDTH;
 				int rowMax = row + StoryMap.AREA_HWIDTH + 1;
@@ -316,13 +316,12 @@ namespace meldenex.map {
 			}
 			else
 			{
-				source = GameObject.Instantiate(BorderSource) as GameObject;
+				source = GameObject.Instantiate(BorderSource);
 				hexBorder = source.GetComponent<HexBorder>();
 			}
 			
 			source.transform.SetParent(transform, false);
-			Vector3 position = HexMap.GetPosition(row, col);
-			source.transform.localPosition = position;
+			source.transform.localPosition = HexMap.GetPosition(row, col);
 			
 			return hexBorder;
 		}

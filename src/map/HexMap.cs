@@ -196,14 +196,12 @@ namespace meldenex.map {
 		
 		public void AddCargo (bool loading, Train train, Cargo cargo, int index)
 		{
-			Moving moving = GetMoving();
-			moving.SetupCargo(this, loading, train, cargo, index);
+			GetMoving().SetupCargo(this, loading, train, cargo, index);
 		}
 
 		public void AddDirectCargo (Building building, Building target, ResourceType type, long amount)
 		{
-			Moving moving = GetMoving();
-			moving.DirectCargo(this, building, target, type, amount);
+			GetMoving().DirectCargo(this, building, target, type, amount);
 		}
 		
 		public void AddTrain (Train train)
@@ -301,7 +299,7 @@ namespace meldenex.map {
 			}
 			else
 			{
-				source = GameObject.Instantiate(TileSource) as GameObject;
+				source = GameObject.Instantiate(TileSource);
 				hexTile = source.GetComponent<HexTile>();
 			}
 
@@ -337,7 +335,7 @@ namespace meldenex.map {
 			}
 			else
 			{
-				source = GameObject.Instantiate(MovingSource) as GameObject;
+				source = GameObject.Instantiate(MovingSource);
 				moving = source.GetComponent<Moving>();
 			}
 			
@@ -360,34 +358,34 @@ namespace meldenex.map {
 		private Cloud GetCloud ()
 		{
 			GameObject source;
-			Cloud moving;
+			Cloud cloud;
 			if(_poolCloud.Count > 0)
 			{
-				moving = _poolCloud[0];
-				moving.gameObject.SetActive(true);
+				cloud = _poolCloud[0];
+				cloud.gameObject.SetActive(true);
 				
 				_poolCloud.RemoveAt(0);
-				source = moving.gameObject;
+				source = cloud.gameObject;
 			}
 			else
 			{
-				source = GameObject.Instantiate(CloudSource) as GameObject;
-				moving = source.GetComponent<Cloud>();
+				source = GameObject.Instantiate(CloudSource);
+				cloud = source.GetComponent<Cloud>();
 			}
 			
 			source.transform.SetParent(MovingParent, false);
-			return moving;
+			return cloud;
 		}
 		
-		private void StoreCloud (Cloud moving)
+		private void StoreCloud (Cloud cloud)
 		{
-			moving.gameObject.SetActive(false);
-			DOTween.Kill(moving, false);
+			cloud.gameObject.SetActive(false);
+			DOTween.Kill(cloud, false);
 
 			// Guards against storing the same cloud twice.
-			if(!_poolCloud.Contains(moving))
+			if(!_poolCloud.Contains(cloud))
 			{
-				_poolCloud.Add(moving);
+				_poolCloud.Add(cloud);
 			}
 		}
 	}
