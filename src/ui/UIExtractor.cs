@@ -134,7 +134,7 @@ namespace meldenex.ui
 		{
 			if (this.hasBuilding)
 			{
-				double cash = (double)GameControl.game.map.cash;
+				double cash = GameControl.game.map.cash;
 				this.labelMoneyPS.text = Formater.FormatNumber(this.buildingData.management.lastMoneyPS, true);
 				bool interactable = cash >= this.buildingData.updateCost;
 				bool isMars = GameControl.game.map.mapArea == MapAreaType.Mars;

@@ -134,7 +134,7 @@ namespace meldenex.ui
 		{
 			if (this.hasBuilding)
 			{
-				double cash = (double)GameControl.game.map.cash;
+				double cash = GameControl.game.map.cash;
 				bool interactable = cash >= this.buildingData.updateCost;
 				bool isMars = GameControl.game.map.mapArea == MapAreaType.Mars;
 				if (isMars)
@@ -197,13 +197,13 @@ namespace meldenex.ui
 				FactoryBuilding factoryBuilding = buildingData as FactoryBuilding;
 				// The ingredient need scales with level. For example, a quantity of 5 at level 3
 				// shows 15.
-				this.MaterialAmount1.text = Formater.FormatNumber(factoryBuilding.factoryResource.ingredient1.quantity * (long)factoryBuilding.level, true);
+				this.MaterialAmount1.text = Formater.FormatNumber(factoryBuilding.factoryResource.ingredient1.quantity * factoryBuilding.level, true);
 				bool doubleIngredients = factoryBuilding.factoryResource.doubleIngredients;
 				// MaterialAmount2 is only written for recipes with two ingredients. Otherwise it
 				// keeps its previous text.
 				if (doubleIngredients)
 				{
-					this.MaterialAmount2.text = Formater.FormatNumber(factoryBuilding.factoryResource.ingredient2.quantity * (long)factoryBuilding.level, true);
+					this.MaterialAmount2.text = Formater.FormatNumber(factoryBuilding.factoryResource.ingredient2.quantity * factoryBuilding.level, true);
 				}
 			}
 		}

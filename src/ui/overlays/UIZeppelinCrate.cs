@@ -18,7 +18,7 @@ namespace meldenex.ui.overlays
 			base.gameObject.SetActive(true);
 			// From() makes the tween start at the given point, half the screen height minus 128
 			// above the center, and bounce down to where the crate is placed.
-			this.Crate.rectTransform.DOAnchorPos(new Vector2(0f, (float)(Screen.height / 2 - 128)), 1f, true).From<Tweener>().SetEase(Ease.OutBounce).OnComplete(new TweenCallback(this.OnCrateReady));
+			this.Crate.rectTransform.DOAnchorPos(new Vector2(0f, Screen.height / 2 - 128), 1f, true).From<Tweener>().SetEase(Ease.OutBounce).OnComplete(new TweenCallback(this.OnCrateReady));
 		}
 
 		private void OnCrateReady()
