@@ -137,8 +137,7 @@ namespace meldenex.ui
 				double cash = GameControl.game.map.cash;
 				this.labelMoneyPS.text = Formater.FormatNumber(this.buildingData.management.lastMoneyPS, true);
 				bool interactable = cash >= this.buildingData.updateCost;
-				bool isMars = GameControl.game.map.mapArea == MapAreaType.Mars;
-				if (isMars)
+				if (GameControl.game.map.mapArea == MapAreaType.Mars)
 				{
 					// On Mars an upgrade also costs one special cash per level bought.
 					bool enoughSpecialCash = GameControl.game.GetBuyAmount(this.buildingData.level) <= GameControl.game.map.specialCash;
@@ -211,8 +210,7 @@ namespace meldenex.ui
 			this.labelStorageGain.text = "+" + Formater.FormatNumber(GameControl.game.values.GetStorageLimit(buildingData.storage.level + GameControl.game.GetBuyAmount(buildingData.storage.level)) - buildingData.storage.limit, true);
 			this.productionLine.SetIcon(this.icon.sprite);
 			this.productionLine.UpdateProduction(buildingData.lastTickProduced);
-			bool hasDrill = GameControl.game.gameData.GetDrills(buildingData.resource.type) > 0;
-			if (hasDrill)
+			if (GameControl.game.gameData.GetDrills(buildingData.resource.type) > 0)
 			{
 				this.Drill.SetActive(true);
 				this.NoDrill.SetActive(false);
@@ -229,8 +227,7 @@ namespace meldenex.ui
 
 		private void OnShowFabricator()
 		{
-			bool hasFabricator = this.buildingData.tile.area.map.fabricatorBuildings.Count > 0;
-			if (hasFabricator)
+			if (this.buildingData.tile.area.map.fabricatorBuildings.Count > 0)
 			{
 				// The camera always goes to the first fabricator in the list.
 				Building building = this.buildingData.tile.area.map.fabricatorBuildings[0];
@@ -240,8 +237,7 @@ namespace meldenex.ui
 
 		private void OnInstaReplenish()
 		{
-			bool adAvailable = AndroidAdsControl.ads.AdAvailable;
-			if (adAvailable)
+			if (AndroidAdsControl.ads.AdAvailable)
 			{
 				AndroidAdsControl.ads.ShowAd(AdRewardType.Drill);
 			}

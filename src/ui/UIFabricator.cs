@@ -71,8 +71,7 @@ namespace meldenex.ui
 			this.fabricator = fabricator;
 			// A build that is in progress or ready opens straight onto the drill page, so
 			// reopening the panel keeps its state.
-			bool inProgress = fabricator.isGathering || fabricator.isReady;
-			if (inProgress)
+			if (fabricator.isGathering || fabricator.isReady)
 			{
 				this.ShowDrill();
 			}
@@ -86,14 +85,12 @@ namespace meldenex.ui
 		{
 			// TickUpdate uses fabricator with no null check, so Setup must run before the first
 			// tick.
-			bool isGathering = this.fabricator.isGathering;
-			if (isGathering)
+			if (this.fabricator.isGathering)
 			{
 				// This shows how many are still missing, and "Ready!" once the requirement is met
 				// or exceeded.
 				long remaining = this.fabricator.resource.GetEngineers() - this.fabricator.engineers;
-				bool engineersReady = remaining <= 0L;
-				if (engineersReady)
+				if (remaining <= 0L)
 				{
 					this.Engineers.text = "Ready!";
 				}
@@ -102,8 +99,7 @@ namespace meldenex.ui
 					this.Engineers.text = remaining.ToString();
 				}
 				remaining = this.fabricator.resource.GetIngredient1Quantity() - this.fabricator.requirement1;
-				bool ingredient1Ready = remaining <= 0L;
-				if (ingredient1Ready)
+				if (remaining <= 0L)
 				{
 					this.Ingredients1Quantity.text = "Ready!";
 				}
@@ -112,8 +108,7 @@ namespace meldenex.ui
 					this.Ingredients1Quantity.text = remaining.ToString();
 				}
 				remaining = this.fabricator.resource.GetIngredient2Quantity() - this.fabricator.requirement2;
-				bool ingredient2Ready = remaining <= 0L;
-				if (ingredient2Ready)
+				if (remaining <= 0L)
 				{
 					this.Ingredients2Quantity.text = "Ready!";
 				}
@@ -124,8 +119,7 @@ namespace meldenex.ui
 			}
 			else
 			{
-				bool isReady = this.fabricator.isReady;
-				if (isReady)
+				if (this.fabricator.isReady)
 				{
 					this.Engineers.text = "Ready!";
 					this.Ingredients1Quantity.text = "Ready!";
@@ -142,8 +136,7 @@ namespace meldenex.ui
 
 		private void OnCreate()
 		{
-			bool isReady = this.fabricator.isReady;
-			if (isReady)
+			if (this.fabricator.isReady)
 			{
 				this.fabricator.CreateDrill();
 				this.lightAnimator.SetBool("flash", false);

@@ -136,8 +136,7 @@ namespace meldenex.ui
 			{
 				double cash = GameControl.game.map.cash;
 				bool interactable = cash >= this.buildingData.updateCost;
-				bool isMars = GameControl.game.map.mapArea == MapAreaType.Mars;
-				if (isMars)
+				if (GameControl.game.map.mapArea == MapAreaType.Mars)
 				{
 					// On Mars an upgrade also costs one special cash per level bought.
 					interactable = (interactable && GameControl.game.GetBuyAmount(this.buildingData.level) <= GameControl.game.map.specialCash);
@@ -191,17 +190,15 @@ namespace meldenex.ui
 			// The gain is the storage limit at the level after buying minus the current limit.
 			this.labelStorageGain.text = "+" + Formater.FormatNumber(GameControl.game.values.GetStorageLimit(buildingData.storage.level + GameControl.game.GetBuyAmount(buildingData.storage.level)) - buildingData.storage.limit, true);
 			this.buildingCrafting.Setup(buildingData);
-			bool crafted = buildingData.resource.crafted;
-			if (crafted)
+			if (buildingData.resource.crafted)
 			{
 				FactoryBuilding factoryBuilding = buildingData as FactoryBuilding;
 				// The ingredient need scales with level. For example, a quantity of 5 at level 3
 				// shows 15.
 				this.MaterialAmount1.text = Formater.FormatNumber(factoryBuilding.factoryResource.ingredient1.quantity * factoryBuilding.level, true);
-				bool doubleIngredients = factoryBuilding.factoryResource.doubleIngredients;
 				// MaterialAmount2 is only written for recipes with two ingredients. Otherwise it
 				// keeps its previous text.
-				if (doubleIngredients)
+				if (factoryBuilding.factoryResource.doubleIngredients)
 				{
 					this.MaterialAmount2.text = Formater.FormatNumber(factoryBuilding.factoryResource.ingredient2.quantity * factoryBuilding.level, true);
 				}
