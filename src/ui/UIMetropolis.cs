@@ -172,7 +172,7 @@ namespace meldenex.ui
                 }
 
                 // The key reward marker shows only when the next level is 10 or 25.
-                keyReward.SetActive(metropolis.level + 1 == 10 || metropolis.level + 1 == 25);
+                keyReward.SetActive(metropolis.level + 1 == industry.Metropolis.KeyLevel1 || metropolis.level + 1 == industry.Metropolis.KeyLevel2);
                 if (metropolis.task.resourceType != data.ResourceType.NULL)
                 {
                     icon1.gameObject.SetActive(true);
