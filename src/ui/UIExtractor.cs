@@ -155,7 +155,7 @@ namespace meldenex.ui
 				// Unlimited deposits never show the depleted warning.
 				if (this.buildingData.tile.resource.unlimited)
 				{
-					this.Deposits.text = "UNLIMITED!";
+					this.Deposits.text = Unlimited;
 					this.RedWarning.SetActive(false);
 					this.DepletedGO.SetActive(false);
 				}

@@ -92,7 +92,7 @@ namespace meldenex.ui
 				long remaining = this.fabricator.resource.GetEngineers() - this.fabricator.engineers;
 				if (remaining <= 0L)
 				{
-					this.Engineers.text = "Ready!";
+					this.Engineers.text = Ready;
 				}
 				else
 				{
@@ -101,7 +101,7 @@ namespace meldenex.ui
 				remaining = this.fabricator.resource.GetIngredient1Quantity() - this.fabricator.requirement1;
 				if (remaining <= 0L)
 				{
-					this.Ingredients1Quantity.text = "Ready!";
+					this.Ingredients1Quantity.text = Ready;
 				}
 				else
 				{
@@ -110,7 +110,7 @@ namespace meldenex.ui
 				remaining = this.fabricator.resource.GetIngredient2Quantity() - this.fabricator.requirement2;
 				if (remaining <= 0L)
 				{
-					this.Ingredients2Quantity.text = "Ready!";
+					this.Ingredients2Quantity.text = Ready;
 				}
 				else
 				{
@@ -121,9 +121,9 @@ namespace meldenex.ui
 			{
 				if (this.fabricator.isReady)
 				{
-					this.Engineers.text = "Ready!";
-					this.Ingredients1Quantity.text = "Ready!";
-					this.Ingredients2Quantity.text = "Ready!";
+					this.Engineers.text = Ready;
+					this.Ingredients1Quantity.text = Ready;
+					this.Ingredients2Quantity.text = Ready;
 					this.lightAnimator.SetBool("flash", true);
 					this.ScreenStatus.text = "Press Create!";
 					this.Waiting.gameObject.SetActive(false);

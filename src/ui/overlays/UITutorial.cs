@@ -126,7 +126,7 @@ namespace meldenex.ui.overlays
         public void SetTutorial(string message)
         {
             this.TutorialText.text = message;
-            this.DefaultActionText.text = "TAP TO CONTINUE";
+            this.DefaultActionText.text = TextTap;
             this.ActionText.gameObject.SetActive(false);
             this.DefaultActionText.gameObject.SetActive(true);
         }
