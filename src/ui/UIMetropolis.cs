@@ -122,11 +122,11 @@ namespace meldenex.ui
             double tp = GameControl.game.gameData.techPoints;
             // The cost and the boost percentage both come from the same buy amount, so the button
             // enables only when the tech points cover that whole purchase.
-            double boost = GameControl.game.values.GetTechCost(GameControl.game.GetBuyAmount(metropolis.techBoost),metropolis.techBoost);
-            Boost.interactable = tp >= boost;
+            double cost = GameControl.game.values.GetTechCost(GameControl.game.GetBuyAmount(metropolis.techBoost),metropolis.techBoost);
+            Boost.interactable = tp >= cost;
 
             TotalTechPoints.text = utils.Formater.FormatNumber(tp, true);
-            TechBuyCost.text = utils.Formater.FormatNumber(boost, true);
+            TechBuyCost.text = utils.Formater.FormatNumber(cost, true);
             TechBuyBoost.text = utils.Formater.FormatNumber(GameControl.game.GetBuyAmount(metropolis.techBoost)*GameControl.game.values.TechBoostPerLevel*100,true)+"%";
         }
         public void TickUpdate()
@@ -201,12 +201,12 @@ namespace meldenex.ui
 
                 // Negative friendliness shows no relation icons. Values above the length of
                 // relations would index past the array, so friendliness must stay at most 5.
-                int loft = Mathf.Max(0,metropolis.friendliness);
-                for(int i = 0; i < loft; i++)
+                int friendliness = Mathf.Max(0,metropolis.friendliness);
+                for(int i = 0; i < friendliness; i++)
                 {
                     relations[i].SetActive(true);
                 }
-                for(int i = loft; i < relations.Length; i++)
+                for(int i = friendliness; i < relations.Length; i++)
                 {
                     relations[i].SetActive(false);
                 }

@@ -32,11 +32,11 @@ namespace meldenex.ui.building
 			buttonUpdateStorage2.gameObject.SetActive(doubleIngredients);
 		}
 
-		public void TickUpdate(double money, FactoryBuilding cbuilding)
+		public void TickUpdate(double money, FactoryBuilding building)
 		{
 			// Storage is looked up by ingredient type, so factoryStorages must hold an entry for
 			// each ingredient.
-			var storage = cbuilding.factoryStorages[cbuilding.factoryResource.ingredient1.type];
+			var storage = building.factoryStorages[building.factoryResource.ingredient1.type];
 			labelStorageUpdate1.text = Formater.FormatNumber(storage.updateCost);
 			// Gain is the limit at the level reached after buying the current buy amount, minus
 			// today's limit; for example a limit of 300 at that level against 200 now shows
@@ -44,18 +44,18 @@ namespace meldenex.ui.building
 			labelStorageGain1.text = "+" + Formater.FormatNumber(GameControl.game.values.GetStorageLimit(storage.level + GameControl.game.GetBuyAmount(storage.level)) - storage.limit);
 
 			buttonUpdateStorage1.interactable = money >= storage.updateCost;
-			crafting1.TickUpdate(cbuilding.craftingAmount1, storage);
+			crafting1.TickUpdate(building.craftingAmount1, storage);
 
 			// The second ingredient is refreshed only for double-ingredient recipes, as Setup
 			// decided.
 			if (doubleIngredients)
 			{
-				storage = cbuilding.factoryStorages[cbuilding.factoryResource.ingredient2.type];
+				storage = building.factoryStorages[building.factoryResource.ingredient2.type];
 				labelStorageGain2.text = "+" + Formater.FormatNumber(GameControl.game.values.GetStorageLimit(storage.level + GameControl.game.GetBuyAmount(storage.level)) - storage.limit);
 
 				labelStorageUpdate2.text = Formater.FormatNumber(storage.updateCost);
 				buttonUpdateStorage2.interactable = money >= storage.updateCost;
-				crafting2.TickUpdate(cbuilding.craftingAmount2, storage);
+				crafting2.TickUpdate(building.craftingAmount2, storage);
 			}
 		}
 	}
