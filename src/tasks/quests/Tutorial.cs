@@ -45,7 +45,7 @@ namespace meldenex.tasks.quests
 
 		UITaskOverlays overlays;
 		/// <summary>
-		/// Never read or written in the shown code; progress is carried by which handler is
+		/// Never used; progress is carried by which handler is
 		/// currently subscribed.
 		/// </summary>
 		int _step = 0;
