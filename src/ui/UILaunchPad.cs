@@ -98,8 +98,7 @@ namespace meldenex.ui
                         // 3 rockets at 10 per rocket show +30.
                         var tps = 0.0;
 
-                        var area = GameControl.game.map.mapArea;
-                        switch (area)
+                        switch (GameControl.game.map.mapArea)
                         {
                             case meldenex.data.MapAreaType.Earth:
                                 {

@@ -84,8 +84,7 @@ namespace meldenex.tasks.mode
         {
             if (tile.hasBuilding && tile.building.type == BuildingType.Metropolis)
             {
-                CityTutorial mp = new CityTutorial(control);
-                mp.Activate();
+                new CityTutorial(control).Activate();
                 ObscuredPrefs.SetBool(Fields.Metropolis, true);
                 GameControl.game.touchCamera.tileSelected -= OnTileSelected;
             }
