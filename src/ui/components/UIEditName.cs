@@ -27,8 +27,8 @@ namespace meldenex.ui.components {
         /// onEndEdit also fires when focus leaves the field, so losing focus renames the building
         /// too.
         /// </summary>
-        void OnSubmit(string arg0) {
-            GameControl.game.SetBuildingName(arg0);
+        void OnSubmit(string text) {
+            GameControl.game.SetBuildingName(text);
             EditName.SetActive(false);
         }
 

@@ -81,8 +81,8 @@ namespace meldenex.ui.components
 			if (this._cargo != null)
 			{
 				int i = 0;
-				int num = this._cargo.Count;
-				while (i < num)
+				int count = this._cargo.Count;
+				while (i < count)
 				{
 					this.station.ReturnCargo(this._cargo[i]);
 					i++;

@@ -93,23 +93,23 @@ namespace meldenex.ui.panels
 		/// </summary>
 		private void OnItemLoaded(RecyclableListView.RecyclableListItemBase item)
 		{
-			UIBuildingListItem uibuildingListItem = item as UIBuildingListItem;
+			UIBuildingListItem listItem = item as UIBuildingListItem;
 			switch (this.selectedType)
 			{
 			case BuildingType.Metropolis:
-                (uibuildingListItem as UIBuildingListCity).Setup(GameControl.game.map.metropolisBuildings[item.Index]);
+                (listItem as UIBuildingListCity).Setup(GameControl.game.map.metropolisBuildings[item.Index]);
                 break;
 			case BuildingType.Extractor:
-				(uibuildingListItem as UIBuildingListExtractorItem).Setup(GameControl.game.map.extractorsBuildings[item.Index]);
+				(listItem as UIBuildingListExtractorItem).Setup(GameControl.game.map.extractorsBuildings[item.Index]);
 				break;
 			case BuildingType.Factory:
-				(uibuildingListItem as UIBuildingListFactoryItem).Setup(GameControl.game.map.factoryBuildings[item.Index]);
+				(listItem as UIBuildingListFactoryItem).Setup(GameControl.game.map.factoryBuildings[item.Index]);
 				break;
 			case BuildingType.Station:
-				(uibuildingListItem as UIBuildingListStation).Setup(GameControl.game.map.trainStations[item.Index]);
+				(listItem as UIBuildingListStation).Setup(GameControl.game.map.trainStations[item.Index]);
 				break;
 			case BuildingType.Tracks:
-				(uibuildingListItem as UIBuildingListTrainItem).Setup(GameControl.game.map.trains[item.Index]);
+				(listItem as UIBuildingListTrainItem).Setup(GameControl.game.map.trains[item.Index]);
 				break;
 			}
 		}
@@ -241,12 +241,12 @@ namespace meldenex.ui.panels
 		/// </summary>
 		private UIBuildingListItem GetGO(List<UIBuildingListItem> pool, GameObject template)
 		{
-			UIBuildingListItem uibuildingListItem = null;
+			UIBuildingListItem listItem = null;
 			if (pool.Count > 0)
 			{
-				uibuildingListItem = pool[0];
+				listItem = pool[0];
 				pool.RemoveAt(0);
-				return uibuildingListItem;
+				return listItem;
 			}
 			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(template);
 			return gameObject.GetComponent<UIBuildingListItem>();

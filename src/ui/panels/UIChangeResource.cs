@@ -51,12 +51,12 @@ namespace meldenex.ui.panels
 		private void OnItemLoaded(RecyclableListView.RecyclableListItemBase item)
 		{
 			ResourceType type = this._types[item.Index];
-			UIResourceType uiresourceType = item as UIResourceType;
-			uiresourceType.Setup(this, type);
+			UIResourceType resourceItem = item as UIResourceType;
+			resourceItem.Setup(this, type);
 			// When changing, the tile's present type is offered as "Refill".
 			if (this.change && type == this.tile.resource.type)
 			{
-				uiresourceType.refill.text = "Refill";
+				resourceItem.refill.text = "Refill";
 			}
 		}
 

@@ -175,8 +175,8 @@ namespace meldenex.ui.panels
 
             if (_items != null)
             {
-                int jk = _items.Count;
-                for (int i = 0; i < jk; i++)
+                int count = _items.Count;
+                for (int i = 0; i < count; i++)
                 {
                     ReturnSlot(_items[i]);
 

@@ -49,7 +49,7 @@ namespace meldenex.ui.panels
             // The gold bonus is 12.3% of the session cash, e.g. 1000 session cash gives 123.
             string goldBonus = Formater.FormatNumber((double)GameControl.game.map.cashSession * 0.123f, true);
 
-            string d;
+            string display;
             Sprite icon;
             bool showAmount;
             UIDailyRewardSlot itemReward;
@@ -66,38 +66,38 @@ namespace meldenex.ui.panels
                 if (index == 2 || index == 5)
                 {
                     icon = RewardCrystal;
-                    d = index == 2 ? "x 1" : "x 2";
+                    display = index == 2 ? "x 1" : "x 2";
                     showAmount = false;
                 } else
                 if (index ==7)
                 {
                     icon = RewardCola;
-                    d = "10";
+                    display = "10";
                     showAmount = false;
 
                 }
                 else
                 {
                     icon = RewardGold;
-                    d = "Bonus!";
+                    display = "Bonus!";
                     showAmount = true;
                 }
 
-                string dt = (index + 1).ToString();
+                string day = (index + 1).ToString();
                 
                 // Earlier days show as collected; only a gold slot for today shows the computed
                 // amount, other slots show their fixed label.
                 if (index < daysInARow)
                 {
-                    itemReward.Setup(icon, dt, "Collected!");
+                    itemReward.Setup(icon, day, "Collected!");
                 }
                 else if (index == daysInARow && showAmount != false)
                 {
-                    itemReward.Setup(icon, dt, goldBonus);
+                    itemReward.Setup(icon, day, goldBonus);
                 }
                 else
                 {
-                    itemReward.Setup(icon, dt, d);
+                    itemReward.Setup(icon, day, display);
                 }
 
             }

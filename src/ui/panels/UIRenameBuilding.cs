@@ -40,10 +40,10 @@ namespace meldenex.ui.panels
             newName.onValueChanged.AddListener(OnChange);
         }
 
-        void OnChange(string arg0)
+        void OnChange(string text)
         {
             // Empty input disables confirm, so a blank name cannot be confirmed.
-            confirm.interactable = arg0.Length > 0;
+            confirm.interactable = text.Length > 0;
         }
 
         public void Open(string name)

@@ -57,21 +57,21 @@ namespace meldenex.ui.panels
             this.Materials.gameObject.SetActive(value.crafted);
             if (value.crafted)
             {
-                // A crafted resource is assumed to be a FactoryResource; otherwise v is null and
+                // A crafted resource is assumed to be a FactoryResource; otherwise the cast is null and
                 // the next line throws.
-                FactoryResource v = value as FactoryResource;
-                this.Material1.sprite = GameControl.game.values.resourceIcons.ResolveType(v.ingredient1.type);
-                this.MaterialAmount1.text = v.ingredient1.quantity.ToString();
+                FactoryResource craftedResource = value as FactoryResource;
+                this.Material1.sprite = GameControl.game.values.resourceIcons.ResolveType(craftedResource.ingredient1.type);
+                this.MaterialAmount1.text = craftedResource.ingredient1.quantity.ToString();
 
                 // The second ingredient slot is hidden for single-ingredient recipes so old values
                 // from a previous item do not remain.
-                if(v.doubleIngredients)
+                if(craftedResource.doubleIngredients)
                 {
                     this.Material2.gameObject.SetActive(true);
                     this.MaterialAmount2.gameObject.SetActive(true);
 
-                    this.Material2.sprite = GameControl.game.values.resourceIcons.ResolveType(v.ingredient2.type);
-                    this.MaterialAmount2.text = v.ingredient2.quantity.ToString();
+                    this.Material2.sprite = GameControl.game.values.resourceIcons.ResolveType(craftedResource.ingredient2.type);
+                    this.MaterialAmount2.text = craftedResource.ingredient2.quantity.ToString();
                 }
                 else
                 {

@@ -63,7 +63,7 @@ namespace meldenex.ui.panels
             CloseWindow();
         }
 
-        private void OnChangeTime(float arg0)
+        private void OnChangeTime(float value)
         {
             UpdateCrystalsCost();
         }
