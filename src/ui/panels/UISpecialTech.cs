@@ -109,24 +109,24 @@ namespace meldenex.ui.panels
             var map = GameControl.game.map;
 
             var techPointsValue = (double)GameControl.game.gameData.techPoints;
-            var mapValue = (double)map.cashSession;
+            var cashSession = (double)map.cashSession;
 
             var requirementsValue = map.lastSpecialLimit;
 
             // Reset unlocks once this session's cash reaches the map's last special limit.
-            reset.interactable = mapValue >= requirementsValue;
+            reset.interactable = cashSession >= requirementsValue;
 
-            this.requirements.text = Formater.FormatNumber(mapValue,true) + "/" + Formater.FormatNumber(requirementsValue,true);
+            this.requirements.text = Formater.FormatNumber(cashSession,true) + "/" + Formater.FormatNumber(requirementsValue,true);
 
             // Clamped to 0..1, so cash beyond the limit shows 100%; a zero limit gives infinity or
             // NaN before clamping.
-            float percentValue = Mathf.Clamp01((float)(mapValue / requirementsValue));
+            float percentValue = Mathf.Clamp01((float)(cashSession / requirementsValue));
             this.fill.fillAmount = percentValue;
 
             this.percent.text = Mathf.FloorToInt(percentValue*100) + "%";
 
             // Rounded up: 2.1 cost units of cash shows as 3 earned.
-            this.earned.text = Formater.FormatNumber((Math.Ceiling(mapValue / map.mapValues.TechGoldCost)),true);
+            this.earned.text = Formater.FormatNumber((Math.Ceiling(cashSession / map.mapValues.TechGoldCost)),true);
 
             // The costly exchange labels refresh only when tech points or the chosen buy amount
             // change, not every tick.

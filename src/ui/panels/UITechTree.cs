@@ -116,7 +116,7 @@ namespace meldenex.ui.panels
         /// </summary>
         public void UpdateItems()
         {
-            Map values = GameControl.game.map;
+            Map map = GameControl.game.map;
 
             // Start may not have run yet when a refresh is scheduled; without the list there is
             // nothing to update.
@@ -132,19 +132,19 @@ namespace meldenex.ui.panels
                 UITechItem item = items[i];
                 // Raw materials count as unlocked even when they are missing from the available
                 // resources.
-                item.Unlocked(values.mapValues.resourcesAvailable.Contains(item.TechType) || values.mapValues.rawMaterials.Contains(item.TechType), values.mapValues.HasBuilding(item.TechType));
-                item.SetNew(values.mapValues.resourcesNew.Contains(item.TechType));
+                item.Unlocked(map.mapValues.resourcesAvailable.Contains(item.TechType) || map.mapValues.rawMaterials.Contains(item.TechType), map.mapValues.HasBuilding(item.TechType));
+                item.SetNew(map.mapValues.resourcesNew.Contains(item.TechType));
                 i++;
             }
 
             // At tech level 1 the tabs hold nothing to pick, so maintabs gives way to a locked
             // view per map area. maintabs must have been set through SetTabs before this runs.
-            if (values.techLevel == 1)
+            if (map.techLevel == 1)
             {
                 maintabs.SetActive(false);
                 LockedTech.SetActive(true);
 
-                switch (values.mapArea)
+                switch (map.mapArea)
                 {
                     case MapAreaType.None:
                         EarthLocked.SetActive(false);
@@ -172,7 +172,7 @@ namespace meldenex.ui.panels
                     while (i >= 0)
                     {
                         UITechItemTab item = tabItems[i];
-                        bool state = values.mapValues.IsUnlocked(item.TechType);
+                        bool state = map.mapValues.IsUnlocked(item.TechType);
                         item.tabButton.interactable = state;
                         item.Icon.sprite = state ? GameControl.game.values.resourceIcons.ResolveType(item.TechType) : GameControl.game.values.commonGraphicAssets.spriteTechLocked;
                         // The line break in the label puts the reason on its own line.
