@@ -94,12 +94,12 @@ namespace meldenex.ui.components
 		public void TickUpdate()
 		{
 			this.labelCoords.text = this.train.currenTile.coords.ToString();
-			this.storage.SetStorage((float)this.train.weight, (float)this.train.weightLimit);
+			this.storage.SetStorage(this.train.weight, this.train.weightLimit);
 			this.labelUpdateCost.text = Formater.FormatNumber((long)this.train.updateCost, true);
 			// Gain shown is the limit at the level reached after buying GetBuyAmount levels minus
 			// the current limit; for example a next limit of 500 over a current 300 shows "+200".
-			this.labelStorageGain.text = "+" + Formater.FormatNumber((long)(GameControl.game.values.GetTrainLimit(this.train.level + GameControl.game.GetBuyAmount(this.train.level)) - this.train.weightLimit), true);
-			this.buttonUpdateTrain.interactable = ((double)this.train.updateCost <= GameControl.game.map.cash);
+			this.labelStorageGain.text = "+" + Formater.FormatNumber(GameControl.game.values.GetTrainLimit(this.train.level + GameControl.game.GetBuyAmount(this.train.level)) - this.train.weightLimit, true);
+			this.buttonUpdateTrain.interactable = (this.train.updateCost <= GameControl.game.map.cash);
 			// Every tick returns all cargo rows and takes new ones, so the list always matches the
 			// train's current cargo.
 			this.Clear();

@@ -83,13 +83,13 @@ namespace meldenex.ui.components
 			{
 				return;
 			}
-			this.storage.SetStorage((float)this.storageData.stored, (float)this.storageData.limit);
+			this.storage.SetStorage(this.storageData.stored, this.storageData.limit);
 			// Same rule as the train row: the limit after GetBuyAmount levels minus the current
 			// limit, e.g. 1200 against 1000 shows "+200".
-			this.labelStorageGain.text = "+" + Formater.FormatNumber((long)(GameControl.game.values.GetStorageLimit(this.storageData.level + GameControl.game.GetBuyAmount(this.storageData.level)) - this.storageData.limit), true);
+			this.labelStorageGain.text = "+" + Formater.FormatNumber(GameControl.game.values.GetStorageLimit(this.storageData.level + GameControl.game.GetBuyAmount(this.storageData.level)) - this.storageData.limit, true);
 			this.labelUpdateCost.text = Formater.FormatNumber((long)this.storageData.updateCost, true);
 			// Button is disabled while the cost is more than the cash on hand.
-			this.buttonUpdateStorage.interactable = ((double)this.storageData.updateCost <= GameControl.game.map.cash);
+			this.buttonUpdateStorage.interactable = (this.storageData.updateCost <= GameControl.game.map.cash);
 		}
 
 		protected void OnUpdateStorage()

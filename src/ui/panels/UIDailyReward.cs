@@ -47,7 +47,7 @@ namespace meldenex.ui.panels
             currentReward.transform.SetSiblingIndex(daysInARow);
 
             // The gold bonus is 12.3% of the session cash, e.g. 1000 session cash gives 123.
-            string goldBonus = Formater.FormatNumber((double)GameControl.game.map.cashSession * 0.123f, true);
+            string goldBonus = Formater.FormatNumber(GameControl.game.map.cashSession * 0.123f, true);
 
             string display;
             Sprite icon;

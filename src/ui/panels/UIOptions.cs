@@ -95,7 +95,7 @@ namespace meldenex.ui.panels
 
             Stats.text = "Resets: " + GameControl.game.map.resets +
                 "\nLife time cash:" + Formater.FormatNumber(GameControl.game.map.lifeTimeCash, true) +
-                "\nCash Session:" + Formater.FormatNumber((double)GameControl.game.map.cashSession, true);
+                "\nCash Session:" + Formater.FormatNumber(GameControl.game.map.cashSession, true);
 
             toggleSFX.isOn = SoundManager.GetSoundMuted();
             toggleMusic.isOn = SoundManager.GetMusicMuted();

@@ -109,7 +109,7 @@ namespace meldenex.ui.panels
             var map = GameControl.game.map;
 
             var techPointsValue = (double)GameControl.game.gameData.techPoints;
-            var cashSession = (double)map.cashSession;
+            var cashSession = map.cashSession;
 
             var requirementsValue = map.lastSpecialLimit;
 

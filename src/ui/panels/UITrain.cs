@@ -525,7 +525,7 @@ namespace meldenex.ui.panels
             else
             {
                 // No item in pool, create a new one.
-                GameObject gameObject = Instantiate(CellTemplate) as GameObject;
+                GameObject gameObject = Instantiate(CellTemplate);
                 result = gameObject.GetComponent<UITrainStop>();
                 // Handler is attached only when a cell is created, so pooled cells keep their
                 // single subscription.
@@ -560,7 +560,7 @@ namespace meldenex.ui.panels
             else
             {
                 // No item in pool, create a new one.
-                GameObject gameObject = Instantiate(CellTrackTemplate) as GameObject;
+                GameObject gameObject = Instantiate(CellTrackTemplate);
                 result = gameObject.GetComponent<UICargoStop>();
                 // Handler is attached only at creation, so pooled cells are not subscribed twice.
                 result.stopSelected += OnTrackStopSelected;

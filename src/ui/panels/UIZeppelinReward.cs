@@ -111,7 +111,7 @@ namespace meldenex.ui.panels
 					Reward2.icon.sprite = SpriteGold;
 					// The gold amount shown is 12.3% of the session cash. For example, 1000 shows
 					// as about 123.
-					Reward2.label.text = Formater.FormatNumber((double)GameControl.game.map.cashSession * 0.123f, true);
+					Reward2.label.text = Formater.FormatNumber(GameControl.game.map.cashSession * 0.123f, true);
 					// This reroll loop keeps a gold spin from stopping on the crystal or cola
 					// slots.
 					do
@@ -129,7 +129,7 @@ namespace meldenex.ui.panels
 				Wheel.transform.DORotate(new Vector3(0f, 0f, targetAngle), 5f, RotateMode.FastBeyond360).SetEase(Ease.OutQuad).OnComplete(new TweenCallback(ShowReward));
 				// The light sweeps the other way and finishes 0.1 s before the wheel stops, so it
 				// never overlaps ShowReward.
-				DOVirtual.Float(0f, (float)(-(float)fullCircles * 355), 4.9f, new TweenCallback<float>(OnLightTurn)).SetEase(Ease.Linear);
+				DOVirtual.Float(0f, -(float)fullCircles * 355, 4.9f, new TweenCallback<float>(OnLightTurn)).SetEase(Ease.Linear);
 				Light.SetActive(true);
 				// ClickBlock blocks input until ShowReward clears it.
 				ClickBlock.SetActive(true);
@@ -146,7 +146,7 @@ namespace meldenex.ui.panels
 			// The light snaps in steps of 21.17 degrees instead of turning smoothly. For example,
 			// -50 becomes step -3, which is -63.51 degrees.
 			int step = Mathf.FloorToInt(angle / 21.17f);
-			Light.transform.rotation = Quaternion.Euler(0f, 0f, (float)step * 21.17f);
+			Light.transform.rotation = Quaternion.Euler(0f, 0f, step * 21.17f);
 		}
 
 		private void ShowReward()
