@@ -61,8 +61,7 @@ namespace meldenex.ui.components
             engineers.text = building.engineers.ToString();
             // Ratio of XP to required XP, e.g. 150 of 600 gives 0.25; the clamp keeps the bar
             // within 0 to 1 even when XP exceeds the requirement.
-            float normal = (float)building.xp / (float)building.requieredXp;
-            xpBar.fillAmount = Mathf.Clamp01(normal);
+            xpBar.fillAmount = Mathf.Clamp01((float)building.xp / (float)building.requieredXp);
             xpLabel.text = building.xp.FormatNumber(true) + "/" + building.requieredXp.FormatNumber(true);
             // Boost is scaled by 100 for display, so 0.15 shows as "15%".
             boost.text = (building.tile.area.boost * 100) + "%";

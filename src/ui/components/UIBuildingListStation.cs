@@ -97,8 +97,7 @@ namespace meldenex.ui.components
                 return item;
             }
 
-            GameObject cell = Instantiate(TrainCell);
-            return cell.GetComponent<UIBuildingListStationItem>();
+            return Instantiate(TrainCell).GetComponent<UIBuildingListStationItem>();
         }
 
         internal void ReturnSlot(UIBuildingListStationItem item)

@@ -248,8 +248,7 @@ namespace meldenex.ui.panels
 				pool.RemoveAt(0);
 				return listItem;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(template);
-			return gameObject.GetComponent<UIBuildingListItem>();
+			return UnityEngine.Object.Instantiate<GameObject>(template).GetComponent<UIBuildingListItem>();
 		}
 	}
 }

@@ -156,8 +156,7 @@ namespace meldenex.ui.panels
 			}
 			else
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.CellTemplate);
-				result = gameObject.GetComponent<UIResourceType>();
+				result = UnityEngine.Object.Instantiate<GameObject>(this.CellTemplate).GetComponent<UIResourceType>();
 			}
 			return result;
 		}

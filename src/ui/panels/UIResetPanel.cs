@@ -34,9 +34,7 @@ namespace meldenex.ui.panels
         {
             double techAmount = 0;
 
-            MapAreaType mapType = GameControl.game.map.mapArea;
-
-            switch (mapType)
+            switch (GameControl.game.map.mapArea)
             {
                 case MapAreaType.Earth:
                     techAmount = launchPad.rockets * GameControl.game.map.mapValues.SpecialCashPerRocket;

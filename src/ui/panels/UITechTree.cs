@@ -66,8 +66,7 @@ namespace meldenex.ui.panels
             i = len - 1;
             while (i >= 0)
             {
-                UITechItemTab item = tabItems[i];
-                item.itemSelected += Show;
+                tabItems[i].itemSelected += Show;
                 i--;
             }
 
@@ -76,8 +75,7 @@ namespace meldenex.ui.panels
             i = len - 1;
             while (i >= 0)
             {
-                UITechItem item = items[i];
-                item.itemSelected += OnOpenItem;
+                items[i].itemSelected += OnOpenItem;
                 i--;
             }
 
@@ -231,8 +229,7 @@ namespace meldenex.ui.panels
             GameObject page = null;
             for (int i = pagesTypes.Count - 1; i >= 0; i--)
             {
-                PageType item = pagesTypes[i];
-                item.page.SetActive(false);
+                pagesTypes[i].page.SetActive(false);
 
                 if (type == pagesTypes[i].type)
                 {
@@ -255,8 +252,7 @@ namespace meldenex.ui.panels
         {
             for (int i = pagesTypes.Count - 1; i >= 0; i--)
             {
-                PageType item = pagesTypes[i];
-                item.page.SetActive(false);
+                pagesTypes[i].page.SetActive(false);
             }
         }
     }

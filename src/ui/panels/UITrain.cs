@@ -525,8 +525,7 @@ namespace meldenex.ui.panels
             else
             {
                 // No item in pool, create a new one.
-                GameObject gameObject = Instantiate(CellTemplate);
-                result = gameObject.GetComponent<UITrainStop>();
+                result = Instantiate(CellTemplate).GetComponent<UITrainStop>();
                 // Handler is attached only when a cell is created, so pooled cells keep their
                 // single subscription.
                 result.stopSelected += OnTrainStationEvent;
@@ -560,8 +559,7 @@ namespace meldenex.ui.panels
             else
             {
                 // No item in pool, create a new one.
-                GameObject gameObject = Instantiate(CellTrackTemplate);
-                result = gameObject.GetComponent<UICargoStop>();
+                result = Instantiate(CellTrackTemplate).GetComponent<UICargoStop>();
                 // Handler is attached only at creation, so pooled cells are not subscribed twice.
                 result.stopSelected += OnTrackStopSelected;
             }
