@@ -111,7 +111,7 @@ namespace meldenex.ui.panels
 					Reward2.icon.sprite = SpriteGold;
 					// The gold amount shown is 12.3% of the session cash. For example, 1000 shows
 					// as about 123.
-					Reward2.label.text = Formater.FormatNumber((double)GameControl.game.map.cashSession * 0.123f, true);
+					Reward2.label.text = Formater.FormatNumber(GameControl.game.map.cashSession * 0.123f, true);
 					// This reroll loop keeps a gold spin from stopping on the crystal or cola
 					// slots.
 					do
@@ -123,13 +123,13 @@ namespace meldenex.ui.panels
 				}
 				// The wheel stops a little past the slot boundary, 15 to 35 degrees in. For
 				// example, slot 6 gives 1080 + 270 + 5 + a value from 10 to 30, so about 1370.
-				float targetAngle = (float)(this.fullCircles * 360) + (float)(slot * 45) + 5f + Random.Range(10f, 30f);
+				float targetAngle = (float)(this.fullCircles * 360) + (float)(slot * this.degrees) + 5f + Random.Range(10f, 30f);
 				// FastBeyond360 is needed so the tween really makes the full turns instead of
 				// taking the shortest path.
 				Wheel.transform.DORotate(new Vector3(0f, 0f, targetAngle), 5f, RotateMode.FastBeyond360).SetEase(Ease.OutQuad).OnComplete(new TweenCallback(ShowReward));
 				// The light sweeps the other way and finishes 0.1 s before the wheel stops, so it
 				// never overlaps ShowReward.
-				DOVirtual.Float(0f, (float)(-(float)fullCircles * 355), 4.9f, new TweenCallback<float>(OnLightTurn)).SetEase(Ease.Linear);
+				DOVirtual.Float(0f, -(float)fullCircles * 355, 4.9f, new TweenCallback<float>(OnLightTurn)).SetEase(Ease.Linear);
 				Light.SetActive(true);
 				// ClickBlock blocks input until ShowReward clears it.
 				ClickBlock.SetActive(true);
@@ -146,7 +146,7 @@ namespace meldenex.ui.panels
 			// The light snaps in steps of 21.17 degrees instead of turning smoothly. For example,
 			// -50 becomes step -3, which is -63.51 degrees.
 			int step = Mathf.FloorToInt(angle / 21.17f);
-			Light.transform.rotation = Quaternion.Euler(0f, 0f, (float)step * 21.17f);
+			Light.transform.rotation = Quaternion.Euler(0f, 0f, step * 21.17f);
 		}
 
 		private void ShowReward()
