@@ -123,7 +123,7 @@ namespace meldenex.ui.panels
 				}
 				// The wheel stops a little past the slot boundary, 15 to 35 degrees in. For
 				// example, slot 6 gives 1080 + 270 + 5 + a value from 10 to 30, so about 1370.
-				float targetAngle = (float)(this.fullCircles * 360) + (float)(slot * this.degrees) + 5f + Random.Range(10f, 30f);
+				float targetAngle = this.fullCircles * 360 + slot * this.degrees + 5f + Random.Range(10f, 30f);
 				// FastBeyond360 is needed so the tween really makes the full turns instead of
 				// taking the shortest path.
 				Wheel.transform.DORotate(new Vector3(0f, 0f, targetAngle), 5f, RotateMode.FastBeyond360).SetEase(Ease.OutQuad).OnComplete(new TweenCallback(ShowReward));
