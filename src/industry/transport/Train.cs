@@ -610,7 +610,7 @@ namespace meldenex.industry.transport
             {
                 int i, l;
                 TrainStop stop;
-                List<TrainStop> stps = new List<TrainStop>();
+                List<TrainStop> enabledStops = new List<TrainStop>();
 
                 l = stops.Count;
 
@@ -619,24 +619,24 @@ namespace meldenex.industry.transport
                     stop = stops[i];
                     if(stop.enabled)
                     {
-                        stps.Add(stop.Clone());
+                        enabledStops.Add(stop.Clone());
                     }
                 }
 
                 TrainRouteControl.FindAllPossibleStops(this);
 
-                SetEnabledStops(stps);
+                SetEnabledStops(enabledStops);
 
-                l = stps.Count;
+                l = enabledStops.Count;
 
                 for(i = l - 1; i >= 0; i--)
                 {
-                    TrainStop.Store(stps[i]);
+                    TrainStop.Store(enabledStops[i]);
                 }
             }
         }
 
-        public void SetEnabledStops(List<TrainStop> stops2)
+        public void SetEnabledStops(List<TrainStop> enabledStops)
         {
             DisableAllStops();
 
@@ -644,11 +644,11 @@ namespace meldenex.industry.transport
             TrainStop a, b;
 
             l = stops.Count;
-            ll = stops2.Count;
+            ll = enabledStops.Count;
 
             for(i = 0; i < ll; i++)
             {
-                b = stops2[i];
+                b = enabledStops[i];
                 if(b.enabled)
                 {
                     for(j = 0; j < l; j++)
@@ -731,7 +731,7 @@ namespace meldenex.industry.transport
             data.Add(Fields.Value2, autoStops);
 
             int[] idsRoute, idsPath;
-            List<Dictionary<string, object>> cargoo;
+            List<Dictionary<string, object>> cargoData;
             int i, l;
 
             l = route.Count;
@@ -765,14 +765,14 @@ namespace meldenex.industry.transport
                 l = cargo.Count;
                 if(l > 0)
                 {
-                    cargoo = new List<Dictionary<string, object>>(l);
+                    cargoData = new List<Dictionary<string, object>>(l);
 
                     for(i = 0; i < l; i++)
                     {
-                        cargoo.Add(cargo[i].Serialize());
+                        cargoData.Add(cargo[i].Serialize());
                     }
 
-                    data.Add(Fields.Cargo, cargoo);
+                    data.Add(Fields.Cargo, cargoData);
                 }
 
                 // Manual stops are saved as "sourceId,targetId,..." pairs. If none is enabled, the
