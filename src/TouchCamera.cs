@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
+using meldenex.map;
 using DG.Tweening;
 
 /// <summary>
@@ -151,25 +152,25 @@ public class TouchCamera : MonoBehaviour
     void ScreenToHex(float x, float y, out int row, out int column)
     {
         // Tiles are 2.22 wide with rows 1.92 apart; y is shifted by 0.64 so row bands begin at 0.
-        y += 0.64f;
+        y += HexMap.TileC;
 
         // Subtracting 1 for negatives makes truncation act as floor.
-        row = (int)(y / 1.92f) - ((y < 0) ? 1 : 0);
+        row = (int)(y / HexMap.TileH75) - ((y < 0) ? 1 : 0);
 
         // Even rows are offset by half a tile (1.11).
         bool evenRow = (row % 2 == 0);
 
-        x += (evenRow) ? 1.11f : 0;
+        x += (evenRow) ? HexMap.TileWH : 0;
 
-        column = (int)(x / 2.22f) - ((x < 0) ? 1 : 0);
+        column = (int)(x / HexMap.TileWidth) - ((x < 0) ? 1 : 0);
 
         // Find subtile coordinates within tile
-        double subtileY = y - (row * 1.92f);
-        double subtileX = x - (column * 2.22f);
+        double subtileY = y - (row * HexMap.TileH75);
+        double subtileX = x - (column * HexMap.TileWidth);
 
         // The two slopes are the top edges of the hex; a point above either belongs to the next
         // row, whose column shifts by parity.
-        if (subtileY > 0.5765766f * subtileX + 1.28f)
+        if (subtileY > HexMap.TileM * subtileX + HexMap.TileHH)
         {
             row = row + 1;
             if (evenRow)
@@ -177,7 +178,7 @@ public class TouchCamera : MonoBehaviour
                 column = column - 1;
             }
         }
-        else if (subtileY > -0.5765766f * (subtileX - 2.22f) + 1.28f)
+        else if (subtileY > -HexMap.TileM * (subtileX - HexMap.TileWidth) + HexMap.TileHH)
         {
             row = row + 1;
             if (!evenRow)
@@ -217,8 +218,8 @@ public class TouchCamera : MonoBehaviour
     {
         // The rect is padded by one tile on each side (2.22 across, 2.56 down) so tiles at the
         // edge count as visible.
-        CameraRect.x = cameraTrans.position.x - (this.horizExtent / 2) - 2.22f;
-        CameraRect.y = cameraTrans.position.y - (cameraMain.orthographicSize) - 2.56f;
+        CameraRect.x = cameraTrans.position.x - (this.horizExtent / 2) - HexMap.TileWidth;
+        CameraRect.y = cameraTrans.position.y - (cameraMain.orthographicSize) - HexMap.TileHeight;
     }
 
     void UpdateCameraRectSize()
